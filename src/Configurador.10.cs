@@ -1,0 +1,752 @@
+using ConfigCentral.Controller;
+using ConfigCentral.Properties;
+using ConfigCentral.Utils;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Timer = System.Threading.Timer;
+
+namespace ConfigCentral
+{
+    public partial class Configurador : Form
+    {
+        private void TryConnectWrapper(object state)
+        {
+            // Drops any pending retry timer before trying again, so the timer that triggered this
+            // call, or a stale one, cannot start a second connect in parallel.
+            ReconnectTimer?.Dispose();
+            ReconnectTimer = null;
+
+            // An already-live connection is reused. The connected handler runs again so the form
+            // reaches the same state as after a fresh connect.
+            if (tcpClient != null)
+                if (tcpClient.IsConnected)
+                {
+                    MonitoringConnected();
+                    return;
+                }
+
+            try
+            {
+                // Handlers are detached before disposal so events raised while the old client
+                // closes do not reach the form's monitoring methods.
+                tcpClient.Connected = null;
+                tcpClient.Disconnected = null;
+                tcpClient.DataReceived = null;
+                tcpClient?.Dispose();
+            }
+            catch (Exception ex)
+            {
+                Utils.Utils.Log("Disposing: " + ex.Message);
+            }
+
+            Utils.Utils.Log("ConnectTcp disposed. Creating new object...");
+            // A new client is built on every attempt instead of reusing the disposed one. It
+            // targets ipAddress on httpPort.
+            tcpClient = new TcpClient(ipAddress, httpPort);
+            // Handlers are attached before Connect so the connected event from this attempt is not
+            // missed.
+            tcpClient.Connected = MonitoringConnected;
+            tcpClient.Disconnected = MonitoringDisconnected;
+            tcpClient.DataReceived = MonitoringMsgReceived;
+           
+            tcpClient.ConsoleLogging = true;
+            tcpClient.MutuallyAuthenticate = false;
+            tcpClient.AcceptInvalidCertificates = false;
+            try
+            {
+                // Only an exception from Connect is treated as a failure and leads to a retry. An
+                // attempt that returns normally schedules nothing more.
+                tcpClient.Connect();
+            }
+            catch (Exception ex)
+            {
+                Utils.Utils.Log("Connection failed: " + ex.Message);
+                // The dialog is shown only once the retry budget is used up. A counter of 0 or
+                // below means the last attempt has failed.
+                if (!(reconnectionDownCounter > 0))
+                {
+                    MessageBox.Show("Não foi possível conectar com a central", "Falha na conexão",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+                else
+                {
+                    reconnectionDownCounter--;
+                    Utils.Utils.Log("Nova tentativa de conexão. " + reconnectionDownCounter + " restantes...");
+                    // One-shot timer firing after 50 ms with no period; it calls back into this
+                    // method, so each failed attempt schedules the next and the counter bounds the
+                    // chain. Starting at 20, that means up to 21 attempts in total before the
+                    // error dialog appears.
+                    ReconnectTimer = new Timer(TryConnectWrapper, null, 50, Timeout.Infinite);
+                }
+            }
+        }
+
+        private void connectTcp()
+        {
+            // Resets the retry budget each time the user starts a connection. TryConnectWrapper
+            // decrements it on each failed attempt.
+            reconnectionDownCounter = 20;
+            // Connection attempts, including their retries, run off the UI thread so the form
+            // stays responsive. A background thread does not keep the process alive on exit.
+            new Thread(() =>
+            {
+                Thread.CurrentThread.IsBackground = true;
+                TryConnectWrapper(null);
+            }).Start();
+        }
+
+        //Wait for Response
+        private bool WaitForSingleResponse()
+        {
+            Utils.Utils.Log("Waiting Single Request");
+            // A new source is created for each wait. The cancel method disposes and clears it, so
+            // a source is never reused after cancellation.
+            singleRequestTokenSource = new CancellationTokenSource();
+            try
+            {
+                // Blocks the calling thread for up to 500 ms. A response handler ends the wait
+                // early by calling CancelSingleRequestToken.
+                Task.Delay(500, singleRequestTokenSource.Token).GetAwaiter().GetResult();
+            }
+            catch (TaskCanceledException)
+            {
+                // Cancellation means a response arrived, so the result is true. A full timeout
+                // falls through and returns false.
+                return true;
+            }
+            catch
+            {
+            }
+            return false;
+        }
+
+        private void CancelSingleRequestToken()
+        {
+            // The message is logged only when a wait was actually pending. Cancelling when no wait
+            // is active does nothing.
+            if (singleRequestTokenSource != null)
+                Utils.Utils.Log("Cancel Single Request Token");
+            singleRequestTokenSource?.Cancel();
+            singleRequestTokenSource?.Dispose();
+            singleRequestTokenSource = null;
+        }
+
+        //Wait for response
+        private bool WaitForMultipleResponse()
+        {
+            Utils.Utils.Log("Waiting Multiple Requests");
+            multipleRequestsTokenSource = new CancellationTokenSource();
+            try
+            {
+                // Same scheme as the single wait, but with a 5000 ms window for requests that
+                // produce several responses.
+                Task.Delay(5000, multipleRequestsTokenSource.Token).GetAwaiter().GetResult();
+            }
+            catch (TaskCanceledException)
+            {
+                // True means a handler cancelled the wait before the 5 s ran out. False means the
+                // time expired with no cancel.
+                return true;
+            }
+            catch
+            {
+            }
+            return false;
+        }
+
+        private void CancelMultipleRequestToken()
+        {
+            if (multipleRequestsTokenSource != null)
+                Utils.Utils.Log("Cancel Multiple Request Token");
+            multipleRequestsTokenSource?.Cancel();
+            multipleRequestsTokenSource?.Dispose();
+            // Clearing the field lets a later call tell that no wait is outstanding.
+            multipleRequestsTokenSource = null;
+        }
+
+        //Botão Automação
+        private void tbAutomacao_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                // Opens the panel's web page with the default browser. Any failure to launch is
+                // silently ignored.
+                Process.Start("http://" + ipAddress);
+            }
+            catch
+            {
+            }
+        }
+
+        //Botão Automação - ToolTip
+        private void tbAutomacao_MouseHover(object sender, EventArgs e)
+        {
+            // A new ToolTip is created on every hover event.
+            ToolTip tp = new ToolTip();
+            tp.SetToolTip(tbAutomacao, "Acesso a página Web da central.");
+        }
+
+        //Resetando globalizadores de comandos...
+        private void resetCmd()
+        {
+            // All command flags are cleared together. ExecutaComadoGetSet and the per-entity
+            // methods choose the action from whichever flags are set, so leftover flags would send
+            // the wrong packet.
+            cmdZona = false;
+            cmdParticao = false;
+            cmdUsuario = false;
+            cmdPgm = false;
+            cmdBell = false;
+            cmdKeypad = false;
+            cmdSistema = false;
+            cmdMonitoramento = false;
+            cmdRede = false;
+            cmdSysTime = false;
+            cmdGet = false;
+            cmdSet = false;
+            cmdParear = false;
+            cmdCheckPrivilege = false;
+            cmdResetOne = false;
+            cmdResetAll = false;
+            cmdCalibBell = false;
+            cmdReadRssi = false;
+            cmdWalktestEnable = false;
+            cmdWalktestDisable = false;
+            cmdCentralGetInfo = false;
+            cmdBckSet = false;
+            cmdBckGet = false;
+        }
+
+        private void ExecutaComadoGetSet()
+        {
+            // Only the first set entity flag is acted on, in this order. Setting several at once
+            // runs only the earliest one in the chain.
+            if (cmdZona)
+                ComandoZonasGetSet();
+            else if (cmdParticao)
+                ComandoParticaoGetSet();
+            else if (cmdUsuario)
+                ComandoUsuarioGetSet();
+            else if (cmdPgm)
+                ComandoPgmGetSet();
+            else if (cmdBell)
+                ComandoBellGetSet();
+            else if (cmdKeypad)
+                ComandoKeypadGetSet();
+            else if (cmdSistema)
+                ComandoSistemaGetSet();
+            else if (cmdRede)
+                ComandoRedeGetSet();
+            else if (cmdMonitoramento)
+                ComandoMonitoramentoGetSet();
+            else if (cmdSysTime)
+                ComandoSysTimeGetSet();
+            else if (cmdCentralGetInfo)
+                ComandoCentralGetInfo();
+            else
+                MessageBox.Show("Comando inválido!");
+        }
+
+        #region ZonasCommand...
+        /// <summary>
+        /// Sends one zone packet chosen by the operation flags, checked in the order get, set,
+        /// pair, reset one, reset all, restore backup. If none of these flags is set, nothing is
+        /// sent.
+        /// </summary>
+        private void ComandoZonasGetSet()
+        {
+            if (cmdGet)
+            {
+                var senha = passwd;
+                // When a master user reads during a backup, the backup credential is used instead
+                // of the session password.
+                if (param.usuprivilege == "Mestre" && cmdBckGet)
+                    senha = param.bkcSenha;
+
+                // The Get path sends without a null check, unlike the other branches.
+                var comando = Zonas.Get_Zonas(param.zona, senha);
+                tcpClient.Send(comando);
+            }
+            else if (cmdSet)
+            {
+                var command = Zonas.Set_Zonas(this, param.zona, passwd);
+                // A null packet means the builder rejected the parameters. A dialog is shown and
+                // nothing is sent.
+                if (command == null)
+                    MessageBox.Show("Falha ao montar requisição, verique os parâmetros.", "Falha nos Parâmetros",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Set_Zona: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                }
+            }
+            else if (cmdParear)
+            {
+                var command = Zonas.Parear_Zonas(param.zona, passwd);
+                if (command == null)
+                    MessageBox.Show("Falha ao montar requisição, verique os parâmetros.", "Falha nos Parâmetros",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Parear_Zona: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                }
+            }
+            else if (cmdResetOne)
+            {
+                var command = Zonas.Zonas_ResetOne(param.zona, passwd);
+                if (command == null)
+                    MessageBox.Show("Falha ao montar requisição, verique os parâmetros.", "Falha nos Parâmetros",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Reset_Zona: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                }
+            }
+            else if (cmdResetAll)
+            {
+                var command = Zonas.Zonas_ResetAll(passwd);
+                if (command == null)
+                    MessageBox.Show("Falha ao montar requisição, verique os parâmetros.", "Falha nos Parâmetros",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Reset_Zonas: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                }
+            }
+            else if (cmdBckSet)
+            {
+                var senha = passwd;
+                // A master user restores with the restore credential, and any other privilege uses
+                // the session password. The backup payload comes from param.bckData.
+                if (param.usuprivilege == "Mestre")
+                    senha = param.restSenha;
+
+                var command = Zonas.Set_ZonasBck(this, param.zona, senha, param.bckData);
+                if (command == null)
+                    MessageBox.Show("Erro falha ao restaurar zona da central! Tente novamente.", "Falha ao restaurar zona",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                else
+                {
+                    Utils.Utils.Log("Backup - Restauro de zona enviado Set_Zona: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                }
+            }
+        }
+        #endregion
+
+        #region ParticoesCommand...
+        /// <summary>
+        /// Dispatches partition commands with the same flag order as zones, plus walk test at the
+        /// end.
+        /// </summary>
+        private void ComandoParticaoGetSet()
+        {
+            if (cmdGet)
+            {
+                var senha = passwd;
+                if (param.usuprivilege == "Mestre" && cmdBckGet)
+                    senha = param.bkcSenha;
+
+                var comando = Particoes.Get_Particoes(param.particao, senha);
+                tcpClient.Send(comando);
+            }
+            else if (cmdSet)
+            {
+                var command = Particoes.Set_Particoes(param.particao, passwd);
+                if (command == null)
+                    MessageBox.Show("Falha ao montar requisição, verique os parâmetros.", "Falha nos Parâmetros",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Set_Particoes: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                }
+            }
+            else if (cmdResetOne)
+            {
+                byte[] command = Particoes.Particoes_ResetOne(param.particao, passwd);
+                if (command == null)
+                {
+                    MessageBox.Show("Falha ao montar requisição", "Falha nos Parâmetros", MessageBoxButtons.OK,
+                        MessageBoxIcon.Error);
+                }
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Reset_Particao: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                }
+            }
+            else if (cmdResetAll)
+            {
+                byte[] pacote = Particoes.Particoes_ResetAll(passwd);
+                if (pacote == null)
+                {
+                    MessageBox.Show("Falha ao montar requisição", "Falha nos Parâmetros", MessageBoxButtons.OK,
+                        MessageBoxIcon.Error);
+                }
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Reset_Particoes: ========> " + BitConverter.ToString(pacote).Replace("-", " "));
+                    tcpClient.Send(pacote);
+                }
+            }
+            else if (cmdBckSet)
+            {
+                var senha = passwd;
+                if (param.usuprivilege == "Mestre")
+                    senha = param.restSenha;
+
+                var command = Particoes.Set_ParticoesBck(this, param.particao, senha, param.bckData);
+                if (command == null)
+                    MessageBox.Show("Erro falha ao restaurar partição da central! Tente novamente.", "Falha ao restaurar zona",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                else
+                {
+                    Utils.Utils.Log("Backup - Restauro de partição enviado Set_Particao: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                }
+            }
+            else if (cmdWalktestEnable || cmdWalktestDisable)
+            {
+                // Walk test is enabled when cmdWalktestEnable is set, otherwise disabled. There is
+                // no null check before sending.
+                var command = Particoes.WalkTest(param.particao, passwd, cmdWalktestEnable);
+
+                Utils.Utils.Log("Pacote enviado Ativa WalkTest: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                tcpClient.Send(command);
+            }
+        }
+        #endregion
+
+        #region UsuariosCommand...
+        /// <summary>
+        /// Dispatches user commands. Credential choice depends on privilege and on whether the
+        /// target is user 1.
+        /// </summary>
+        private void ComandoUsuarioGetSet()
+        {
+            if (cmdGet)
+            {
+                var senha = passwd;
+                // During a backup read, an installer reading any user other than 1, or a master
+                // reading user 1, uses the backup credential. Every other combination keeps the
+                // session password.
+                if (param.usuprivilege == "Instalador" && cmdBckGet && param.usuario != 1)
+                {
+                    senha = param.bkcSenha;
+                }
+                else if (param.usuprivilege == "Mestre" && cmdBckGet && param.usuario == 1)
+                {
+                    senha = param.bkcSenha;
+                }
+
+                var comando = Usuarios.Get_Usuarios(param.usuario, senha);
+                Utils.Utils.Log("Pacote enviado Get_Usuario: ========> " + BitConverter.ToString(comando).Replace("-", " "));
+                tcpClient.Send(comando);
+            }
+            else if (cmdSet)
+            {
+                var command = Usuarios.Set_Usuarios(param.usuario, passwd);
+                if (command == null)
+                    MessageBox.Show("Falha ao montar requisição, verique os parâmetros.", "Falha nos Parâmetros",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Set_Particoes: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                }
+            }
+            else if (cmdCheckPrivilege)
+            {
+                var senha = passwd;
+                // While a backup check is running, the password being verified comes from
+                // UsuarioBckChk instead of the session.
+                if (cmdBckGet)
+                    senha = UsuarioBckChk.senhaVerif;
+
+                // The password itself is never written to the log.
+                Utils.Utils.Log("cmdCheckPrivilege ==> Senha digitada: ******");
+
+                var comando = Usuarios.Get_UsuariosCheck(senha);
+
+                Utils.Utils.Log("Pacote enviado Get_UsuarioCheck: ========> " + BitConverter.ToString(comando).Replace("-", " "));
+                tcpClient.Send(comando);
+            }
+            else if (cmdParear)
+            {
+                var command = Usuarios.Parear_Usuarios(param.usuario, passwd);
+                if (command == null)
+                    MessageBox.Show("Falha ao montar requisição, verique os parâmetros.", "Falha nos Parâmetros",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Parear_Usuários: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                }
+            }
+            else if (cmdResetOne)
+            {
+                byte[] command = Usuarios.Usuarios_ResetOne(param.usuario, passwd);
+                if (command == null)
+                {
+                    MessageBox.Show("Falha ao montar requisição", "Falha nos Parâmetros", MessageBoxButtons.OK,
+                        MessageBoxIcon.Error);
+                }
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Reset_Usuario: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                    // Resetting the logged-in user's own record changes that user's password on
+                    // the panel. passwd is replaced so later commands from this session still
+                    // authenticate. IDs 0 and 1 each get their own value, and other IDs keep
+                    // passwd unchanged.
+                    if (UsuarioChk.usuarioID == param.usuario)
+                    {
+                        /*
+                         * Durante o reset, senha deve voltar para o padrão...
+                         */
+                        if (UsuarioChk.usuarioID == 0)
+                            passwd = "123456";
+                        else if (UsuarioChk.usuarioID == 1)
+                            passwd = "000000";
+                    }
+                }
+            }
+            else if (cmdResetAll)
+            {
+                byte[] pacote = Usuarios.Usuarios_ResetAll(passwd);
+                if (pacote == null)
+                {
+                    MessageBox.Show("Falha ao montar requisição", "Falha nos Parâmetros", MessageBoxButtons.OK,
+                        MessageBoxIcon.Error);
+                }
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Reset_Usuarios: ========> " + BitConverter.ToString(pacote).Replace("-", " "));
+                    tcpClient.Send(pacote);
+                    // After reset-all, passwd is replaced only when the logged-in user is ID 0.
+                    if (UsuarioChk.usuarioID == 0)
+                        passwd = "123456";
+                }
+            }
+            else if (cmdBckSet)
+            {
+                string senha = passwd;
+                string prv = param.usuprivilege;
+                bool teste = false;
+                int logado;
+
+                // The "logged" user comes from UsuarioBckLogado for a master and from
+                // UsuarioBckChk otherwise.
+                if (param.usuprivilege == "Mestre")
+                    logado = UsuarioBckLogado.usuarioID;
+                else
+                    logado = UsuarioBckChk.usuarioID;
+
+                // Restoring across privilege levels, where an installer targets a user other than
+                // 1 or a master targets user 1, switches to the restore credential and passes the
+                // other privilege name to the builder.
+                if (param.usuprivilege == "Instalador" && param.usuario != 1)
+                {
+                    senha = param.restSenha;
+                    prv = "Mestre";
+                }
+                else if (param.usuprivilege == "Mestre" && param.usuario == 1)
+                {
+                    senha = param.restSenha;
+                    prv = "Instalador";
+                }
+                else if (param.usuprivilege == "Mestre" && param.usuario == logado)
+                {
+                    teste = true;
+                }
+
+
+
+                var command = Usuarios.Set_UsuariosBck(this, param.usuario, senha, param.bckData, prv, teste);
+                if (command == null)
+                {
+                    MessageBox.Show("Erro falha ao restaurar usuário da central! Tente novamente.", "Falha ao restaurar usuário",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    // Returns early on a failed build, so no packet is logged or sent.
+                    return;
+                }
+
+                Utils.Utils.Log("Backup - Restauro de usuário enviado Set_Usuario: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                tcpClient.Send(command);
+            }
+        }
+        #endregion
+
+        #region PgmCommand...
+        /// <summary>
+        /// PGM dispatch follows the zone pattern, without pairing.
+        /// </summary>
+        private void ComandoPgmGetSet()
+        {
+            if (cmdGet)
+            {
+                var senha = passwd;
+                if (param.usuprivilege == "Mestre" && cmdBckGet)
+                    senha = param.bkcSenha;
+
+                var comando = Pgm.Get_Pgm(param.pgm, senha);
+                Utils.Utils.Log("Pacote enviado Get_Pgm: ========> " + BitConverter.ToString(comando).Replace("-", " "));
+                tcpClient.Send(comando);
+            }
+            else if (cmdSet)
+            {
+                var command = Pgm.Set_Pgm(param.pgm, passwd);
+                if (command == null)
+                    MessageBox.Show("Falha ao montar requisição, verique os parâmetros.", "Falha nos Parâmetros",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Set_Pgm: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                }
+            }
+            else if (cmdResetOne)
+            {
+                byte[] command = Pgm.Pgm_ResetOne(param.pgm, passwd);
+                if (command == null)
+                {
+                    MessageBox.Show("Falha ao montar requisição", "Falha nos Parâmetros", MessageBoxButtons.OK,
+                        MessageBoxIcon.Error);
+                }
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Reset_Pgm: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                }
+            }
+            else if (cmdResetAll)
+            {
+                byte[] pacote = Pgm.Pgm_ResetAll(passwd);
+                if (pacote == null)
+                {
+                    MessageBox.Show("Falha ao montar requisição", "Falha nos Parâmetros", MessageBoxButtons.OK,
+                        MessageBoxIcon.Error);
+                }
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Reset_Pgms: ========> " + BitConverter.ToString(pacote).Replace("-", " "));
+                    tcpClient.Send(pacote);
+                }
+            }
+            else if (cmdBckSet)
+            {
+                var senha = passwd;
+                if (param.usuprivilege == "Mestre")
+                    senha = param.restSenha;
+
+
+                var command = Pgm.Set_PgmBck(param.pgm, senha, param.bckData);
+                if (command == null)
+                    MessageBox.Show("Erro falha ao restaurar PGM da central! Tente novamente.", "Falha ao restaurar zona",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                else
+                {
+                    Utils.Utils.Log("Backup - Restauro de PGM enviado Set_Pgm: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                }
+            }
+        }
+        #endregion
+
+        #region BellCommand...
+        /// <summary>
+        /// Siren dispatch follows the zone pattern. Set_Bell also receives the form.
+        /// </summary>
+        private void ComandoBellGetSet()
+        {
+            if (cmdGet)
+            {
+                var senha = passwd;
+                if (param.usuprivilege == "Mestre" && cmdBckGet)
+                    senha = param.bkcSenha;
+
+                var comando = Bell.Get_Bell(param.bell, senha);
+                Utils.Utils.Log("Pacote enviado Get_Bell: ========> " + BitConverter.ToString(comando).Replace("-", " "));
+                tcpClient.Send(comando);
+            }
+            else if (cmdSet)
+            {
+                var command = Bell.Set_Bell(param.bell, passwd, this);
+                if (command == null)
+                    MessageBox.Show("Falha ao montar requisição, verique os parâmetros.", "Falha nos Parâmetros",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Set_Bell: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                }
+            }
+            else if (cmdParear)
+            {
+                var command = Bell.Parear_Bell(param.bell, passwd);
+                if (command == null)
+                    MessageBox.Show("Falha ao montar requisição, verique os parâmetros.", "Falha nos Parâmetros",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Parear_Bell: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                }
+            }
+            else if (cmdResetOne)
+            {
+                byte[] command = Bell.Bell_ResetOne(param.bell, passwd);
+                if (command == null)
+                {
+                    MessageBox.Show("Falha ao montar requisição", "Falha nos Parâmetros", MessageBoxButtons.OK,
+                        MessageBoxIcon.Error);
+                }
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Reset_Bell: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                }
+            }
+            else if (cmdResetAll)
+            {
+                byte[] pacote = Bell.Bell_ResetAll(passwd);
+                if (pacote == null)
+                {
+                    MessageBox.Show("Falha ao montar requisição", "Falha nos Parâmetros", MessageBoxButtons.OK,
+                        MessageBoxIcon.Error);
+                }
+                else
+                {
+                    Utils.Utils.Log("Pacote enviado Reset_Bells: ========> " + BitConverter.ToString(pacote).Replace("-", " "));
+                    tcpClient.Send(pacote);
+                }
+            }
+            else if (cmdBckSet)
+            {
+                var senha = passwd;
+                if (param.usuprivilege == "Mestre")
+                    senha = param.restSenha;
+
+                var command = Bell.Set_BellBck(param.bell, senha, param.bckData);
+                if (command == null)
+                    MessageBox.Show("Erro falha ao restaurar Sirene sem fio! Tente novamente.", "Falha ao restaurar sirene",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                else
+                {
+                    Utils.Utils.Log("Backup - Restauro de Sirene enviado Set_Bell: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    tcpClient.Send(command);
+                }
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,108 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO.Compression;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Windows.Forms;
+
+namespace ConfigCentral
+{
+    public partial class Configurador : Form
+    {
+        public class UsuarioChk
+        {
+            /// <summary>
+            /// These are static properties, so every instance shares one logged-in user state for
+            /// the whole process.
+            /// </summary>
+            public static int privilege { get; set; }
+            public static int usuarioID { get; set; }
+        }
+
+        public class UsuarioBckChk
+        {
+            public static int privilege { get; set; }
+            public static int usuarioID { get; set; }
+            /// <summary>
+            /// Shared static state with no per-instance copy. The privilege here is an int, while
+            /// the one in UsersBckLogado is a string.
+            /// </summary>
+            public static string senhaVerif { get; set; }
+        }
+        public class UsuarioBckLogado
+        {
+            public static string privilege { get; set; }
+            public static int usuarioID { get; set; }
+        }
+        public class Param
+        {
+            public int zona { get; set; }
+            public int particao { get; set; }
+            public int usuario { get; set; }
+            public int pgm { get; set; }
+            public int bell { get; set; }
+            public int keypad { get; set; }
+            /// <summary>
+            /// These are the raw backup bytes. Null means no backup data has been loaded.
+            /// </summary>
+            public byte[] bckData { get; set; }
+            public string usuprivilege { get; set; }
+            public string bkcSenha { get; set; }
+            public string restSenha { get; set; }
+        }
+
+
+        private class RowComparer : IComparer
+        {
+            public RowComparer()
+            {
+            }
+
+            public int Compare(object x, object y)
+            {
+                DataGridViewRow dataGridViewRow = (DataGridViewRow)x;
+                DataGridViewRow dataGridViewRow2 = (DataGridViewRow)y;
+                int num = -1;
+                // Rows are ordered by the text of cell 2 in descending order, because num stays -1
+                // and flips the sign of the result. A null cell value throws here.
+                int num2 = string.Compare(dataGridViewRow.Cells[2].Value.ToString(), dataGridViewRow2.Cells[2].Value.ToString());
+                if (num2 == 0)
+                {
+                    // On a tie in cell 2, cell 1 decides the order and it is ascending, since num
+                    // becomes 1.
+                    num = 1;
+                    num2 = string.Compare(dataGridViewRow.Cells[1].Value.ToString(), dataGridViewRow2.Cells[1].Value.ToString());
+                }
+
+                // The result is the comparison multiplied by the direction. For example, a
+                // comparison of 1 on cell 2 returns -1.
+                return num2 * num;
+            }
+        }
+
+        private static string MonitoringEmail = string.Empty;
+        private static string MonitoringPassword = string.Empty;
+
+        #region Strings
+
+        // Privilege string
+        public static string[] chkPrivilegeArr = new string[4] { "Sem privilégio", "Mestre", "Instalador", "Manutenção" };
+
+        /// <summary>
+        /// These model names have to match the strings that CentralModelParameters compares against
+        /// exactly, because any other spelling gets the all-zero capacities.
+        /// </summary>
+        public static string[] ModelArray = new string[8] { "CWR-128", "MODIP", "CWR-32", "IPCDB", "CHR-128", "CWR-32i", "ModGPRS-CID", "CWR-128i" };
+
+        #region Strings de sensores sem fio (COM MANUTENÇÃO)
+
+        private static string[] TipoSensorString = new string[11] { "Desativado", "MAG915", "CR915 Radioenge", "PIR915", "CR 433MHz", "Sirene sem fio", "Teclado sem fio", "CR433 Radioenge", "MAG433", "PIR433", "Repetidor" };
+
+
+        #endregion
+
+        #endregion
+    }
+}
