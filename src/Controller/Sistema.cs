@@ -1,5 +1,4 @@
 using ConfigCentral.Utils;
-using ConfigCentral.View;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,0 +1,13 @@
+#!/bin/bash
+# Starts ConfigCentral as a user would, against the panel stand-in, in a loopback-only network namespace (as root).
+# Env: RUN_DISPLAY (default 5), STANDIN_LOG (default /tmp/panel-standin.log), XDG_OPEN_LOG (default /tmp/xdg-open.log).
+set -e
+cd "$(dirname "$0")/.."
+[ "$1" = inner ] || exec unshare -n "$0" inner
+ip link set lo up
+trap 'kill $(jobs -p) 2>/dev/null' EXIT
+export DISPLAY=:${RUN_DISPLAY:-5} MONO_REGISTRY_PATH=$PWD/stubs/registry PATH=$PWD/stubs/bin:$PATH MONO_IOMAP=all
+Xvfb $DISPLAY -screen 0 1280x1024x24 &
+mono stubs/PanelStandIn/bin/Debug/net48/PanelStandIn.exe --data stubs/PanelStandIn/data > "${STANDIN_LOG:-/tmp/panel-standin.log}" 2>&1 &
+sleep 2
+mono src/bin/Debug/net48/ConfigCentral.exe
