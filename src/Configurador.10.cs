@@ -13,6 +13,29 @@ namespace ConfigCentral
 {
     public partial class Configurador : Form
     {
+        // Conexão com a central
+        internal string ipAddress;
+        private int httpPort;
+        private string passwd;
+        private string centralModel;
+        private int centralFw;
+        private int centralHw;
+        internal CentralModelParameters CentralParameters;
+        private TcpClient tcpClient;
+        private Timer ReconnectTimer;
+        private int reconnectionDownCounter;
+        private CancellationTokenSource singleRequestTokenSource;
+        private CancellationTokenSource multipleRequestsTokenSource;
+        private volatile byte[] dataRec;
+
+        // Comando pendente: entidade e operação
+        private bool cmdZona, cmdParticao, cmdUsuario, cmdPgm, cmdBell, cmdKeypad, cmdSistema, cmdMonitoramento, cmdRede, cmdSysTime;
+        private bool cmdGet, cmdSet, cmdParear, cmdCheckPrivilege, cmdResetOne, cmdResetAll, cmdCalibBell, cmdReadRssi;
+        private bool cmdWalktestEnable, cmdWalktestDisable, cmdCentralGetInfo, cmdBckSet, cmdBckGet;
+
+        // Respostas recebidas dos comandos de monitoramento, horário e sistema
+        private bool MonitRespSet, MonitRespGet, SysTimeRespSet, SysTimeRespGet, SystemRespSet, SystemRespGet;
+
         private void TryConnectWrapper(object state)
         {
             // Drops any pending retry timer before trying again, so the timer that triggered this
@@ -249,6 +272,12 @@ namespace ConfigCentral
                 ComandoCentralGetInfo();
             else
                 MessageBox.Show("Comando inválido!");
+        }
+
+        // Pedido de identificação: o texto "whosthere" da busca na rede, enviado sem moldura.
+        private void ComandoCentralGetInfo()
+        {
+            tcpClient.Send(System.Text.Encoding.ASCII.GetBytes("whosthere"));
         }
 
         #region ZonasCommand...
@@ -748,5 +777,203 @@ namespace ConfigCentral
             }
         }
         #endregion
+
+        /// <summary>
+        /// Sends one built packet. The builders return null or an empty array on failure (and
+        /// most show their own message), so nothing is sent then.
+        /// </summary>
+        private bool EnviaPacoteGetSet(string nome, byte[] pacote)
+        {
+            if (pacote == null || pacote.Length == 0)
+            {
+                MessageBox.Show("Falha ao montar requisição, verique os parâmetros.", "Falha nos Parâmetros",
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+            Utils.Utils.Log("Pacote enviado " + nome + ": ========> " + BitConverter.ToString(pacote).Replace("-", " "));
+            tcpClient.Send(pacote);
+            return true;
+        }
+
+        #region KeypadCommand...
+        /// <summary>
+        /// Keypad dispatch follows the siren pattern. param.keypad is the protocol number
+        /// (onboard keypad 0, else the first keypad is 1).
+        /// </summary>
+        private void ComandoKeypadGetSet()
+        {
+            if (cmdGet)
+                EnviaPacoteGetSet("Get_Keypad", Keypad.Get_Keypad(param.keypad,
+                    (param.usuprivilege == "Mestre" && cmdBckGet) ? param.bkcSenha : passwd));
+            else if (cmdSet)
+                EnviaPacoteGetSet("Set_Keypad", Keypad.Set_Keypad(param.keypad, passwd));
+            else if (cmdParear)
+                EnviaPacoteGetSet("Parear_Keypad", Keypad.Parear_Keypad(param.keypad, passwd));
+            else if (cmdResetOne)
+                EnviaPacoteGetSet("Reset_Keypad", Keypad.Keypad_ResetOne(param.keypad, passwd));
+            else if (cmdResetAll)
+                EnviaPacoteGetSet("Reset_Keypads", Keypad.Keypad_ResetAll(passwd));
+            else if (cmdBckSet)
+                EnviaPacoteGetSet("Backup - Restauro de Keypad Set_Keypad", Keypad.Set_KeypadBck(param.keypad,
+                    param.usuprivilege == "Mestre" ? param.restSenha : passwd, param.bckData));
+        }
+        #endregion
+
+        #region SistemaCommand...
+        /// <summary>
+        /// System dispatch. A save sends the settings (sub 1) and then the keypad message lines
+        /// (sub 3), which CWR-32 up to fw 784 lacks; the panel acknowledges each packet.
+        /// </summary>
+        private void ComandoSistemaGetSet()
+        {
+            if (cmdGet)
+                EnviaPacoteGetSet("Get_Sistema", Sistema.Get_Sistema(
+                    (param.usuprivilege == "Mestre" && cmdBckGet) ? param.bkcSenha : passwd));
+            else if (cmdSet)
+            {
+                if (EnviaPacoteGetSet("Set_Sistema", Sistema.Set_Sistema(passwd, 1)) && !(geralModelo == "CWR-32" && centralFw <= 784))
+                    EnviaPacoteGetSet("Set_Sistema mensagens", Sistema.Set_Sistema(passwd, 3));
+            }
+            else if (cmdResetOne || cmdResetAll)
+                EnviaPacoteGetSet("Reset_Sistema", Sistema.Sistema_Reset(passwd));
+            else if (cmdCalibBell)
+                EnviaPacoteGetSet("CalibBell_Sistema", Sistema.Sistema_CalibBell(passwd));
+            else if (cmdReadRssi)
+                EnviaPacoteGetSet("ReadRssi_Sistema", Sistema.Sistema_ReadRssi(passwd));
+            else if (cmdBckSet)
+                EnviaPacoteGetSet("Backup - Restauro de Sistema Set_Sistema", Sistema.Set_SistemaBck(
+                    param.usuprivilege == "Mestre" ? param.restSenha : passwd, param.bckData, geralModelo));
+        }
+        #endregion
+
+
+        #region RedeCommand...
+        /// <summary>
+        /// Network dispatch: one request and one reply for each operation.
+        /// </summary>
+        private void ComandoRedeGetSet()
+        {
+            byte[] command = null;
+            if (cmdGet)
+                command = Rede.Get_Rede((param.usuprivilege == "Mestre" && cmdBckGet) ? param.bkcSenha : passwd);
+            else if (cmdSet)
+                command = Rede.Set_Rede(passwd);
+            else if (cmdResetAll)
+                command = Rede.Rede_Reset(passwd);
+            else if (cmdBckSet)
+                command = Rede.Set_RedeBck(param.usuprivilege == "Mestre" ? param.restSenha : passwd, param.bckData);
+            // The builders have already shown their error when they return null or an empty frame.
+            if (command == null || command.Length == 0)
+                return;
+            Utils.Utils.Log("Pacote enviado Rede: ========> " + BitConverter.ToString(command).Replace("-", " "));
+            tcpClient.Send(command);
+        }
+        #endregion
+
+        #region MonitoramentoCommand...
+        /// <summary>
+        /// A get is one request that the panel answers with one frame per setting; the caller
+        /// waits for them. A set sends one request per setting the model has and waits for each
+        /// acknowledgement; settings whose frame is marked unchanged (command byte zeroed) are
+        /// skipped.
+        /// </summary>
+        private void ComandoMonitoramentoGetSet()
+        {
+            byte[] command = null;
+            if (cmdGet)
+                command = Monitoramento.Get_Monitoramento((param.usuprivilege == "Mestre" && cmdBckGet) ? param.bkcSenha : passwd);
+            else if (cmdResetAll)
+                command = Monitoramento.Monitoramento_Reset(passwd);
+            else if (cmdBckSet)
+                command = Monitoramento.Set_MonitoramentoBck(param.usuprivilege == "Mestre" ? param.restSenha : passwd, param.bckData);
+            else if (cmdSet)
+            {
+                bool ok = true;
+                foreach (int sub in Monitoramento.comandosSetArray)
+                {
+                    // Settings the model lacks were not read, so there is nothing to compare with.
+                    if ((sub >= 20 && sub <= 26 && !CentralParameters.GprsSupported) ||
+                        (sub == 32 && !CentralParameters.GprsPINSupported) ||
+                        ((sub == 28 || sub == 30) && !CentralParameters.JFLProtocolSupport) ||
+                        (sub == 34 && !CentralParameters.MoniSemSenhaSupport))
+                        continue;
+                    command = Monitoramento.Set_Monitoramento(passwd, sub);
+                    if (command == null || command.Length == 0)
+                    {
+                        ok = false;
+                        break;
+                    }
+                    // Byte 5 is the command byte after the 5-byte frame prefix.
+                    if (command[5] == 0)
+                        continue;
+                    Utils.Utils.Log("Pacote enviado Set_Monitoramento: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    MonitRespSet = false;
+                    tcpClient.Send(command);
+                    WaitForSingleResponse();
+                    if (!MonitRespSet)
+                    {
+                        ok = false;
+                        break;
+                    }
+                }
+                if (!ok)
+                {
+                    FeedbackLabelError();
+                    return;
+                }
+                FeedbackLabelSuccess();
+                // Reloads so the next save compares with what the panel now holds.
+                bt_MonitoramentoLoad.Invoke(new MethodInvoker(() => bt_MonitoramentoLoad.PerformClick()));
+                return;
+            }
+            if (command == null || command.Length == 0)
+                return;
+            Utils.Utils.Log("Pacote enviado Monitoramento: ========> " + BitConverter.ToString(command).Replace("-", " "));
+            tcpClient.Send(command);
+        }
+        #endregion
+
+        #region SysTimeCommand...
+        /// <summary>
+        /// A get is one request answered by two frames (0x02 and 0x04); the caller waits for them.
+        /// A set sends clock, NTP server and timezone one after another; the clock is skipped
+        /// unless it was asked for (Set_SysTime returns null).
+        /// </summary>
+        private void ComandoSysTimeGetSet()
+        {
+            byte[] command = null;
+            if (cmdGet)
+                command = SysTime.Get_SysTime((param.usuprivilege == "Mestre" && cmdBckGet) ? param.bkcSenha : passwd);
+            else if (cmdResetAll)
+                command = SysTime.Systime_Reset(passwd);
+            else if (cmdBckSet)
+                command = SysTime.Set_SysTimeBck(param.usuprivilege == "Mestre" ? param.restSenha : passwd, param.bckData);
+            else if (cmdSet)
+            {
+                foreach (int sub in SysTime.comandosSetArray)
+                {
+                    command = SysTime.Set_SysTime(passwd, sub);
+                    if (command == null)
+                        continue;
+                    Utils.Utils.Log("Pacote enviado Set_SysTime: ========> " + BitConverter.ToString(command).Replace("-", " "));
+                    SysTimeRespSet = false;
+                    tcpClient.Send(command);
+                    WaitForSingleResponse();
+                    if (!SysTimeRespSet)
+                    {
+                        FeedbackLabelError();
+                        return;
+                    }
+                }
+                FeedbackLabelSuccess();
+                return;
+            }
+            if (command == null || command.Length == 0)
+                return;
+            Utils.Utils.Log("Pacote enviado SysTime: ========> " + BitConverter.ToString(command).Replace("-", " "));
+            tcpClient.Send(command);
+        }
+        #endregion
+
     }
 }

@@ -54,34 +54,6 @@ namespace ConfigCentral
         }
 
 
-        private class RowComparer : IComparer
-        {
-            public RowComparer()
-            {
-            }
-
-            public int Compare(object x, object y)
-            {
-                DataGridViewRow dataGridViewRow = (DataGridViewRow)x;
-                DataGridViewRow dataGridViewRow2 = (DataGridViewRow)y;
-                int num = -1;
-                // Rows are ordered by the text of cell 2 in descending order, because num stays -1
-                // and flips the sign of the result. A null cell value throws here.
-                int num2 = string.Compare(dataGridViewRow.Cells[2].Value.ToString(), dataGridViewRow2.Cells[2].Value.ToString());
-                if (num2 == 0)
-                {
-                    // On a tie in cell 2, cell 1 decides the order and it is ascending, since num
-                    // becomes 1.
-                    num = 1;
-                    num2 = string.Compare(dataGridViewRow.Cells[1].Value.ToString(), dataGridViewRow2.Cells[1].Value.ToString());
-                }
-
-                // The result is the comparison multiplied by the direction. For example, a
-                // comparison of 1 on cell 2 returns -1.
-                return num2 * num;
-            }
-        }
-
         private static string MonitoringEmail = string.Empty;
         private static string MonitoringPassword = string.Empty;
 

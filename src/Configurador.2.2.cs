@@ -221,5 +221,9 @@ namespace ConfigCentral
             Controller.Keypad.Param.keypadDeviceID = keypadDeviceID;
             return true;
         }
+
+        // Pairing timeout timer, created by keypadTemporizador for each attempt.
+        private System.Windows.Forms.Timer keypadTimerParear;
+
     }
 }

@@ -220,5 +220,29 @@ namespace ConfigCentral
             Controller.Sistema.Param.sis433RadioengeMode = sis433RadioengeMode;
             return true;
         }
+
+        // Raw channel of the last system read; Consiste_Campos asks before a save changes it.
+        public int prevSisChannel { get; set; }
+
+        /// <summary>
+        /// Reads the system settings. The panel answers in two parts, settings (sub 0) and keypad
+        /// message lines (sub 2, absent on CWR-32 up to fw 784); each part ends one single wait,
+        /// so this waits until both caches are filled. Returns false when a wait runs out first.
+        /// </summary>
+        private bool SistemaGetPartes(bool bck)
+        {
+            Controller.Sistema.dataGetSystem = Controller.Sistema.dataGetMessageLine = null;
+            bool comMensagem = !(geralModelo == "CWR-32" && centralFw <= 784);
+            Func<bool> falta = () => Controller.Sistema.dataGetSystem == null || (comMensagem && Controller.Sistema.dataGetMessageLine == null);
+            resetCmd();
+            cmdSistema = cmdGet = true;
+            cmdBckGet = bck;
+            connectTcp();
+            while (falta())
+                if (!WaitForSingleResponse() && falta())
+                    return false;
+            return true;
+        }
+
     }
 }

@@ -147,6 +147,7 @@ namespace ConfigCentral
             return true;
         }
 
+
     }
 
 }

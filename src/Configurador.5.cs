@@ -232,6 +232,20 @@ namespace ConfigCentral
             return true;
         }
 
+
+        /// <summary>
+        /// Clears the stored monitoring replies, so a load never shows or compares stale ones.
+        /// </summary>
+        private void LimpaRespMonitoramento()
+        {
+            Controller.Monitoramento.dataGetMon0 = Controller.Monitoramento.dataGetMon2 = Controller.Monitoramento.dataGetMon4 =
+            Controller.Monitoramento.dataGetMon7 = Controller.Monitoramento.dataGetMon9 = Controller.Monitoramento.dataGetMon11 =
+            Controller.Monitoramento.dataGetMon14 = Controller.Monitoramento.dataGetMon16 = Controller.Monitoramento.dataGetMon19 =
+            Controller.Monitoramento.dataGetMon21 = Controller.Monitoramento.dataGetMon23 = Controller.Monitoramento.dataGetMon25 =
+            Controller.Monitoramento.dataGetMon27 = Controller.Monitoramento.dataGetMon29 = Controller.Monitoramento.dataGetMon31 =
+            Controller.Monitoramento.dataGetMon33 = null;
+        }
+
     }
 
 }

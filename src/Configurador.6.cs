@@ -46,5 +46,6 @@ namespace ConfigCentral
             Controller.SysTime.Param.systime_Timestamp_update = systime_Timestamp_update;
             return true;
         }
+
     }
 }

@@ -49,5 +49,30 @@ namespace ConfigCentral
             { return (cb_Res_pgm.Checked == true); }
             set { cb_Res_pgm.Checked = value; }
         }
+
+        /// <summary>
+        /// Progress of backup and restore. Invoke runs the update on the form's thread from any
+        /// thread; Update repaints while the caller keeps the form's thread busy.
+        /// </summary>
+        public void InitializeBackupProgressBar(int max)
+        {
+            pb_Bck_Andamento.Invoke(new MethodInvoker(() => { pb_Bck_Andamento.Maximum = max; pb_Bck_Andamento.Value = 0; }));
+        }
+
+        public void IncrementBackupProgressBar()
+        {
+            pb_Bck_Andamento.Invoke(new MethodInvoker(() => { pb_Bck_Andamento.Increment(1); pb_Bck_Andamento.Update(); }));
+        }
+
+        public void InitializeRestauroProgressBar(int max)
+        {
+            pb_Res_Andamento.Invoke(new MethodInvoker(() => { pb_Res_Andamento.Maximum = max; pb_Res_Andamento.Value = 0; }));
+        }
+
+        public void IncrementRestauroProgressBar()
+        {
+            pb_Res_Andamento.Invoke(new MethodInvoker(() => { pb_Res_Andamento.Increment(1); pb_Res_Andamento.Update(); }));
+        }
+
     }
 }

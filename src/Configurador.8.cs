@@ -210,5 +210,14 @@ namespace ConfigCentral
             // that gives 93.
             datagrid_BellPrio.Height = 1 + CentralParameters.BellsNumber * 23;
         }
+
+        // Drag state of the siren priority grid (datagrid_BellPrio mouse/drag handlers).
+        private Rectangle dragBoxFromMouseDown;
+        private int rowIndexFromMouseDown;
+        private int rowIndexOfItemUnderMouseToDrop;
+
+        // Pairing timeout timer, created by bellTemporizador for each attempt.
+        private System.Windows.Forms.Timer bellTimerParear;
+
     }
 }

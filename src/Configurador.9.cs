@@ -12,6 +12,8 @@ using System.Windows.Forms;
 using ConfigCentral.Utils;
 using Microsoft.Win32;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System.Text;
 
 namespace ConfigCentral
 {
@@ -49,6 +51,7 @@ namespace ConfigCentral
         public bool systime_Timestamp_update = false;
 
         private IContainer components = null;
+        private ToolTip helpTool;
 
         public Configurador()
         {
@@ -60,6 +63,14 @@ namespace ConfigCentral
         /// before the text boxes here are filled.
         /// </summary>
         public Configurador(string mac, string ip, int port, string model, string fw, string hw, string password) : this(ip, port, password)
+        {
+            SetCentralInfo(mac, model, fw, hw);
+        }
+
+        /// <summary>
+        /// Fills the panel identity from the discovery reply or from CentralGetInfo.
+        /// </summary>
+        private void SetCentralInfo(string mac, string model, string fw, string hw)
         {
             // An empty MAC leaves tbMac at its designer default.
             if (mac != String.Empty)
@@ -207,7 +218,7 @@ namespace ConfigCentral
                 if (centralFw <= 792)
                 {
                     // lorrevio mode option was included only in version higher than 792
-                    sis433LorrevioMode = false;
+                    sis433RadioengeMode = false;
                     sis433ModeEnabled = false;
                 }
             }
@@ -286,6 +297,88 @@ namespace ConfigCentral
                 resFilestream.Read(ba, 0, ba.Length);
                 return ba;
             }
+        }
+
+        /// <summary>
+        /// Asks the panel who it is: the reply is the same JSON as the discovery reply. On the
+        /// typed-IP path this is the only source of model, firmware and hardware.
+        /// </summary>
+        public bool CentralGetInfo()
+        {
+            resetCmd();
+            cmdCentralGetInfo = true;
+            dataRec = null;
+            connectTcp();
+            try
+            {
+                WaitForMultipleResponse();
+                JObject info = JObject.Parse(Encoding.ASCII.GetString(dataRec));
+                SetCentralInfo(info["mac"].ToString(), info["model"].ToString(), info["fw"].ToString(), info["hw"]?.ToString() ?? "1.0");
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Utils.Utils.Log(" Exception: " + ex.Message);
+                MessageBox.Show("A central não respondeu à solicitação de informações.", "Falha na conexão", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Checks the login password with the panel (0x88). The reply carries the user's slot in
+        /// byte 7 and the privilege in byte 8; 0xFF means no user has this password (privilege 0).
+        /// Returns -1 when the panel does not answer.
+        /// </summary>
+        public int usuariosCheckPrivilege()
+        {
+            resetCmd();
+            cmdUsuario = true;
+            cmdCheckPrivilege = true;
+            dataRec = null;
+            connectTcp();
+            if (!WaitForMultipleResponse() || dataRec == null)
+            {
+                MessageBox.Show("A central não respondeu à verificação de privilégio.", "Falha na conexão", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return -1;
+            }
+            bool ok = dataRec[0] == 0x88 && dataRec.Length > 8;
+            UsuarioChk.privilege = ok ? dataRec[8] : 0;
+            UsuarioChk.usuarioID = ok ? dataRec[7] : 0;
+            usuChkPrivilege = chkPrivilegeArr[UsuarioChk.privilege];
+            tb_ChkUserID.Text = (UsuarioChk.usuarioID + 1).ToString();
+            return UsuarioChk.privilege;
+        }
+
+        private void Configurador_Load(object sender, EventArgs e)
+        {
+            if (tabControlConf.TabPages.Contains(tabZonas)) Controller.Zonas.Init_Load(this);
+            if (tabControlConf.TabPages.Contains(tabParticoes)) Controller.Particoes.Init_Load(this);
+            if (tabControlConf.TabPages.Contains(tabUsuarios)) Controller.Usuarios.Init_Load(this);
+            if (tabControlConf.TabPages.Contains(tabPGM)) Controller.Pgm.Init_Load(this);
+            if (tabControlConf.TabPages.Contains(tabBell)) Controller.Bell.Init_Load(this);
+            if (tabControlConf.TabPages.Contains(tabKeypad)) Controller.Keypad.Init_Load(this);
+        }
+
+        // The wheel must not change the selected zone, user, etc. behind the user's back.
+        private void comboBox_MouseWheel(object sender, MouseEventArgs e)
+        {
+            ((HandledMouseEventArgs)e).Handled = true;
+        }
+
+        // Feedback of the last command; callable from the socket threads.
+        private void FeedbackLabelSuccess() { SetFeedback("Comando executado com sucesso.", Color.DarkGreen); }
+        private void FeedbackLabelError() { SetFeedback("Falha ao executar o comando.", Color.Red); }
+        private void FeedbackLabelClearAll() { SetFeedback("", Color.Black); }
+
+        private void SetFeedback(string text, Color color)
+        {
+            if (lb_Feedback.InvokeRequired)
+            {
+                lb_Feedback.BeginInvoke(new MethodInvoker(() => SetFeedback(text, color)));
+                return;
+            }
+            lb_Feedback.Text = text;
+            lb_Feedback.ForeColor = color;
         }
 
         /// <summary>
@@ -999,5 +1092,16 @@ namespace ConfigCentral
             }
             return false;
         }
+
+        /// <summary>
+        /// Tells on the firmware tab whether an embedded firmware newer than the panel's was found.
+        /// </summary>
+        private void SetUpdateText(bool disponivel, string major, string minor, string build)
+        {
+            UpdateTextLabel.Text = disponivel
+                ? "Nova versão de firmware disponível: " + major + "." + minor + "." + build
+                : "Nenhuma atualização de firmware embutida para esta central. Selecione um arquivo .rad para atualizar.";
+        }
+
     }
 }

@@ -1082,5 +1082,28 @@ namespace ConfigCentral
 
         #endregion USUARIOS
         #endregion PARAMETROS
+
+        // Pairing timers; zonasTemporizador / userTemporizador create a new one on each attempt.
+        private System.Windows.Forms.Timer zonasTimerParear;
+        private System.Windows.Forms.Timer userTimerParear;
+
+        /// <summary>
+        /// Shows or hides the PIR options (sensitivity, pulses, window, inactivity, never sleep);
+        /// they sit on one panel inside gb_SensorPir.
+        /// </summary>
+        public void PIROptionsSetVisible(Boolean visible)
+        {
+            pn_Zonas_PIROptions.Visible = visible;
+        }
+
+        /// <summary>
+        /// Shows or hides the MAG options (pulses, window, inactivity, never sleep, always armed);
+        /// they sit on one panel inside gb_SensorMag.
+        /// </summary>
+        public void MAGOptionsSetVisible(Boolean visible)
+        {
+            pn_Zonas_MAGOptions.Visible = visible;
+        }
+
     }
 }

@@ -7,8 +7,8 @@ namespace ConfigCentral
 {
     /// <summary>
     /// Client of the panel's command port. Connected runs on the thread pool once Connect has
-    /// returned; DataReceived runs on the receiving thread with each block read, in the order
-    /// the blocks arrive; Disconnected runs when the connection ends.
+    /// returned, and so does DataReceived with each block read, so a handler that waits for the
+    /// UI thread never holds up the next reply; Disconnected runs when the connection ends.
     /// </summary>
     public class TcpClient : IDisposable
     {
@@ -73,7 +73,7 @@ namespace ConfigCentral
                 {
                     byte[] data = new byte[read];
                     Array.Copy(buffer, data, read);
-                    DataReceived?.Invoke(data);
+                    Task.Run(() => DataReceived?.Invoke(data));
                 }
             }
             catch (Exception ex)

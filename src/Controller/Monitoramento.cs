@@ -513,13 +513,14 @@ namespace ConfigCentral.Controller
         }
 
         /// <summary>
-        /// Stores a read reply in the field that matches its subcommand in byte 1. Returns false
-        /// for subcommands this screen does not handle, and a later reply for the same subcommand
+        /// Stores a read reply in the field that matches its subcommand in byte 1 (a get
+        /// subcommand, one below the set value it is compared with). Returns false for
+        /// subcommands this screen does not handle, and a later reply for the same subcommand
         /// replaces the earlier one.
         /// </summary>
         public static bool AddRespGetCmd(byte[] data)
         {
-            int subcomando = data[1];
+            int subcomando = data[1] + 1;
 
             if (subcomando == (int)comandos_get_set.MONITORAMENTO_MON1_HABILITA)
                 dataGetMon0 = data;
