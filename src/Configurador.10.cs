@@ -153,9 +153,11 @@ namespace ConfigCentral
             // is active does nothing.
             if (singleRequestTokenSource != null)
                 Utils.Utils.Log("Cancel Single Request Token");
-            singleRequestTokenSource?.Cancel();
-            singleRequestTokenSource?.Dispose();
-            singleRequestTokenSource = null;
+            // The field is cleared before the cancel wakes the waiter, which may start a new wait
+            // at once; clearing it afterwards could drop that new wait.
+            var source = Interlocked.Exchange(ref singleRequestTokenSource, null);
+            source?.Cancel();
+            source?.Dispose();
         }
 
         //Wait for response
@@ -185,10 +187,11 @@ namespace ConfigCentral
         {
             if (multipleRequestsTokenSource != null)
                 Utils.Utils.Log("Cancel Multiple Request Token");
-            multipleRequestsTokenSource?.Cancel();
-            multipleRequestsTokenSource?.Dispose();
-            // Clearing the field lets a later call tell that no wait is outstanding.
-            multipleRequestsTokenSource = null;
+            // Clearing the field lets a later call tell that no wait is outstanding; as above, it
+            // is cleared before the waiter is woken.
+            var source = Interlocked.Exchange(ref multipleRequestsTokenSource, null);
+            source?.Cancel();
+            source?.Dispose();
         }
 
         //Botão Automação
@@ -822,7 +825,8 @@ namespace ConfigCentral
         #region SistemaCommand...
         /// <summary>
         /// System dispatch. A save sends the settings (sub 1) and then the keypad message lines
-        /// (sub 3), which CWR-32 up to fw 784 lacks; the panel acknowledges each packet.
+        /// (sub 3), which CWR-32 up to fw 784 lacks, each after the acknowledgement of the one
+        /// before; then it shows the result and reloads the system.
         /// </summary>
         private void ComandoSistemaGetSet()
         {
@@ -831,8 +835,13 @@ namespace ConfigCentral
                     (param.usuprivilege == "Mestre" && cmdBckGet) ? param.bkcSenha : passwd));
             else if (cmdSet)
             {
-                if (EnviaPacoteGetSet("Set_Sistema", Sistema.Set_Sistema(passwd, 1)) && !(geralModelo == "CWR-32" && centralFw <= 784))
-                    EnviaPacoteGetSet("Set_Sistema mensagens", Sistema.Set_Sistema(passwd, 3));
+                if (!EnviaSetSistema(1) || !((geralModelo == "CWR-32" && centralFw <= 784) || EnviaSetSistema(3)))
+                {
+                    FeedbackLabelError();
+                    return;
+                }
+                FeedbackLabelSuccess();
+                Invoke(new MethodInvoker(() => bt_SistemaLoad_Click(this, EventArgs.Empty)));
             }
             else if (cmdResetOne || cmdResetAll)
                 EnviaPacoteGetSet("Reset_Sistema", Sistema.Sistema_Reset(passwd));

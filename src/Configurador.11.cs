@@ -1,10 +1,12 @@
 using Newtonsoft.Json;
+using System;
 using Newtonsoft.Json.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO.Compression;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 
 namespace ConfigCentral
@@ -76,5 +78,45 @@ namespace ConfigCentral
         #endregion
 
         #endregion
+
+        /// <summary>
+        /// Refreshes the three status grids from the panel's JSON pages (HTTP only, no TCP command).
+        /// </summary>
+        private void bt_StatusLoad_Click(object sender, EventArgs e)
+        {
+            bool ok = Controller.Zonas.inicializaZonas(this, false) && Controller.Status.AlimentaTabZoneStatus(Controller.Zonas.ZoneJson0,
+                Controller.Zonas.ZoneJson1, Controller.Zonas.ZoneJson2, Controller.Zonas.ZoneJson3, dgv_StatusZonas, this);
+            if (Controller.Bell.inicializaBell(this)) Controller.Status.AlimentaTabBellStatus(Controller.Bell.WBellJson, dgv_StatusSirenes);
+            else ok = false;
+            if (Controller.Keypad.inicializaKeypad(this)) Controller.Status.AlimentaTabKeypadStatus(Controller.Keypad.WKeypadJson, dgv_StatusTeclados);
+            else ok = false;
+            if (ok) FeedbackLabelSuccess();
+            else FeedbackLabelError();
+        }
+
+        //Botão Selecionar arquivo .rad
+        private void SelectFirmwareButton_Click(object sender, EventArgs e)
+        {
+            string nome = Controller.FirmwareUpdate.OpenFile();
+            if (nome == string.Empty) return;
+            UpdateTextLabel.Text = "Arquivo selecionado: " + nome;
+            UploadFirmwareButton.Enabled = true;
+        }
+
+        //Botão Atualizar firmware: the upload runs off the UI thread, the progress bar follows each accepted packet.
+        private async void UploadFirmwareButton_Click(object sender, EventArgs e)
+        {
+            UploadFirmwareButton.Enabled = false;
+            SelectFirmwareButton.Enabled = false;
+            FirmwareProgressBar.Value = 0;
+            int resultado = await Task.Run(() => Controller.FirmwareUpdate.LoadFirmware(ipAddress, (enviados, total) =>
+                FirmwareProgressBar.Invoke(new MethodInvoker(() => { FirmwareProgressBar.Maximum = total; FirmwareProgressBar.Value = enviados; })), passwd));
+            SelectFirmwareButton.Enabled = true;
+            UploadFirmwareButton.Enabled = true;
+            if (resultado == 1)
+                MessageBox.Show("Firmware enviado com sucesso.", "Atualização de firmware", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            else
+                MessageBox.Show("Falha ao atualizar o firmware da central.", "Atualização de firmware", MessageBoxButtons.OK, MessageBoxIcon.Error);
+        }
     }
 }

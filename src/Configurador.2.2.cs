@@ -225,5 +225,77 @@ namespace ConfigCentral
         // Pairing timeout timer, created by keypadTemporizador for each attempt.
         private System.Windows.Forms.Timer keypadTimerParear;
 
+        // Number the panel uses for the selected keypad (the rule of LoadParamKeypad).
+        private int keypadNumero
+        {
+            get { return CentralParameters.OnboardKeypad ? keypadID : keypadID + 1; }
+        }
+
+        /// <summary>
+        /// Reads the selected keypad, then the system settings, which carry the keypad message
+        /// lines and which a keypad save writes back after the keypad.
+        /// </summary>
+        private void b_Keypad_Load_Click(object sender, EventArgs e)
+        {
+            param.keypad = keypadNumero;
+            resetCmd();
+            cmdKeypad = cmdGet = true;
+            dataRec = null;
+            connectTcp();
+            WaitForMultipleResponse();
+            if (dataRec == null || !Controller.Keypad.Rec_Keypad_Param(dataRec, this))
+            {
+                FeedbackLabelError();
+                return;
+            }
+            FeedbackLabelSuccess();
+            bt_SistemaLoad_Click(sender, e);
+        }
+
+        // The acknowledgement is handled by MonitoringMsgReceived, which then saves the system.
+        private void b_Keypad_Save_Click(object sender, EventArgs e)
+        {
+            if (!CarregaParametros(LoadParamKeypad) || !Controller.Keypad.Consiste_Campos(this))
+                return;
+            param.keypad = Controller.Keypad.Param.keypadID;
+            resetCmd();
+            cmdKeypad = cmdSet = true;
+            connectTcp();
+        }
+
+        private void b_Keypad_Default_Click(object sender, EventArgs e)
+        {
+            param.keypad = keypadNumero;
+            resetCmd();
+            cmdKeypad = cmdResetOne = true;
+            connectTcp();
+        }
+
+        private void b_Keypad_AllDefault_Click(object sender, EventArgs e)
+        {
+            resetCmd();
+            cmdKeypad = cmdResetAll = true;
+            connectTcp();
+        }
+
+        // Starts pairing; the reply (or the timeout of keypadAndamento) enables the controls again.
+        private void b_Keypad_Cad_Click(object sender, EventArgs e)
+        {
+            param.keypad = keypadNumero;
+            keypadTemporizador();
+            gb_Keypad_Param.Enabled = gb_Keypad_Message.Enabled = cb_Keypad.Enabled = false;
+            b_Keypad_Load.Enabled = b_Keypad_Default.Enabled = b_Keypad_AllDefault.Enabled = false;
+            resetCmd();
+            cmdKeypad = cmdParear = true;
+            connectTcp();
+        }
+
+        // Unpairing is a save whose packet carries a zero device ID.
+        private void b_Keypad_Descad_Click(object sender, EventArgs e)
+        {
+            Controller.Keypad.Param.keypadDescadastrar = true;
+            b_Keypad_Save_Click(sender, e);
+        }
+
     }
 }

@@ -9,6 +9,74 @@ namespace ConfigCentral
     public partial class Configurador : Form
     {
         #region ==================== USUARIO ====================
+        // Reads the selected user; Set_Usuarios diffs against this reply, so the group and Save stay
+        // usable only after a good load of the user shown.
+        private void bt_UsuariosLoad_Click(object sender, EventArgs e)
+        {
+            param.usuario = usuariosID;
+            resetCmd();
+            cmdUsuario = cmdGet = true;
+            dataRec = null;
+            connectTcp();
+            bool ok = WaitForMultipleResponse() && Controller.Usuarios.Rec_Usuarios_Param(dataRec, this);
+            gb_Usuarios_Param.Enabled = bt_UsuariosSave.Enabled = ok;
+            if (ok)
+                FeedbackLabelSuccess();
+            else
+                FeedbackLabelError();
+        }
+
+        // Another user was chosen: the fields shown are not his until he is loaded.
+        private void cb_Usuarios_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            gb_Usuarios_Param.Enabled = bt_UsuariosSave.Enabled = false;
+        }
+
+        // The set reply shows the feedback, takes a new own password into passwd and reloads the user.
+        private void bt_UsuariosSave_Click(object sender, EventArgs e)
+        {
+            LoadParamUsuarios();
+            if (!Controller.Usuarios.Consiste_Campos(this)) return;
+            param.usuario = usuariosID;
+            resetCmd();
+            cmdUsuario = cmdSet = true;
+            connectTcp();
+        }
+
+        private void bt_UsuariosReset_Click(object sender, EventArgs e)
+        {
+            param.usuario = usuariosID;
+            resetCmd();
+            cmdUsuario = cmdResetOne = true;
+            connectTcp();
+        }
+
+        private void bt_UsuariosResetAll_Click(object sender, EventArgs e)
+        {
+            resetCmd();
+            cmdUsuario = cmdResetAll = true;
+            connectTcp();
+        }
+
+        // Pairing: the controls stay locked until the pair reply or the timeout of userTemporizador;
+        // a paired remote is then saved by the reply handler.
+        private void bt_UsuariosParear_Click(object sender, EventArgs e)
+        {
+            gb_Usuarios_Param.Enabled = cb_Usuarios.Enabled = bt_UsuariosLoad.Enabled = false;
+            userTemporizador();
+            param.usuario = usuariosID;
+            resetCmd();
+            cmdUsuario = cmdParear = true;
+            connectTcp();
+        }
+
+        // Unpairing is a save that also clears the remote type and ID.
+        private void bt_UsuariosDesparear_Click(object sender, EventArgs e)
+        {
+            Controller.Usuarios.Param.usuDesparear = true;
+            bt_UsuariosSave_Click(sender, e);
+        }
+
         /// <summary>
         /// Write-only. It changes only whether partition 8 can be edited, not its checked state.
         /// </summary>

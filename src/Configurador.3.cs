@@ -244,5 +244,77 @@ namespace ConfigCentral
             return true;
         }
 
+        /// <summary>
+        /// Copies the form into the parameter set of a save. A field that is not a number
+        /// (LoadParam* converts it) is refused with the message of Consiste_Campos.
+        /// </summary>
+        private bool CarregaParametros(Func<bool> loadParam)
+        {
+            try
+            {
+                return loadParam();
+            }
+            catch (Exception ex)
+            {
+                Utils.Utils.Log(" Exception: " + ex.Message);
+                MessageBox.Show("Parâmetros inválidos, verifique e submeta novamente!", "Falha na informação",
+                    MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Sends one system set (sub 1 settings, sub 3 message lines) from the connect thread and
+        /// waits for its acknowledgement.
+        /// </summary>
+        private bool EnviaSetSistema(int subcomando)
+        {
+            SystemRespSet = false;
+            if (EnviaPacoteGetSet("Set_Sistema", Controller.Sistema.Set_Sistema(passwd, subcomando)))
+                WaitForSingleResponse();
+            return SystemRespSet;
+        }
+
+        private void bt_SistemaLoad_Click(object sender, EventArgs e)
+        {
+            if (SistemaGetPartes(false) && Controller.Sistema.Rec_Sistema_Param(this))
+                FeedbackLabelSuccess();
+            else
+                FeedbackLabelError();
+        }
+
+        // Also called after a keypad save. ComandoSistemaGetSet sends, checks and reloads.
+        private void bt_SistemaSave_Click(object sender, EventArgs e)
+        {
+            if (!CarregaParametros(LoadParamSistema) || !Controller.Sistema.Consiste_Campos(this))
+                return;
+            resetCmd();
+            cmdSistema = cmdSet = true;
+            connectTcp();
+        }
+
+        private void bt_SistemaDefault_Click(object sender, EventArgs e)
+        {
+            resetCmd();
+            cmdSistema = cmdResetAll = true;
+            connectTcp();
+        }
+
+        // The reply shows its message; nothing waits here.
+        private void bt_SistemaCalibBell_Click(object sender, EventArgs e)
+        {
+            resetCmd();
+            cmdSistema = cmdCalibBell = true;
+            connectTcp();
+        }
+
+        // The reply writes tb_Sis_ChannelRSSI; nothing waits here.
+        private void bt_SistemaReadRssi_Click(object sender, EventArgs e)
+        {
+            resetCmd();
+            cmdSistema = cmdReadRssi = true;
+            connectTcp();
+        }
+
     }
 }

@@ -147,6 +147,42 @@ namespace ConfigCentral
             return true;
         }
 
+        // The fixed-address group is usable only while DHCP is off.
+        private void rb_Rede_Dhcp_1_CheckedChanged(object sender, EventArgs e)
+        {
+            redeGrupoDhcp_0 = !redeDhcp_1;
+        }
+
+        private void bt_RedeLoad_Click(object sender, EventArgs e)
+        {
+            resetCmd();
+            cmdRede = cmdGet = true;
+            connectTcp();
+            if (WaitForMultipleResponse() && dataRec[0] != 0xFF && Controller.Rede.Rec_Rede_Param(dataRec, this))
+                FeedbackLabelSuccess();
+            else
+                FeedbackLabelError();
+        }
+
+        /// <summary>
+        /// Does not wait: the reply gives the feedback and reloads the tab.
+        /// </summary>
+        private void bt_RedeSave_Click(object sender, EventArgs e)
+        {
+            LoadParamRede();
+            if (!Controller.Rede.Consiste_Campos(this))
+                return;
+            resetCmd();
+            cmdRede = cmdSet = true;
+            connectTcp();
+        }
+
+        private void bt_RedeDefault_Click(object sender, EventArgs e)
+        {
+            resetCmd();
+            cmdRede = cmdResetAll = true;
+            connectTcp();
+        }
 
     }
 

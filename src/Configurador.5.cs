@@ -246,6 +246,46 @@ namespace ConfigCentral
             Controller.Monitoramento.dataGetMon33 = null;
         }
 
+        /// <summary>
+        /// The panel answers with one frame per setting. Each frame restarts the 500 ms wait, so
+        /// the loop ends once the panel goes quiet; the first frame may take up to 5 s.
+        /// </summary>
+        private void bt_MonitoramentoLoad_Click(object sender, System.EventArgs e)
+        {
+            LimpaRespMonitoramento();
+            MonitRespGet = false;
+            resetCmd();
+            cmdMonitoramento = cmdGet = true;
+            connectTcp();
+            System.DateTime limite = System.DateTime.Now.AddSeconds(5);
+            while (WaitForSingleResponse() || (!MonitRespGet && System.DateTime.Now < limite)) ;
+            if (Controller.Monitoramento.Rec_Monit_Param(this))
+                FeedbackLabelSuccess();
+            else
+                FeedbackLabelError();
+        }
+
+        /// <summary>
+        /// Does not wait: ComandoMonitoramentoGetSet sends the changed settings one by one, gives
+        /// the feedback and reloads the tab.
+        /// </summary>
+        private void bt_MonitoramentoSave_Click(object sender, System.EventArgs e)
+        {
+            LoadParamMonitoramento();
+            if (!Controller.Monitoramento.Consiste_Campos(this))
+                return;
+            resetCmd();
+            cmdMonitoramento = cmdSet = true;
+            connectTcp();
+        }
+
+        private void bt_MonitoramentoDefault_Click(object sender, System.EventArgs e)
+        {
+            resetCmd();
+            cmdMonitoramento = cmdResetAll = true;
+            connectTcp();
+        }
+
     }
 
 }

@@ -47,5 +47,52 @@ namespace ConfigCentral
             return true;
         }
 
+        /// <summary>
+        /// The panel answers with two frames. Each restarts the 500 ms wait, so the loop ends once
+        /// the panel goes quiet; the first frame may take up to 5 s.
+        /// </summary>
+        private void bt_SysTimeLoad_Click(object sender, EventArgs e)
+        {
+            Controller.SysTime.dataGetSysTime0 = Controller.SysTime.dataGetSysTime1 = null;
+            SysTimeRespGet = false;
+            resetCmd();
+            cmdSysTime = cmdGet = true;
+            connectTcp();
+            DateTime limite = DateTime.Now.AddSeconds(5);
+            while (WaitForSingleResponse() || (!SysTimeRespGet && DateTime.Now < limite)) ;
+            if (Controller.SysTime.Rec_SysTime_Param(this))
+                FeedbackLabelSuccess();
+            else
+                FeedbackLabelError();
+        }
+
+        /// <summary>
+        /// Does not wait: ComandoSysTimeGetSet sends clock (only when asked for), NTP server and
+        /// timezone, and gives the feedback.
+        /// </summary>
+        private void bt_SysTimeSave_Click(object sender, EventArgs e)
+        {
+            LoadParamSysTime();
+            resetCmd();
+            cmdSysTime = cmdSet = true;
+            connectTcp();
+        }
+
+        private void bt_SysTimeDefault_Click(object sender, EventArgs e)
+        {
+            resetCmd();
+            cmdSysTime = cmdResetAll = true;
+            connectTcp();
+        }
+
+        /// <summary>
+        /// Saves with the clock included: the panel is set to the date and time in the picker.
+        /// </summary>
+        private void bt_SysTimeAjustar_Click(object sender, EventArgs e)
+        {
+            systime_Timestamp_update = true;
+            bt_SysTimeSave_Click(sender, e);
+        }
+
     }
 }

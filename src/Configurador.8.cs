@@ -219,5 +219,123 @@ namespace ConfigCentral
         // Pairing timeout timer, created by bellTemporizador for each attempt.
         private System.Windows.Forms.Timer bellTimerParear;
 
+        #region ==================== PGM / SIRENE HANDLERS ====================
+
+        // Reads the selected PGM; the get reply lands in dataRec.
+        private void bt_PgmLoad_Click(object sender, EventArgs e)
+        {
+            param.pgm = pgmID;
+            resetCmd();
+            cmdPgm = cmdGet = true;
+            dataRec = null;
+            connectTcp();
+            if (WaitForMultipleResponse() && Controller.Pgm.Rec_Pgm_Param(dataRec, this))
+                FeedbackLabelSuccess();
+            else
+                FeedbackLabelError();
+        }
+
+        // The set reply shows the feedback and reloads the PGM, so nothing waits here.
+        private void bt_PgmSave_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                LoadParamPgm();
+            }
+            catch
+            {
+                MessageBox.Show("Parâmetros inválidos, verifique e submeta novamente!", "Falha na informação", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+            if (!Controller.Pgm.Consiste_Campos(this)) return;
+            param.pgm = pgmID;
+            resetCmd();
+            cmdPgm = cmdSet = true;
+            connectTcp();
+        }
+
+        private void bt_PgmDefault_Click(object sender, EventArgs e)
+        {
+            param.pgm = pgmID;
+            resetCmd();
+            cmdPgm = cmdResetOne = true;
+            connectTcp();
+        }
+
+        private void bt_PgmAllDefault_Click(object sender, EventArgs e)
+        {
+            resetCmd();
+            cmdPgm = cmdResetAll = true;
+            connectTcp();
+        }
+
+        // Reads the selected siren; Rec_Bell_Param also rebuilds the priority grid.
+        private void b_Bell_Load_Click(object sender, EventArgs e)
+        {
+            param.bell = bellID;
+            resetCmd();
+            cmdBell = cmdGet = true;
+            dataRec = null;
+            connectTcp();
+            if (WaitForMultipleResponse() && Controller.Bell.Rec_Bell_Param(dataRec, this))
+                FeedbackLabelSuccess();
+            else
+                FeedbackLabelError();
+        }
+
+        // Sends the siren with the grid order (when it was dragged); the set reply reloads it.
+        private void b_Bell_Save_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                LoadParamBell();
+            }
+            catch
+            {
+                MessageBox.Show("Parâmetros inválidos, verifique e submeta novamente!", "Falha na informação", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+            if (!Controller.Bell.Consiste_Campos(this)) return;
+            param.bell = bellID;
+            resetCmd();
+            cmdBell = cmdSet = true;
+            connectTcp();
+        }
+
+        private void b_Bell_Default_Click(object sender, EventArgs e)
+        {
+            param.bell = bellID;
+            resetCmd();
+            cmdBell = cmdResetOne = true;
+            connectTcp();
+        }
+
+        private void b_Bell_AllDefault_Click(object sender, EventArgs e)
+        {
+            resetCmd();
+            cmdBell = cmdResetAll = true;
+            connectTcp();
+        }
+
+        // Pairing: the controls stay locked until the pair reply or the timeout of bellTemporizador;
+        // a paired siren is then saved by the reply handler.
+        private void b_Bell_Cad_Click(object sender, EventArgs e)
+        {
+            gb_Bell_Param.Enabled = cb_Bell.Enabled = b_Bell_Load.Enabled = b_Bell_Default.Enabled = b_Bell_AllDefault.Enabled = false;
+            bellTemporizador();
+            param.bell = bellID;
+            resetCmd();
+            cmdBell = cmdParear = true;
+            connectTcp();
+        }
+
+        // Unpairing is a save that also clears the device ID.
+        private void b_Bell_Descad_Click(object sender, EventArgs e)
+        {
+            Controller.Bell.Param.bellDescadastrar = true;
+            b_Bell_Save_Click(sender, e);
+        }
+        #endregion
+
     }
 }

@@ -359,6 +359,29 @@ namespace ConfigCentral
             if (tabControlConf.TabPages.Contains(tabKeypad)) Controller.Keypad.Init_Load(this);
         }
 
+        /// <summary>
+        /// Links the panel to the monitoring cloud: sign-in with the e-mail and password, the
+        /// panel's token, then the link request authorised by the sign-in's id token.
+        /// </summary>
+        private async void VincularButton_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                JObject login = JObject.Parse(await Controller.Cloud.SendPostRequest(Controller.Cloud.GOOGLE_API_URL,
+                    Controller.Cloud.GetFirebaseRequestContent(textEmailCloud.Text, textSenhaCloud.Text)));
+                string token = Controller.Cloud.GetCloudToken(ipAddress, passwd);
+                await Controller.Cloud.SendPostRequest(Controller.Cloud.LORREVIO_API_URL, Controller.Cloud.GetCloudAPIRequestContent(token), login["idToken"].ToString());
+                MonitoringEmail = textEmailCloud.Text;
+                MonitoringPassword = textSenhaCloud.Text;
+                MessageBox.Show("Central vinculada ao monitoramento " + Controller.Cloud.GetMonitoringName(ipAddress) + ".", "Vincular Monitoramento",
+                                MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Vincular Monitoramento", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+        }
+
         // The wheel must not change the selected zone, user, etc. behind the user's back.
         private void comboBox_MouseWheel(object sender, MouseEventArgs e)
         {
@@ -546,10 +569,11 @@ namespace ConfigCentral
                         else if (cmdKeypad)
                         {
                             // A keypad set is followed by a system save rather than a keypad
-                            // reload.
-                            if (bt_SistemaSave.InvokeRequired)
+                            // reload. The form marshals it: under Mono a control of a tab never
+                            // shown has no handle, so its InvokeRequired is false.
+                            if (InvokeRequired)
                             {
-                                bt_SistemaSave.Invoke(new MethodInvoker(() =>
+                                Invoke(new MethodInvoker(() =>
                                 {
                                     bt_SistemaSave_Click(this, new EventArgs());
                                 }));
@@ -788,6 +812,8 @@ namespace ConfigCentral
                     b_Bell_Load.Invoke(new MethodInvoker(() =>
                     {
                         b_Bell_Load.Enabled = true;
+                        b_Bell_Default.Enabled = true;
+                        b_Bell_AllDefault.Enabled = true;
                     }));
                     if (data[0] == 0xff)
                     {
@@ -850,6 +876,8 @@ namespace ConfigCentral
                     b_Keypad_Load.Invoke(new MethodInvoker(() =>
                     {
                         b_Keypad_Load.Enabled = true;
+                        b_Keypad_Default.Enabled = true;
+                        b_Keypad_AllDefault.Enabled = true;
                     }));
                     if (data[0] == 0xff)
                     {

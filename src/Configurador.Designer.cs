@@ -1730,7 +1730,7 @@ namespace ConfigCentral
             this.bt_PgmLoad.Location = new System.Drawing.Point(200, 12);
             this.bt_PgmLoad.Name = "bt_PgmLoad";
             this.bt_PgmLoad.Size = new System.Drawing.Size(110, 26);
-            this.bt_PgmLoad.Text = "Ler";
+            this.bt_PgmLoad.Text = "Carregar";
             this.bt_PgmLoad.UseVisualStyleBackColor = true;
             this.bt_PgmLoad.Click += new System.EventHandler(this.bt_PgmLoad_Click);
             this.tabPGM.Controls.Add(this.bt_PgmLoad);
@@ -1746,7 +1746,7 @@ namespace ConfigCentral
             this.bt_PgmDefault.Location = new System.Drawing.Point(440, 12);
             this.bt_PgmDefault.Name = "bt_PgmDefault";
             this.bt_PgmDefault.Size = new System.Drawing.Size(110, 26);
-            this.bt_PgmDefault.Text = "Padrão";
+            this.bt_PgmDefault.Text = "Restaurar PGM";
             this.bt_PgmDefault.UseVisualStyleBackColor = true;
             this.bt_PgmDefault.Click += new System.EventHandler(this.bt_PgmDefault_Click);
             this.tabPGM.Controls.Add(this.bt_PgmDefault);
@@ -1754,7 +1754,7 @@ namespace ConfigCentral
             this.bt_PgmAllDefault.Location = new System.Drawing.Point(560, 12);
             this.bt_PgmAllDefault.Name = "bt_PgmAllDefault";
             this.bt_PgmAllDefault.Size = new System.Drawing.Size(130, 26);
-            this.bt_PgmAllDefault.Text = "Padrão (todas)";
+            this.bt_PgmAllDefault.Text = "Restaurar todas";
             this.bt_PgmAllDefault.UseVisualStyleBackColor = true;
             this.bt_PgmAllDefault.Click += new System.EventHandler(this.bt_PgmAllDefault_Click);
             this.tabPGM.Controls.Add(this.bt_PgmAllDefault);
@@ -1983,7 +1983,7 @@ namespace ConfigCentral
             this.b_Bell_Load.Location = new System.Drawing.Point(250, 12);
             this.b_Bell_Load.Name = "b_Bell_Load";
             this.b_Bell_Load.Size = new System.Drawing.Size(110, 26);
-            this.b_Bell_Load.Text = "Ler";
+            this.b_Bell_Load.Text = "Carregar";
             this.b_Bell_Load.UseVisualStyleBackColor = true;
             this.b_Bell_Load.Click += new System.EventHandler(this.b_Bell_Load_Click);
             this.tabBell.Controls.Add(this.b_Bell_Load);
@@ -1999,7 +1999,7 @@ namespace ConfigCentral
             this.b_Bell_Default.Location = new System.Drawing.Point(490, 12);
             this.b_Bell_Default.Name = "b_Bell_Default";
             this.b_Bell_Default.Size = new System.Drawing.Size(110, 26);
-            this.b_Bell_Default.Text = "Padrão";
+            this.b_Bell_Default.Text = "Restaurar sirene";
             this.b_Bell_Default.UseVisualStyleBackColor = true;
             this.b_Bell_Default.Click += new System.EventHandler(this.b_Bell_Default_Click);
             this.tabBell.Controls.Add(this.b_Bell_Default);
@@ -2007,7 +2007,7 @@ namespace ConfigCentral
             this.b_Bell_AllDefault.Location = new System.Drawing.Point(610, 12);
             this.b_Bell_AllDefault.Name = "b_Bell_AllDefault";
             this.b_Bell_AllDefault.Size = new System.Drawing.Size(130, 26);
-            this.b_Bell_AllDefault.Text = "Padrão (todas)";
+            this.b_Bell_AllDefault.Text = "Restaurar todas";
             this.b_Bell_AllDefault.UseVisualStyleBackColor = true;
             this.b_Bell_AllDefault.Click += new System.EventHandler(this.b_Bell_AllDefault_Click);
             this.tabBell.Controls.Add(this.b_Bell_AllDefault);
@@ -2144,7 +2144,7 @@ namespace ConfigCentral
             this.b_Bell_Cad.Location = new System.Drawing.Point(12, 88);
             this.b_Bell_Cad.Name = "b_Bell_Cad";
             this.b_Bell_Cad.Size = new System.Drawing.Size(110, 26);
-            this.b_Bell_Cad.Text = "Cadastrar";
+            this.b_Bell_Cad.Text = "Parear sirene";
             this.b_Bell_Cad.UseVisualStyleBackColor = true;
             this.b_Bell_Cad.Click += new System.EventHandler(this.b_Bell_Cad_Click);
             this.gb_Bell_Cad.Controls.Add(this.b_Bell_Cad);
@@ -2152,7 +2152,7 @@ namespace ConfigCentral
             this.b_Bell_Descad.Location = new System.Drawing.Point(132, 88);
             this.b_Bell_Descad.Name = "b_Bell_Descad";
             this.b_Bell_Descad.Size = new System.Drawing.Size(110, 26);
-            this.b_Bell_Descad.Text = "Descadastrar";
+            this.b_Bell_Descad.Text = "Desparear sirene";
             this.b_Bell_Descad.UseVisualStyleBackColor = true;
             this.b_Bell_Descad.Click += new System.EventHandler(this.b_Bell_Descad_Click);
             this.gb_Bell_Cad.Controls.Add(this.b_Bell_Descad);
@@ -2233,7 +2233,7 @@ namespace ConfigCentral
             this.b_Keypad_Load.Location = new System.Drawing.Point(260, 12);
             this.b_Keypad_Load.Name = "b_Keypad_Load";
             this.b_Keypad_Load.Size = new System.Drawing.Size(110, 26);
-            this.b_Keypad_Load.Text = "Ler";
+            this.b_Keypad_Load.Text = "Carregar";
             this.b_Keypad_Load.UseVisualStyleBackColor = true;
             this.b_Keypad_Load.Click += new System.EventHandler(this.b_Keypad_Load_Click);
             this.tabKeypad.Controls.Add(this.b_Keypad_Load);
@@ -2249,7 +2249,7 @@ namespace ConfigCentral
             this.b_Keypad_Default.Location = new System.Drawing.Point(500, 12);
             this.b_Keypad_Default.Name = "b_Keypad_Default";
             this.b_Keypad_Default.Size = new System.Drawing.Size(110, 26);
-            this.b_Keypad_Default.Text = "Padrão";
+            this.b_Keypad_Default.Text = "Restaurar teclado";
             this.b_Keypad_Default.UseVisualStyleBackColor = true;
             this.b_Keypad_Default.Click += new System.EventHandler(this.b_Keypad_Default_Click);
             this.tabKeypad.Controls.Add(this.b_Keypad_Default);
@@ -2257,7 +2257,7 @@ namespace ConfigCentral
             this.b_Keypad_AllDefault.Location = new System.Drawing.Point(620, 12);
             this.b_Keypad_AllDefault.Name = "b_Keypad_AllDefault";
             this.b_Keypad_AllDefault.Size = new System.Drawing.Size(130, 26);
-            this.b_Keypad_AllDefault.Text = "Padrão (todos)";
+            this.b_Keypad_AllDefault.Text = "Restaurar todos";
             this.b_Keypad_AllDefault.UseVisualStyleBackColor = true;
             this.b_Keypad_AllDefault.Click += new System.EventHandler(this.b_Keypad_AllDefault_Click);
             this.tabKeypad.Controls.Add(this.b_Keypad_AllDefault);
@@ -2399,7 +2399,7 @@ namespace ConfigCentral
             this.b_Keypad_Cad.Location = new System.Drawing.Point(12, 58);
             this.b_Keypad_Cad.Name = "b_Keypad_Cad";
             this.b_Keypad_Cad.Size = new System.Drawing.Size(110, 26);
-            this.b_Keypad_Cad.Text = "Cadastrar";
+            this.b_Keypad_Cad.Text = "Parear teclado";
             this.b_Keypad_Cad.UseVisualStyleBackColor = true;
             this.b_Keypad_Cad.Click += new System.EventHandler(this.b_Keypad_Cad_Click);
             this.gb_Keypad_Cad.Controls.Add(this.b_Keypad_Cad);
@@ -2407,7 +2407,7 @@ namespace ConfigCentral
             this.b_Keypad_Descad.Location = new System.Drawing.Point(132, 58);
             this.b_Keypad_Descad.Name = "b_Keypad_Descad";
             this.b_Keypad_Descad.Size = new System.Drawing.Size(110, 26);
-            this.b_Keypad_Descad.Text = "Descadastrar";
+            this.b_Keypad_Descad.Text = "Desparear teclado";
             this.b_Keypad_Descad.UseVisualStyleBackColor = true;
             this.b_Keypad_Descad.Click += new System.EventHandler(this.b_Keypad_Descad_Click);
             this.gb_Keypad_Cad.Controls.Add(this.b_Keypad_Descad);
@@ -2461,7 +2461,7 @@ namespace ConfigCentral
             this.bt_SistemaLoad.Location = new System.Drawing.Point(12, 12);
             this.bt_SistemaLoad.Name = "bt_SistemaLoad";
             this.bt_SistemaLoad.Size = new System.Drawing.Size(110, 26);
-            this.bt_SistemaLoad.Text = "Ler";
+            this.bt_SistemaLoad.Text = "Carregar";
             this.bt_SistemaLoad.UseVisualStyleBackColor = true;
             this.bt_SistemaLoad.Click += new System.EventHandler(this.bt_SistemaLoad_Click);
             this.tabSistema.Controls.Add(this.bt_SistemaLoad);
@@ -2477,7 +2477,7 @@ namespace ConfigCentral
             this.bt_SistemaDefault.Location = new System.Drawing.Point(252, 12);
             this.bt_SistemaDefault.Name = "bt_SistemaDefault";
             this.bt_SistemaDefault.Size = new System.Drawing.Size(110, 26);
-            this.bt_SistemaDefault.Text = "Padrão";
+            this.bt_SistemaDefault.Text = "Restaurar sistema";
             this.bt_SistemaDefault.UseVisualStyleBackColor = true;
             this.bt_SistemaDefault.Click += new System.EventHandler(this.bt_SistemaDefault_Click);
             this.tabSistema.Controls.Add(this.bt_SistemaDefault);

@@ -74,6 +74,133 @@ namespace ConfigCentral
             }
         }
 
+        // BOTÕES ZONAS
+        // Save and pairing write what Rec_Zonas_Param kept of the loaded zone (sensor type,
+        // options), so they stay off from a new selection until that zone is loaded.
+        private void cb_Zonas_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            bt_ZonasSave.Enabled = bt_ZonasParear.Enabled = bt_ZonasDesparear.Enabled = false;
+        }
+
+        private void bt_ZonasLoad_Click(object sender, EventArgs e)
+        {
+            param.zona = zonasID;
+            resetCmd();
+            cmdZona = cmdGet = true;
+            connectTcp();
+            bool ok = WaitForMultipleResponse() && Controller.Zonas.Rec_Zonas_Param(dataRec, this);
+            bt_ZonasSave.Enabled = bt_ZonasParear.Enabled = bt_ZonasDesparear.Enabled = ok;
+            if (ok)
+                FeedbackLabelSuccess();
+            else
+                FeedbackLabelError();
+        }
+
+        // Set, pairing and reset replies give the feedback and reload the zone themselves
+        // (MonitoringMsgReceived), so these handlers send without waiting.
+        private void bt_ZonasSave_Click(object sender, EventArgs e)
+        {
+            LoadParamZonas();
+            if (!Controller.Zonas.Consiste_Campos(this))
+                return;
+            param.zona = zonasID;
+            resetCmd();
+            cmdZona = cmdSet = true;
+            connectTcp();
+        }
+
+        private void bt_ZonasDesparear_Click(object sender, EventArgs e)
+        {
+            Controller.Zonas.ParamZonas.zonasDesparear = true;
+            bt_ZonasSave_Click(sender, e);
+        }
+
+        private void bt_ZonasParear_Click(object sender, EventArgs e)
+        {
+            param.zona = zonasID;
+            gb_Zonas_Param.Enabled = cb_Zonas.Enabled = bt_ZonasLoad.Enabled = false;
+            zonasTemporizador();
+            resetCmd();
+            cmdZona = cmdParear = true;
+            connectTcp();
+        }
+
+        private void bt_ZonasReset_Click(object sender, EventArgs e)
+        {
+            param.zona = zonasID;
+            resetCmd();
+            cmdZona = cmdResetOne = true;
+            connectTcp();
+        }
+
+        private void bt_ZonasResetAll_Click(object sender, EventArgs e)
+        {
+            resetCmd();
+            cmdZona = cmdResetAll = true;
+            connectTcp();
+        }
+
+        // BOTÕES PARTIÇÕES
+        private void bt_ParticoesLoad_Click(object sender, EventArgs e)
+        {
+            param.particao = particoesID;
+            resetCmd();
+            cmdParticao = cmdGet = true;
+            connectTcp();
+            if (WaitForMultipleResponse() && Controller.Particoes.Rec_Particoes_Param(dataRec, this))
+                FeedbackLabelSuccess();
+            else
+                FeedbackLabelError();
+        }
+
+        private void bt_ParticoesSave_Click(object sender, EventArgs e)
+        {
+            // Consiste_Campos checks the ParamParticoes copy, so LoadParamParticoes comes first.
+            LoadParamParticoes();
+            if (!Controller.Particoes.Consiste_Campos(this))
+                return;
+            param.particao = particoesID;
+            resetCmd();
+            cmdParticao = cmdSet = true;
+            connectTcp();
+        }
+
+        private void bt_ParticoesReset_Click(object sender, EventArgs e)
+        {
+            param.particao = particoesID;
+            resetCmd();
+            cmdParticao = cmdResetOne = true;
+            connectTcp();
+        }
+
+        private void bt_ParticoesResetAll_Click(object sender, EventArgs e)
+        {
+            resetCmd();
+            cmdParticao = cmdResetAll = true;
+            connectTcp();
+        }
+
+        // The walk test reply shows its own message, so the request is not waited for.
+        private void bt_ParticoesWalkTestOn_Click(object sender, EventArgs e)
+        {
+            particoesWalkTest(true);
+        }
+
+        private void bt_ParticoesWalkTestOff_Click(object sender, EventArgs e)
+        {
+            particoesWalkTest(false);
+        }
+
+        private void particoesWalkTest(bool ligar)
+        {
+            param.particao = particoesID;
+            resetCmd();
+            cmdParticao = true;
+            cmdWalktestEnable = ligar;
+            cmdWalktestDisable = !ligar;
+            connectTcp();
+        }
+
         #region ZONAS
         public int zonasID  // leitura e escrita
         {

@@ -10,4 +10,7 @@ export DISPLAY=:${RUN_DISPLAY:-5} MONO_REGISTRY_PATH=$PWD/stubs/registry PATH=$P
 Xvfb $DISPLAY -screen 0 1280x1024x24 &
 mono stubs/PanelStandIn/bin/Debug/net48/PanelStandIn.exe --data stubs/PanelStandIn/data > "${STANDIN_LOG:-/tmp/panel-standin.log}" 2>&1 &
 sleep 2
+# The cloud URLs (settings in the program's config) point at the stand-in on this machine.
+sed -i -e '/"GoogleApiUrl"/{n;s#<value>.*</value>#<value>http://127.0.0.1/cloud/signin</value>#}' \
+       -e '/"LorrevioApiUrl"/{n;s#<value>.*</value>#<value>http://127.0.0.1/cloud/central/create</value>#}' src/bin/Debug/net48/ConfigCentral.exe.config
 mono src/bin/Debug/net48/ConfigCentral.exe

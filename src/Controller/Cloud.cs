@@ -8,8 +8,9 @@ namespace ConfigCentral.Controller
 {
     static class Cloud
     {
-        public const string GOOGLE_API_URL = "https://www.googleapis.com/identitytoolkit/v3/relyingparty/verifyPassword?key=YOUR_FIREBASE_API_KEY";
-        public const string LORREVIO_API_URL = "https://cloud.vendor.example/web/central/create";
+        // Endereços nas configurações do programa (app.config).
+        public static string GOOGLE_API_URL => Properties.Settings.Default.GoogleApiUrl;
+        public static string LORREVIO_API_URL => Properties.Settings.Default.LorrevioApiUrl;
         
 
         public static async Task<string> SendPostRequest(string Url, string content)

@@ -82,9 +82,8 @@ namespace ConfigCentral.Controller
 
                 //Monta o pacote
                 List<Byte> _getCom = new List<Byte>();
-                // Size is derived from the password length: a 6-digit password gives 6/2 + 1 = 4,
-                // the three password bytes plus the partition byte.
-                byte size = (byte)((senha.Length / 2) + 1);     //Tamanho do pacote 
+                // The three password bytes plus the partition byte, whatever the password length.
+                byte size = 4;     //Tamanho do pacote 
                 _getCom.Add(0x81); _getCom.Add(0x00); _getCom.Add(size); _getCom.Add(0x00); _getCom.Add(0x00); _getCom.Add(0x00); _getCom.Add(0x00);
                 _getCom.Add((Byte)particao); //Particao
 
@@ -720,7 +719,7 @@ namespace ConfigCentral.Controller
                 conf.partAutoBypassAlarms = data[48];
                 // Shorter replies lack the day masks; in that case the weekday flags keep their
                 // previous values.
-                if (data.Length > 49) {
+                if (data.Length > 50) {
                     Int32 _x = data[49];
                     conf.partTimeDay_0 = false;
                     conf.partTimeDay_1 = false;
@@ -762,7 +761,7 @@ namespace ConfigCentral.Controller
                 conf.partDisarmDay_4 = false;
                 conf.partDisarmDay_5 = false;
                 conf.partDisarmDay_6 = false;
-                if (data.Length > 51) {
+                if (data.Length > 53) {
                     conf.partHorAutoDesarme = data[51].ToString("D2") + data[52].ToString("D2");
                     Int32 _x = data[53];
                     if ((_x & 1) != 0) conf.partDisarmDay_0 = true;
@@ -777,9 +776,8 @@ namespace ConfigCentral.Controller
                 conf.particoesID = xIndexSave;
             } catch (Exception e) {
                 Utils.Utils.Log(" Exception: " + e.Message);
+                return false;
             }
-            // Returns true even when decoding threw part-way, so a failed decode looks like
-            // success to the caller; only a zero first byte returns false.
             return true;
         }
         #endregion

@@ -533,7 +533,6 @@ namespace ConfigCentral.Controller
                 if (data[0] == 0)
                     return false;
 
-                conf.zonasTipo = data[8];
                 conf.pgmTipoContato = data[8];
                 conf.pgmDurPulso = data[9] | (data[10] << 8);
                 t = data[11] | (data[12] << 8);

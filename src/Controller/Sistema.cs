@@ -155,9 +155,7 @@ namespace ConfigCentral.Controller
                         {
                             temp = 0x00;
                             if (Param.sisResetLock) temp = 0x01;
-                            // Only one of these two flags is sent. When both are set, the radio
-                            // mode value 0x02 replaces reset lock.
-                            if (Param.sis433RadioengeMode) temp = 0x02;
+                            if (Param.sis433RadioengeMode) temp |= 0x02;
                             data.Add(temp);
                             data[11] |= 0xC0;
                         }
@@ -170,7 +168,7 @@ namespace ConfigCentral.Controller
                         data[11] |= 0x10;
                         temp = 0x00;
                         if (Param.sisResetLock) temp = 0x01;
-                        if (Param.sis433RadioengeMode) temp = 0x02;
+                        if (Param.sis433RadioengeMode) temp |= 0x02;
                         data.Add(temp);
                         data[11] |= 0x60;
                     }

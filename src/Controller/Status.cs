@@ -22,9 +22,9 @@ namespace ConfigCentral.Controller
             Color COLOR_LIGHT_GRAY = Color.FromArgb(246, 253, 251);
             Color COLOR_WHITE = Color.White;
 
-            // Must stay true until the rows are built, because every row is cloned from Rows[0],
-            // which is the new-row template after Rows.Clear(). If it were false, Rows[0] would
-            // not exist and the clone would throw.
+            // Must stay true until the rows are built, because every row is cloned from the
+            // new-row template. If it were false, the template would not exist and the clone
+            // would throw.
             dgv_Status.AllowUserToAddRows = true;
 
             try
@@ -60,7 +60,7 @@ namespace ConfigCentral.Controller
                         // Zones whose enabled bit is clear get no row, so row order follows the
                         // zone number but numbers can skip.
                         if ((enabled & (1 << i)) == 0) continue;
-                        DataGridViewRow dataRow = (DataGridViewRow)dgv_Status.Rows[0].Clone();
+                        DataGridViewRow dataRow = (DataGridViewRow)dgv_Status.Rows[dgv_Status.NewRowIndex].Clone();
                         // The number shown is 1-based across groups, so bit 0 of group 1 is zone
                         // 33.
                         dataRow.Cells[0].Value = i + (group * 32) + 1;
@@ -153,10 +153,6 @@ namespace ConfigCentral.Controller
                         else
                             dataRow.Cells[8].Value = "-";
 
-                        // Clears the selection flag that the clone may carry over from the
-                        // template row.
-                        dataRow.Selected = false;
-
                         dgv_Status.Rows.Add(dataRow);
                     }
                     dgv_Status.ClearSelection();
@@ -212,7 +208,7 @@ namespace ConfigCentral.Controller
                     // added.
                     if ((dissociated & (1 << i)) == 0) continue;
                     flag = true;
-                    DataGridViewRow dataRow = (DataGridViewRow)dgv_Status.Rows[0].Clone();
+                    DataGridViewRow dataRow = (DataGridViewRow)dgv_Status.Rows[dgv_Status.NewRowIndex].Clone();
                     dataRow.Cells[0].Value = i + 1;
 
                     if ((ac & (1 << i)) != 0)
@@ -319,8 +315,6 @@ namespace ConfigCentral.Controller
                     else
                         dataRow.Cells[7].Value = "-";
 
-                    dataRow.Selected = false;
-
                     dgv_Status.Rows.Add(dataRow);
                 }
                 dgv_Status.ClearSelection();
@@ -369,7 +363,7 @@ namespace ConfigCentral.Controller
                     if ((dissociated & (1 << i)) == 0) continue;
                     flag = true;
 
-                    DataGridViewRow dataRow = (DataGridViewRow)dgv_Status.Rows[0].Clone();
+                    DataGridViewRow dataRow = (DataGridViewRow)dgv_Status.Rows[dgv_Status.NewRowIndex].Clone();
                     dataRow.Cells[0].Value = i + 1;
 
                     if ((ac & (1 << i)) != 0)
@@ -457,8 +451,6 @@ namespace ConfigCentral.Controller
                         dataRow.Cells[6].Value = string.Format("{0} V", val * 2 / 100.0f);
                     else
                         dataRow.Cells[6].Value = "-";
-
-                    dataRow.Selected = false;
                     dgv_Status.Rows.Add(dataRow);
                 }
                 dgv_Status.ClearSelection();
@@ -469,7 +461,7 @@ namespace ConfigCentral.Controller
             catch (Exception ex)
             {
                 Utils.Utils.Log(" Exception: " + ex.Message);
-                Utils.Utils.Log("Falha ao receber informações de Status das sirenes !");
+                Utils.Utils.Log("Falha ao receber informações de Status dos teclados !");
                 dgv_Status.AllowUserToAddRows = false;
                 return false;
             }

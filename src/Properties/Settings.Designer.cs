@@ -23,5 +23,27 @@ namespace ConfigCentral.Properties
                 return defaultInstance;
             }
         }
+
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://www.googleapis.com/identitytoolkit/v3/relyingparty/verifyPassword?key=YOUR_FIREBASE_API_KEY")]
+        public string GoogleApiUrl
+        {
+            get
+            {
+                return ((string)(this["GoogleApiUrl"]));
+            }
+        }
+
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://cloud.vendor.example/web/central/create")]
+        public string LorrevioApiUrl
+        {
+            get
+            {
+                return ((string)(this["LorrevioApiUrl"]));
+            }
+        }
     }
 }

@@ -109,7 +109,8 @@ static class PanelStandIn
     }
 
     // Body: cmd, sub, len, 4 zeros, [index], 3 password bytes, ... Replies come from data "replies":
-    // key "CMD SUB IDX" or "CMD SUB" (hex), value = list of hex frames or {"delay": ms, "frames": [...]};
+    // key "CMD SUB IDX @SLOT" (asked with that user's password), "CMD SUB IDX" or "CMD SUB" (hex),
+    // value = list of hex frames or {"delay": ms, "frames": [...]};
     // no record = ack (header, [index], status 0); "frames": [] = no answer.
     static void Binary(Stream s, byte[] b)
     {
@@ -119,7 +120,7 @@ static class PanelStandIn
         if (user == null) { Send(s, new byte[] { 0xFF }); return; }
         if (b[0] == 0x88) { Send(s, new byte[] { 0x88, 0, 2, 0, 0, 0, 0, (byte)(int)user["slot"], (byte)(int)user["privilege"] }); return; }
         string key = $"{b[0]:X2} {b[1]:X2}";
-        JToken rec = (indexed ? data["replies"]?[$"{key} {b[7]:X2}"] : null) ?? data["replies"]?[key];
+        JToken rec = (indexed ? data["replies"]?[$"{key} {b[7]:X2} @{user["slot"]}"] ?? data["replies"]?[$"{key} {b[7]:X2}"] : null) ?? data["replies"]?[key];
         JToken frames = rec is JObject ? rec["frames"] : rec;
         Thread.Sleep((int?)(rec as JObject)?["delay"] ?? 20);
         if (frames == null)
@@ -133,7 +134,8 @@ static class PanelStandIn
         }
     }
 
-    // GET: data "http" keyed by path+query, else by path; the JSON value is the body. POST upload.cgi: firmware packet.
+    // GET: data "http" keyed by path+query, else by path; the JSON value is the body (a string as is). POST upload.cgi:
+    // firmware packet, unless "http" holds a reply for it (e.g. "/upload.cgi?p=000000": "ERR").
     static void Http(Stream s, byte first)
     {
         List<byte> head = new List<byte> { first };
@@ -146,12 +148,31 @@ static class PanelStandIn
         if (Header("Expect") == "100-continue") s.Write(Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"), 0, 25);
         byte[] body = Read(s, int.Parse(Header("Content-Length") ?? "0"));
         JToken file = data["http"]?[req[1]] ?? data["http"]?[req[1].Split('?')[0]];
-        string text = req[0] == "POST" && req[1].StartsWith("/upload.cgi") ? Upload(body) : file?.ToString(Formatting.None) ?? "";
+        string text = req[0] == "POST" && req[1].StartsWith("/upload.cgi") && file == null ? Upload(body)
+            : file?.Type == JTokenType.String ? (string)file : file?.ToString(Formatting.None) ?? "";
         byte[] bytes = Encoding.UTF8.GetBytes(text);
         string status = req[0] == "POST" || file != null ? "200 OK" : "404 Not Found";
+        if (req[0] == "POST" && req[1].StartsWith("/cloud/"))
+        {
+            text = Cloud(req[1], Header("Authorization"), JObject.Parse(Encoding.UTF8.GetString(body)));
+            bytes = Encoding.UTF8.GetBytes(text);
+            status = text.Contains("\"erro\"") ? "400 Bad Request" : status;
+        }
         bytes = Encoding.ASCII.GetBytes($"HTTP/1.1 {status}\r\nContent-Type: application/json\r\nContent-Length: {bytes.Length}\r\nConnection: close\r\n\r\n").Concat(bytes).ToArray();
         s.Write(bytes, 0, bytes.Length);
         Log($"HTTP {status} {text.Length} chars");
+    }
+
+    // Stand-in for the monitoring cloud: sign-in checks the e-mail and password of data "cloud" and returns its
+    // id token; the link call checks that token as Bearer and the panel's token.json token as pin.
+    static string Cloud(string path, string auth, JObject req)
+    {
+        JToken c = data["cloud"];
+        if (path.StartsWith("/cloud/signin"))
+            return (string)req["email"] == (string)c["email"] && (string)req["password"] == (string)c["password"]
+                ? new JObject { ["idToken"] = c["idToken"] }.ToString(Formatting.None) : "{\"erro\":\"E-mail ou senha inválidos.\"}";
+        return auth == "Bearer " + c["idToken"] && (string)req["pin"] == (string)data["http"]["/token.json"]["token"]
+            ? "{}" : "{\"erro\":\"Token da central inválido.\"}";
     }
 
     // Packet: id LE16, size LE16, flag, data(size), CRC-32/MPEG-2 big-endian over the first size+5 bytes.

@@ -1,0 +1,75 @@
+// Collection fixture of the program tests: sets the environment the program needs and runs the panel
+// stand-in (stubs/PanelStandIn) on 127.0.0.1:80 for the whole test run, recording its output lines.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Threading;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ConfigCentral.Tests
+{
+    [CollectionDefinition("Program")]
+    public class ProgramCollection : ICollectionFixture<StandIn> { }
+
+    public class StandIn : IDisposable
+    {
+        static readonly List<string> lines = new List<string>();
+        readonly Process process;
+
+        public static readonly string Root = FindRoot();
+
+        static string FindRoot()
+        {
+            string d = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(d, "stubs"))) d = Path.GetDirectoryName(d.TrimEnd('/'));
+            return d;
+        }
+
+        public StandIn()
+        {
+            // Principal broadcasts discovery on every interface: keep the program off real networks.
+            if (NetworkInterface.GetAllNetworkInterfaces().Any(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback))
+                throw new InvalidOperationException("run the program tests in a loopback-only namespace: unshare -n bash -c 'ip link set lo up; ...'");
+            string stubs = Path.Combine(Root, "stubs"), exe = Path.Combine(stubs, "PanelStandIn/bin/Debug/net48/PanelStandIn.exe");
+            if (!File.Exists(exe)) throw new FileNotFoundException("build the stand-in first: dotnet build stubs/PanelStandIn/PanelStandIn.csproj", exe);
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(stubs, "registry"));
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(stubs, "bin") + ":" + Environment.GetEnvironmentVariable("PATH"));
+            process = new Process { StartInfo = new ProcessStartInfo("mono", "\"" + exe + "\" --ip 127.0.0.1 --port 80 --data stubs/PanelStandIn/data")
+                { WorkingDirectory = Root, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true } };
+            process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
+            process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add("ERR " + e.Data); };
+            process.Start();
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            if (WaitForLine("LISTEN", 20) == null)
+                throw new Exception("panel stand-in did not start: " + string.Join("\n", Lines));
+        }
+
+        public static List<string> Lines { get { lock (lines) return lines.ToList(); } }
+
+        public static void ClearLog() { lock (lines) lines.Clear(); }
+
+        /// <summary>The first output line (since ClearLog) containing s, e.g. "RX 02"; null after the timeout.</summary>
+        public static string WaitForLine(string s, int timeoutSeconds = 10)
+        {
+            DateTime end = DateTime.Now.AddSeconds(timeoutSeconds);
+            do
+            {
+                string l = Lines.FirstOrDefault(x => x.Contains(s));
+                if (l != null) return l;
+                Thread.Sleep(50);
+            } while (DateTime.Now < end);
+            return null;
+        }
+
+        public void Dispose()
+        {
+            try { process.Kill(); process.WaitForExit(5000); } catch (InvalidOperationException) { }
+        }
+    }
+}
