@@ -113,6 +113,10 @@ namespace ConfigCentral
             // Resets the retry budget each time the user starts a connection. TryConnectWrapper
             // decrements it on each failed attempt.
             reconnectionDownCounter = 20;
+            // The waits' token sources are made before the request goes out, so a reply that
+            // arrives before the caller starts waiting still ends its wait.
+            singleRequestTokenSource = new CancellationTokenSource();
+            multipleRequestsTokenSource = new CancellationTokenSource();
             // Connection attempts, including their retries, run off the UI thread so the form
             // stays responsive. A background thread does not keep the process alive on exit.
             new Thread(() =>
@@ -126,14 +130,14 @@ namespace ConfigCentral
         private bool WaitForSingleResponse()
         {
             Utils.Utils.Log("Waiting Single Request");
-            // A new source is created for each wait. The cancel method disposes and clears it, so
-            // a source is never reused after cancellation.
-            singleRequestTokenSource = new CancellationTokenSource();
+            // The wait takes the source connectTcp made (a reply may have cancelled it already) or
+            // a new one, and clears it when done, so a source serves one wait only.
+            CancellationTokenSource source = singleRequestTokenSource ?? (singleRequestTokenSource = new CancellationTokenSource());
             try
             {
                 // Blocks the calling thread for up to 500 ms. A response handler ends the wait
                 // early by calling CancelSingleRequestToken.
-                Task.Delay(500, singleRequestTokenSource.Token).GetAwaiter().GetResult();
+                Task.Delay(500, source.Token).GetAwaiter().GetResult();
             }
             catch (TaskCanceledException)
             {
@@ -144,6 +148,10 @@ namespace ConfigCentral
             catch
             {
             }
+            finally
+            {
+                Interlocked.CompareExchange(ref singleRequestTokenSource, null, source);
+            }
             return false;
         }
 
@@ -153,23 +161,19 @@ namespace ConfigCentral
             // is active does nothing.
             if (singleRequestTokenSource != null)
                 Utils.Utils.Log("Cancel Single Request Token");
-            // The field is cleared before the cancel wakes the waiter, which may start a new wait
-            // at once; clearing it afterwards could drop that new wait.
-            var source = Interlocked.Exchange(ref singleRequestTokenSource, null);
-            source?.Cancel();
-            source?.Dispose();
+            singleRequestTokenSource?.Cancel();
         }
 
         //Wait for response
         private bool WaitForMultipleResponse()
         {
             Utils.Utils.Log("Waiting Multiple Requests");
-            multipleRequestsTokenSource = new CancellationTokenSource();
+            CancellationTokenSource source = multipleRequestsTokenSource ?? (multipleRequestsTokenSource = new CancellationTokenSource());
             try
             {
                 // Same scheme as the single wait, but with a 5000 ms window for requests that
                 // produce several responses.
-                Task.Delay(5000, multipleRequestsTokenSource.Token).GetAwaiter().GetResult();
+                Task.Delay(5000, source.Token).GetAwaiter().GetResult();
             }
             catch (TaskCanceledException)
             {
@@ -180,6 +184,10 @@ namespace ConfigCentral
             catch
             {
             }
+            finally
+            {
+                Interlocked.CompareExchange(ref multipleRequestsTokenSource, null, source);
+            }
             return false;
         }
 
@@ -187,11 +195,7 @@ namespace ConfigCentral
         {
             if (multipleRequestsTokenSource != null)
                 Utils.Utils.Log("Cancel Multiple Request Token");
-            // Clearing the field lets a later call tell that no wait is outstanding; as above, it
-            // is cleared before the waiter is woken.
-            var source = Interlocked.Exchange(ref multipleRequestsTokenSource, null);
-            source?.Cancel();
-            source?.Dispose();
+            multipleRequestsTokenSource?.Cancel();
         }
 
         //Botão Automação

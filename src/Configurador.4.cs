@@ -157,8 +157,11 @@ namespace ConfigCentral
         {
             resetCmd();
             cmdRede = cmdGet = true;
+            dataRec = null;
             connectTcp();
-            if (WaitForMultipleResponse() && dataRec[0] != 0xFF && Controller.Rede.Rec_Rede_Param(dataRec, this))
+            // A reply that beats the wait still counts: dataRec is checked, not the wait's result.
+            WaitForMultipleResponse();
+            if (dataRec != null && dataRec[0] != 0xFF && Controller.Rede.Rec_Rede_Param(dataRec, this))
                 FeedbackLabelSuccess();
             else
                 FeedbackLabelError();

@@ -3112,7 +3112,7 @@ namespace ConfigCentral
             this.bt_MonitoramentoLoad.Location = new System.Drawing.Point(10, 310);
             this.bt_MonitoramentoLoad.Name = "bt_MonitoramentoLoad";
             this.bt_MonitoramentoLoad.Size = new System.Drawing.Size(100, 28);
-            this.bt_MonitoramentoLoad.Text = "Ler";
+            this.bt_MonitoramentoLoad.Text = "Carregar";
             this.bt_MonitoramentoLoad.UseVisualStyleBackColor = true;
             this.bt_MonitoramentoLoad.Click += new System.EventHandler(this.bt_MonitoramentoLoad_Click);
             this.tabMonitoramento.Controls.Add(this.bt_MonitoramentoLoad);
@@ -3120,15 +3120,15 @@ namespace ConfigCentral
             this.bt_MonitoramentoSave.Location = new System.Drawing.Point(120, 310);
             this.bt_MonitoramentoSave.Name = "bt_MonitoramentoSave";
             this.bt_MonitoramentoSave.Size = new System.Drawing.Size(100, 28);
-            this.bt_MonitoramentoSave.Text = "Gravar";
+            this.bt_MonitoramentoSave.Text = "Salvar";
             this.bt_MonitoramentoSave.UseVisualStyleBackColor = true;
             this.bt_MonitoramentoSave.Click += new System.EventHandler(this.bt_MonitoramentoSave_Click);
             this.tabMonitoramento.Controls.Add(this.bt_MonitoramentoSave);
             // bt_MonitoramentoDefault
             this.bt_MonitoramentoDefault.Location = new System.Drawing.Point(230, 310);
             this.bt_MonitoramentoDefault.Name = "bt_MonitoramentoDefault";
-            this.bt_MonitoramentoDefault.Size = new System.Drawing.Size(140, 28);
-            this.bt_MonitoramentoDefault.Text = "Padrão de fábrica";
+            this.bt_MonitoramentoDefault.Size = new System.Drawing.Size(170, 28);
+            this.bt_MonitoramentoDefault.Text = "Restaurar monitoramento";
             this.bt_MonitoramentoDefault.UseVisualStyleBackColor = true;
             this.bt_MonitoramentoDefault.Click += new System.EventHandler(this.bt_MonitoramentoDefault_Click);
             this.tabMonitoramento.Controls.Add(this.bt_MonitoramentoDefault);
@@ -3291,7 +3291,7 @@ namespace ConfigCentral
             this.bt_RedeLoad.Location = new System.Drawing.Point(10, 325);
             this.bt_RedeLoad.Name = "bt_RedeLoad";
             this.bt_RedeLoad.Size = new System.Drawing.Size(100, 28);
-            this.bt_RedeLoad.Text = "Ler";
+            this.bt_RedeLoad.Text = "Carregar";
             this.bt_RedeLoad.UseVisualStyleBackColor = true;
             this.bt_RedeLoad.Click += new System.EventHandler(this.bt_RedeLoad_Click);
             this.tabRede.Controls.Add(this.bt_RedeLoad);
@@ -3299,15 +3299,15 @@ namespace ConfigCentral
             this.bt_RedeSave.Location = new System.Drawing.Point(120, 325);
             this.bt_RedeSave.Name = "bt_RedeSave";
             this.bt_RedeSave.Size = new System.Drawing.Size(100, 28);
-            this.bt_RedeSave.Text = "Gravar";
+            this.bt_RedeSave.Text = "Salvar";
             this.bt_RedeSave.UseVisualStyleBackColor = true;
             this.bt_RedeSave.Click += new System.EventHandler(this.bt_RedeSave_Click);
             this.tabRede.Controls.Add(this.bt_RedeSave);
             // bt_RedeDefault
             this.bt_RedeDefault.Location = new System.Drawing.Point(230, 325);
             this.bt_RedeDefault.Name = "bt_RedeDefault";
-            this.bt_RedeDefault.Size = new System.Drawing.Size(140, 28);
-            this.bt_RedeDefault.Text = "Padrão de fábrica";
+            this.bt_RedeDefault.Size = new System.Drawing.Size(170, 28);
+            this.bt_RedeDefault.Text = "Restaurar rede";
             this.bt_RedeDefault.UseVisualStyleBackColor = true;
             this.bt_RedeDefault.Click += new System.EventHandler(this.bt_RedeDefault_Click);
             this.tabRede.Controls.Add(this.bt_RedeDefault);
@@ -3377,7 +3377,7 @@ namespace ConfigCentral
             this.bt_SysTimeLoad.Location = new System.Drawing.Point(10, 150);
             this.bt_SysTimeLoad.Name = "bt_SysTimeLoad";
             this.bt_SysTimeLoad.Size = new System.Drawing.Size(100, 28);
-            this.bt_SysTimeLoad.Text = "Ler";
+            this.bt_SysTimeLoad.Text = "Carregar";
             this.bt_SysTimeLoad.UseVisualStyleBackColor = true;
             this.bt_SysTimeLoad.Click += new System.EventHandler(this.bt_SysTimeLoad_Click);
             this.tabSysTime.Controls.Add(this.bt_SysTimeLoad);
@@ -3385,15 +3385,15 @@ namespace ConfigCentral
             this.bt_SysTimeSave.Location = new System.Drawing.Point(120, 150);
             this.bt_SysTimeSave.Name = "bt_SysTimeSave";
             this.bt_SysTimeSave.Size = new System.Drawing.Size(100, 28);
-            this.bt_SysTimeSave.Text = "Gravar";
+            this.bt_SysTimeSave.Text = "Salvar";
             this.bt_SysTimeSave.UseVisualStyleBackColor = true;
             this.bt_SysTimeSave.Click += new System.EventHandler(this.bt_SysTimeSave_Click);
             this.tabSysTime.Controls.Add(this.bt_SysTimeSave);
             // bt_SysTimeDefault
             this.bt_SysTimeDefault.Location = new System.Drawing.Point(230, 150);
             this.bt_SysTimeDefault.Name = "bt_SysTimeDefault";
-            this.bt_SysTimeDefault.Size = new System.Drawing.Size(140, 28);
-            this.bt_SysTimeDefault.Text = "Padrão de fábrica";
+            this.bt_SysTimeDefault.Size = new System.Drawing.Size(170, 28);
+            this.bt_SysTimeDefault.Text = "Restaurar horário";
             this.bt_SysTimeDefault.UseVisualStyleBackColor = true;
             this.bt_SysTimeDefault.Click += new System.EventHandler(this.bt_SysTimeDefault_Click);
             this.tabSysTime.Controls.Add(this.bt_SysTimeDefault);

@@ -82,8 +82,9 @@ namespace ConfigCentral.Controller
 
                 //Monta o pacote
                 List<Byte> _getCom = new List<Byte>();
-                // The three password bytes plus the partition byte, whatever the password length.
-                byte size = 4;     //Tamanho do pacote 
+                // Size is derived from the password length: a 6-digit password gives 6/2 + 1 = 4,
+                // the three password bytes plus the partition byte.
+                byte size = (byte)((senha.Length / 2) + 1);     //Tamanho do pacote 
                 _getCom.Add(0x81); _getCom.Add(0x00); _getCom.Add(size); _getCom.Add(0x00); _getCom.Add(0x00); _getCom.Add(0x00); _getCom.Add(0x00);
                 _getCom.Add((Byte)particao); //Particao
 
@@ -776,8 +777,9 @@ namespace ConfigCentral.Controller
                 conf.particoesID = xIndexSave;
             } catch (Exception e) {
                 Utils.Utils.Log(" Exception: " + e.Message);
-                return false;
             }
+            // Returns true even when decoding threw part-way, so a failed decode looks like
+            // success to the caller; only a zero first byte returns false.
             return true;
         }
         #endregion

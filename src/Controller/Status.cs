@@ -461,7 +461,7 @@ namespace ConfigCentral.Controller
             catch (Exception ex)
             {
                 Utils.Utils.Log(" Exception: " + ex.Message);
-                Utils.Utils.Log("Falha ao receber informações de Status dos teclados !");
+                Utils.Utils.Log("Falha ao receber informações de Status das sirenes !");
                 dgv_Status.AllowUserToAddRows = false;
                 return false;
             }

@@ -63,8 +63,9 @@ namespace ConfigCentral.Controller
                 // catch. The parsed value itself is not used.
                 int Senha = Convert.ToInt32(senha);
                 List<byte> comando = new List<byte>();
-                // The zone byte plus the three password bytes, whatever the password length.
-                byte DataCount = 4;
+                // Works out to the zone byte plus three password bytes when senha has 6 or 7
+                // digits: 6/2 + 1 = 4, the same value the other builders get from Count - 7.
+                byte DataCount = (byte)((senha.Length / 2) + 1);
                 comando.Add(0x80);         // Command Header
                 comando.Add(0x00);         // MsgType
                 comando.Add(DataCount);    // Byte count

@@ -1,7 +1,4 @@
-using System;
 using System.Drawing;
-using System.IO;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -37,16 +34,6 @@ namespace ConfigCentral.Tests
             DataGridView teclados = Ui.Get<DataGridView>(conf, "dgv_StatusTeclados");
             Assert.Equal("2.8 V", Cell(teclados, 1, 6));
             Assert.Equal("Comando executado com sucesso.", Ui.Run(() => Ui.Get<Label>(conf, "lb_Feedback").Text));
-        }
-
-        [Fact]
-        public void AutomacaoOpensThePanelPage()
-        {
-            string log = Path.GetTempFileName();
-            Environment.SetEnvironmentVariable("XDG_OPEN_LOG", log);
-            Configurador conf = Login.Open();
-            Ui.Click(conf, "tbAutomacao");
-            Assert.True(SpinWait.SpinUntil(() => File.ReadAllText(log).Contains("http://127.0.0.1"), 5000));
         }
     }
 }

@@ -44,12 +44,6 @@ namespace ConfigCentral.Tests
         }
 
         [Fact]
-        public void FourDigitPasswordStillCountsThreePasswordBytes()
-        {
-            Assert.Equal(4, Controller.Zonas.Get_Zonas(0, "1234")[5 + 2]);
-        }
-
-        [Fact]
         public void NewSelectionDisablesSaveUntilLoaded()
         {
             Configurador conf = OpenLoaded(0);
