@@ -866,20 +866,14 @@ namespace ConfigCentral
         /// </summary>
         private void ComandoRedeGetSet()
         {
-            byte[] command = null;
             if (cmdGet)
-                command = Rede.Get_Rede((param.usuprivilege == "Mestre" && cmdBckGet) ? param.bkcSenha : passwd);
+                EnviaPacoteGetSet("Get_Rede", Rede.Get_Rede((param.usuprivilege == "Mestre" && cmdBckGet) ? param.bkcSenha : passwd));
             else if (cmdSet)
-                command = Rede.Set_Rede(passwd);
+                EnviaPacoteGetSet("Set_Rede", Rede.Set_Rede(passwd));
             else if (cmdResetAll)
-                command = Rede.Rede_Reset(passwd);
+                EnviaPacoteGetSet("Reset_Rede", Rede.Rede_Reset(passwd));
             else if (cmdBckSet)
-                command = Rede.Set_RedeBck(param.usuprivilege == "Mestre" ? param.restSenha : passwd, param.bckData);
-            // The builders have already shown their error when they return null or an empty frame.
-            if (command == null || command.Length == 0)
-                return;
-            Utils.Utils.Log("Pacote enviado Rede: ========> " + BitConverter.ToString(command).Replace("-", " "));
-            tcpClient.Send(command);
+                EnviaPacoteGetSet("Backup - Restauro de Rede Set_Rede", Rede.Set_RedeBck(param.usuprivilege == "Mestre" ? param.restSenha : passwd, param.bckData));
         }
         #endregion
 
@@ -919,9 +913,8 @@ namespace ConfigCentral
                     // Byte 5 is the command byte after the 5-byte frame prefix.
                     if (command[5] == 0)
                         continue;
-                    Utils.Utils.Log("Pacote enviado Set_Monitoramento: ========> " + BitConverter.ToString(command).Replace("-", " "));
                     MonitRespSet = false;
-                    tcpClient.Send(command);
+                    EnviaPacoteGetSet("Set_Monitoramento", command);
                     WaitForSingleResponse();
                     if (!MonitRespSet)
                     {
@@ -939,10 +932,7 @@ namespace ConfigCentral
                 bt_MonitoramentoLoad.Invoke(new MethodInvoker(() => bt_MonitoramentoLoad.PerformClick()));
                 return;
             }
-            if (command == null || command.Length == 0)
-                return;
-            Utils.Utils.Log("Pacote enviado Monitoramento: ========> " + BitConverter.ToString(command).Replace("-", " "));
-            tcpClient.Send(command);
+            EnviaPacoteGetSet("Monitoramento", command);
         }
         #endregion
 
@@ -968,9 +958,8 @@ namespace ConfigCentral
                     command = SysTime.Set_SysTime(passwd, sub);
                     if (command == null)
                         continue;
-                    Utils.Utils.Log("Pacote enviado Set_SysTime: ========> " + BitConverter.ToString(command).Replace("-", " "));
                     SysTimeRespSet = false;
-                    tcpClient.Send(command);
+                    EnviaPacoteGetSet("Set_SysTime", command);
                     WaitForSingleResponse();
                     if (!SysTimeRespSet)
                     {
@@ -981,10 +970,7 @@ namespace ConfigCentral
                 FeedbackLabelSuccess();
                 return;
             }
-            if (command == null || command.Length == 0)
-                return;
-            Utils.Utils.Log("Pacote enviado SysTime: ========> " + BitConverter.ToString(command).Replace("-", " "));
-            tcpClient.Send(command);
+            EnviaPacoteGetSet("SysTime", command);
         }
         #endregion
 

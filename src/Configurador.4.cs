@@ -157,11 +157,8 @@ namespace ConfigCentral
         {
             resetCmd();
             cmdRede = cmdGet = true;
-            dataRec = null;
             connectTcp();
-            // A reply that beats the wait still counts: dataRec is checked, not the wait's result.
-            WaitForMultipleResponse();
-            if (dataRec != null && dataRec[0] != 0xFF && Controller.Rede.Rec_Rede_Param(dataRec, this))
+            if (WaitForMultipleResponse() && Controller.Rede.Rec_Rede_Param(dataRec, this))
                 FeedbackLabelSuccess();
             else
                 FeedbackLabelError();

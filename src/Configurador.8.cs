@@ -238,16 +238,7 @@ namespace ConfigCentral
         // The set reply shows the feedback and reloads the PGM, so nothing waits here.
         private void bt_PgmSave_Click(object sender, EventArgs e)
         {
-            try
-            {
-                LoadParamPgm();
-            }
-            catch
-            {
-                MessageBox.Show("Parâmetros inválidos, verifique e submeta novamente!", "Falha na informação", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return;
-            }
-            if (!Controller.Pgm.Consiste_Campos(this)) return;
+            if (!CarregaParametros(LoadParamPgm) || !Controller.Pgm.Consiste_Campos(this)) return;
             param.pgm = pgmID;
             resetCmd();
             cmdPgm = cmdSet = true;
@@ -286,16 +277,7 @@ namespace ConfigCentral
         // Sends the siren with the grid order (when it was dragged); the set reply reloads it.
         private void b_Bell_Save_Click(object sender, EventArgs e)
         {
-            try
-            {
-                LoadParamBell();
-            }
-            catch
-            {
-                MessageBox.Show("Parâmetros inválidos, verifique e submeta novamente!", "Falha na informação", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return;
-            }
-            if (!Controller.Bell.Consiste_Campos(this)) return;
+            if (!CarregaParametros(LoadParamBell) || !Controller.Bell.Consiste_Campos(this)) return;
             param.bell = bellID;
             resetCmd();
             cmdBell = cmdSet = true;
