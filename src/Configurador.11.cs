@@ -86,10 +86,10 @@ namespace ConfigCentral
         {
             bool ok = Controller.Zonas.inicializaZonas(this, false) && Controller.Status.AlimentaTabZoneStatus(Controller.Zonas.ZoneJson0,
                 Controller.Zonas.ZoneJson1, Controller.Zonas.ZoneJson2, Controller.Zonas.ZoneJson3, dgv_StatusZonas, this);
-            if (Controller.Bell.inicializaBell(this)) Controller.Status.AlimentaTabBellStatus(Controller.Bell.WBellJson, dgv_StatusSirenes);
-            else ok = false;
-            if (Controller.Keypad.inicializaKeypad(this)) Controller.Status.AlimentaTabKeypadStatus(Controller.Keypad.WKeypadJson, dgv_StatusTeclados);
-            else ok = false;
+            if (!Controller.Bell.inicializaBell(this) || !Controller.Status.AlimentaTabBellStatus(Controller.Bell.WBellJson, dgv_StatusSirenes))
+                ok = false;
+            if (!Controller.Keypad.inicializaKeypad(this) || !Controller.Status.AlimentaTabKeypadStatus(Controller.Keypad.WKeypadJson, dgv_StatusTeclados))
+                ok = false;
             if (ok) FeedbackLabelSuccess();
             else FeedbackLabelError();
         }

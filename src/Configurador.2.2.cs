@@ -256,7 +256,11 @@ namespace ConfigCentral
         private void b_Keypad_Save_Click(object sender, EventArgs e)
         {
             if (!CarregaParametros(LoadParamKeypad) || !Controller.Keypad.Consiste_Campos(this))
+            {
+                // A refused save drops an unpair request too, so a later save does not carry it.
+                Controller.Keypad.Param.keypadDescadastrar = false;
                 return;
+            }
             param.keypad = Controller.Keypad.Param.keypadID;
             resetCmd();
             cmdKeypad = cmdSet = true;

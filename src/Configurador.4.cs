@@ -169,8 +169,7 @@ namespace ConfigCentral
         /// </summary>
         private void bt_RedeSave_Click(object sender, EventArgs e)
         {
-            LoadParamRede();
-            if (!Controller.Rede.Consiste_Campos(this))
+            if (!CarregaParametros(LoadParamRede) || !Controller.Rede.Consiste_Campos(this))
                 return;
             resetCmd();
             cmdRede = cmdSet = true;

@@ -277,7 +277,12 @@ namespace ConfigCentral
         // Sends the siren with the grid order (when it was dragged); the set reply reloads it.
         private void b_Bell_Save_Click(object sender, EventArgs e)
         {
-            if (!CarregaParametros(LoadParamBell) || !Controller.Bell.Consiste_Campos(this)) return;
+            if (!CarregaParametros(LoadParamBell) || !Controller.Bell.Consiste_Campos(this))
+            {
+                // A refused save drops an unpair request too, so a later save does not carry it.
+                Controller.Bell.Param.bellDescadastrar = false;
+                return;
+            }
             param.bell = bellID;
             resetCmd();
             cmdBell = cmdSet = true;

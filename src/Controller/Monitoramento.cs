@@ -496,6 +496,11 @@ namespace ConfigCentral.Controller
                     case (int)comandos_get_set.MONITORAMENTO_JFL2:    //30		LEITOR_JFL2
                         dataSet.Add(data[7]);
                         break;
+                    case (int)comandos_get_set.MONITORAMENTO_GPRS_PIN:    //32		LEITOR_PIN
+                        len = data[2];
+                        for (int i = 0; i < len; i++)
+                            dataSet.Add(data[7 + i]);
+                        break;
                 }
 
                 byte lenght = (byte)(dataSet.Count() - 7);

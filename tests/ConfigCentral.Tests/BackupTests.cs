@@ -48,9 +48,10 @@ namespace ConfigCentral.Tests
         {
             string path = Arquivo("cc-restauro.bak");
             File.WriteAllText(path, string.Join("\n",
-                "{\"typebck\":\"Info\",\"mac\":\"00:1A:2B:3C:4D:5E\",\"ip\":\"127.0.0.1\",\"modelo\":\"" + modelo + "\",\"firmware\":\"1.5.0\",\"hardware\":\"1.0\",\"backup\":[\"zonas\",\"pgm\",\"rede\"],\"datageracao\":\"01-02-2025\"}",
+                "{\"typebck\":\"Info\",\"mac\":\"00:1A:2B:3C:4D:5E\",\"ip\":\"127.0.0.1\",\"modelo\":\"" + modelo + "\",\"firmware\":\"1.5.0\",\"hardware\":\"1.0\",\"backup\":[\"zonas\",\"pgm\",\"monitoramento\",\"rede\"],\"datageracao\":\"01-02-2025\"}",
                 "{\"typebck\":\"Zona\",\"zona\":0,\"data\":[0x80,0x00,0x1C,0x00,0x00,0x00,0x00,0x00,0x01,0x41,0x00,0x01,0x34,0x12,0x00,0x50,0x6F,0x72,0x74,0x61,0x20,0x73,0x61,0x6C,0x61,0x00,0x00,0x00,0x00,0x00,0x00,0x03,0x00,0x00,0x00]}",
                 "{\"typebck\":\"Pgm\",\"pgm\":0,\"data\":[0x83,0x00,0x12,0x00,0x00,0x00,0x00,0x00,0x01,0x2C,0x01,0x82,0x00,0x05,0x00,0x01,0x00,0x05,0x2E,0x01,0x00,0x00,0x02,0x01,0x02]}",
+                "{\"typebck\":\"Monitoramento\",\"cmd\":\"GprsPIN\",\"data\":[0x85,0x1F,0x02,0x00,0x00,0x00,0x00,0xD2,0x04]}",
                 "{\"typebck\":\"Rede\",\"data\":[0x84,0x00,0x13,0x00,0x00,0x00,0x00,0x00,0x32,0x01,0xA8,0xC0,0x00,0xFF,0xFF,0xFF,0x01,0x01,0xA8,0xC0,0x08,0x08,0x08,0x08,0x3C,0x00]}"));
             return path;
         }
@@ -66,7 +67,8 @@ namespace ConfigCentral.Tests
             StandIn.ClearLog();
             Ui.Click(conf, "bt_Res_Restaurar");
             Assert.NotNull(Dialogs.WaitFor("Backup restaurado com sucesso"));
-            Assert.Equal(new[] { "RX 88 00 03 00 00 00 00 00 00 00", "RX 80 01", "RX 84 01" }, StandIn.Lines.Where(l => l.StartsWith("RX")).Select(l => l.StartsWith("RX 88") ? l : l.Substring(0, 8)));
+            Assert.Equal(new[] { "RX 88 00 03 00 00 00 00 00 00 00", "RX 80 01", "RX 85 20", "RX 84 01" }, StandIn.Lines.Where(l => l.StartsWith("RX")).Select(l => l.StartsWith("RX 88") ? l : l.Substring(0, 8)));
+            Assert.NotNull(StandIn.WaitForLine("RX 85 20 05 00 00 00 00 00 00 00 D2 04"));
             Assert.NotNull(StandIn.WaitForLine("RX 84 01 18 00 00 00 00 00 00 00 1F 00 00 00 00 32 01 A8 C0 00 FF FF FF 01 01 A8 C0 08 08 08 08"));
         }
 

@@ -75,6 +75,20 @@ namespace ConfigCentral.Tests
         }
 
         [Fact]
+        public void RefusedUnpairIsNotCarriedByTheNextSave()
+        {
+            Configurador conf = Login.Open();
+            Ui.Run(() => { Ui.Get<TabControl>(conf, "tabControlConf").SelectedTab = Ui.Get<TabPage>(conf, "tabKeypad"); conf.keypadID = 1; });
+            Ui.Click(conf, "b_Keypad_Descad");
+            Assert.NotNull(Dialogs.WaitFor("Parâmetros inválidos"));
+            Ui.Click(conf, "b_Keypad_Load");
+            StandIn.ClearLog();
+            Ui.Click(conf, "b_Keypad_Save");
+            Assert.NotNull(StandIn.WaitForLine("RX 8C 01 0B 00 00 00 00 02 12 34 56 4F 00 00 00 2D 00 03"));
+            Assert.Null(StandIn.WaitForLine("RX 8C 01 0E", 1));
+        }
+
+        [Fact]
         public void DefaultResetsTheSelectedKeypadAndReloads()
         {
             Configurador conf = OpenLoaded(1);

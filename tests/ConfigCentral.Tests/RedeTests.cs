@@ -59,6 +59,18 @@ namespace ConfigCentral.Tests
         }
 
         [Fact]
+        public void SaveOfUnloadedTabWithEmptyKeepAliveIsRefused()
+        {
+            Configurador conf = Login.Open();
+            Ui.Run(() => Ui.Get<TabControl>(conf, "tabControlConf").SelectedTab = Ui.Get<TabPage>(conf, "tabRede"));
+            StandIn.ClearLog();
+            Ui.Click(conf, "bt_RedeSave");
+            Assert.Equal("Falha na informação", Dialogs.WaitFor("Parâmetros inválidos").Caption);
+            Assert.Null(StandIn.WaitForLine("RX 84 01", 1));
+            Assert.True(Ui.Run(() => conf.Visible && !conf.IsDisposed));
+        }
+
+        [Fact]
         public void ResetSendsAndReloads()
         {
             Configurador conf = OpenLoaded();
