@@ -38,7 +38,14 @@ namespace ConfigCentral.Tests
             string stubs = Path.Combine(Root, "stubs"), exe = Path.Combine(stubs, "PanelStandIn/bin/Debug/net48/PanelStandIn.exe");
             if (!File.Exists(exe)) throw new FileNotFoundException("build the stand-in first: dotnet build stubs/PanelStandIn/PanelStandIn.csproj", exe);
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(stubs, "registry"));
-            Environment.SetEnvironmentVariable("PATH", Path.Combine(stubs, "bin") + ":" + Environment.GetEnvironmentVariable("PATH"));
+            // The URL opener and the control panel stand-ins, under the names Mono runs them by (see their files).
+            string links = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cc-links-" + Guid.NewGuid())).FullName;
+            Directory.CreateDirectory(Path.Combine(links, "http:"));
+            foreach (string[] l in new[] { new[] { "url-opener.sh", "http:/127.0.0.1" }, new[] { "url-opener.sh", "http:/127.0.0.1:80" }, new[] { "control-panel.sh", "control.exe" } })
+                Process.Start(new ProcessStartInfo("ln", "-s \"" + Path.Combine(stubs, l[0]) + "\" \"" + Path.Combine(links, l[1]) + "\"") { UseShellExecute = false }).WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", links + ":" + Environment.GetEnvironmentVariable("PATH"));
+            Environment.SetEnvironmentVariable("URL_OPENER_LOG", UrlOpenerLog = Path.Combine(links, "url-opener.log"));
+            Environment.SetEnvironmentVariable("CONTROL_PANEL_LOG", ControlPanelLog = Path.Combine(links, "control-panel.log"));
             process = new Process { StartInfo = new ProcessStartInfo("mono", "\"" + exe + "\" --ip 127.0.0.1 --port 80 --data stubs/PanelStandIn/data")
                 { WorkingDirectory = Root, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true } };
             process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
@@ -48,6 +55,21 @@ namespace ConfigCentral.Tests
             process.BeginErrorReadLine();
             if (WaitForLine("LISTEN", 20) == null)
                 throw new Exception("panel stand-in did not start: " + string.Join("\n", Lines));
+        }
+
+        /// <summary>Where the URL opener and the control panel stand-ins append each URL or argument line.</summary>
+        public static string UrlOpenerLog, ControlPanelLog;
+
+        /// <summary>Whether a stand-in's log file holds the line (waits for it up to the timeout).</summary>
+        public static bool WaitForLogLine(string log, string line, int timeoutSeconds = 10)
+        {
+            DateTime end = DateTime.Now.AddSeconds(timeoutSeconds);
+            do
+            {
+                if (File.Exists(log) && File.ReadAllLines(log).Contains(line)) return true;
+                Thread.Sleep(50);
+            } while (DateTime.Now < end);
+            return false;
         }
 
         public static List<string> Lines { get { lock (lines) return lines.ToList(); } }
