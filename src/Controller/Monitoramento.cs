@@ -486,6 +486,7 @@ namespace ConfigCentral.Controller
                             dataSet.Add(data[7 + i]);
                         break;
                     case (int)comandos_get_set.MONITORAMENTO_GPRS_PWD:    //26
+                    case (int)comandos_get_set.MONITORAMENTO_GPRS_PIN:    //32		LEITOR_PIN
                         len = data[2];
                         for (int i = 0; i < len; i++)
                             dataSet.Add(data[7 + i]);
@@ -495,11 +496,6 @@ namespace ConfigCentral.Controller
                         break;
                     case (int)comandos_get_set.MONITORAMENTO_JFL2:    //30		LEITOR_JFL2
                         dataSet.Add(data[7]);
-                        break;
-                    case (int)comandos_get_set.MONITORAMENTO_GPRS_PIN:    //32		LEITOR_PIN
-                        len = data[2];
-                        for (int i = 0; i < len; i++)
-                            dataSet.Add(data[7 + i]);
                         break;
                 }
 

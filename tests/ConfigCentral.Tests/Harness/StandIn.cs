@@ -61,16 +61,8 @@ namespace ConfigCentral.Tests
         public static string UrlOpenerLog, ControlPanelLog;
 
         /// <summary>Whether a stand-in's log file holds the line (waits for it up to the timeout).</summary>
-        public static bool WaitForLogLine(string log, string line, int timeoutSeconds = 10)
-        {
-            DateTime end = DateTime.Now.AddSeconds(timeoutSeconds);
-            do
-            {
-                if (File.Exists(log) && File.ReadAllLines(log).Contains(line)) return true;
-                Thread.Sleep(50);
-            } while (DateTime.Now < end);
-            return false;
-        }
+        public static bool WaitForLogLine(string log, string line, int timeoutSeconds = 10) =>
+            Ui.WaitUntil(() => File.Exists(log) && File.ReadAllLines(log).Contains(line), timeoutSeconds);
 
         public static List<string> Lines { get { lock (lines) return lines.ToList(); } }
 
