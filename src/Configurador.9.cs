@@ -707,7 +707,7 @@ namespace ConfigCentral
                         {
                             UserInfo userInfo = new UserInfo();
                             userInfo.Message = "Dê um toque no botão \"TAMPER\" (PIR) ou \"PAR\" (MAG) para verificar se o sensor está cadastrado corretamente.\n\nO LED deve piscar rapidamente.";
-                            userInfo.ShowDialog();
+                            Invoke(new MethodInvoker(() => userInfo.ShowDialog()));
                             if (userInfo.DontShowMessageAgain)
                             {
                                 // Bits are ORed into the stored mask so that hints dismissed
@@ -720,7 +720,7 @@ namespace ConfigCentral
                     }
                     else if (data[8] == 3)
                     {
-                        MessageBox.Show("O sensor já está cadastrado na zona " + (data[9] + 1).ToString() + ".", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        Invoke(new MethodInvoker(() => MessageBox.Show("O sensor já está cadastrado na zona " + (data[9] + 1).ToString() + ".", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error)));
                         return true;
                     }
 
@@ -769,7 +769,7 @@ namespace ConfigCentral
                         {
                             UserInfo userInfo = new UserInfo();
                             userInfo.Message = "Dê um toque em qualquer botão para verificar se o controle remoto está cadastrado corretamente.\n\nO LED deve piscar rapidamente.";
-                            userInfo.ShowDialog();
+                            Invoke(new MethodInvoker(() => userInfo.ShowDialog()));
                             if (userInfo.DontShowMessageAgain)
                             {
                                 ShowOptions |= 0x10;
@@ -780,7 +780,7 @@ namespace ConfigCentral
                     }
                     else if (data[8] == 3)
                     {
-                        MessageBox.Show("O controle remoto já está cadastrado para o usuário " + (data[9] + 1).ToString() + ".", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        Invoke(new MethodInvoker(() => MessageBox.Show("O controle remoto já está cadastrado para o usuário " + (data[9] + 1).ToString() + ".", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error)));
                         return true;
                     }
 
@@ -829,7 +829,7 @@ namespace ConfigCentral
                         {
                             UserInfo userInfo = new UserInfo();
                             userInfo.Message = "Dê um toque no botão \"PAR\" para verificar se a sirene sem fio está cadastrada corretamente.\n\nO LED deve piscar rapidamente.";
-                            userInfo.ShowDialog();
+                            Invoke(new MethodInvoker(() => userInfo.ShowDialog()));
                             if (userInfo.DontShowMessageAgain)
                             {
                                 ShowOptions |= 0x08;
@@ -840,7 +840,7 @@ namespace ConfigCentral
                     }
                     else if (data[8] == 3)
                     {
-                        MessageBox.Show("Este dispositivo já está cadastrado na sirene sem fio número " + (data[9] + 1).ToString() + ".", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        Invoke(new MethodInvoker(() => MessageBox.Show("Este dispositivo já está cadastrado na sirene sem fio número " + (data[9] + 1).ToString() + ".", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error)));
                         return true;
                     }
 
@@ -891,7 +891,7 @@ namespace ConfigCentral
                     }
                     else if (data[8] == 3)
                     {
-                        MessageBox.Show("Este dispositivo já está cadastrado no teclado sem fio número " + (data[9] + 1).ToString() + ".", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        Invoke(new MethodInvoker(() => MessageBox.Show("Este dispositivo já está cadastrado no teclado sem fio número " + (data[9] + 1).ToString() + ".", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error)));
                         return true;
                     }
 
@@ -1052,8 +1052,8 @@ namespace ConfigCentral
             {
                 if (data[0] != 0xff)
                 {
-                    MessageBox.Show("A calibração do teste da sirene será iniciada.\nAguarde 1 minuto.", "Aguarde",
-                                    MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    Invoke(new MethodInvoker(() => MessageBox.Show("A calibração do teste da sirene será iniciada.\nAguarde 1 minuto.", "Aguarde",
+                                    MessageBoxButtons.OK, MessageBoxIcon.Information)));
                     FeedbackLabelClearAll();
                 }
                 else
@@ -1097,8 +1097,8 @@ namespace ConfigCentral
             {
                 if (data[0] != 0xff)
                 {
-                    MessageBox.Show("O modo de teste dos sensores foi " + (cmdWalktestEnable ? "iniciado." : "encerrado."), "",
-                                    MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    Invoke(new MethodInvoker(() => MessageBox.Show("O modo de teste dos sensores foi " + (cmdWalktestEnable ? "iniciado." : "encerrado."), "",
+                                    MessageBoxButtons.OK, MessageBoxIcon.Information)));
                     FeedbackLabelClearAll();
                 }
                 else
