@@ -20,6 +20,8 @@ namespace ConfigCentral.Tests
     {
         static readonly List<string> lines = new List<string>();
         readonly Process process;
+        // Scratch directory of the stand-ins' PATH links and logs, removed with the stand-in.
+        readonly string links;
 
         public static readonly string Root = FindRoot();
 
@@ -39,7 +41,7 @@ namespace ConfigCentral.Tests
             if (!File.Exists(exe)) throw new FileNotFoundException("build the stand-in first: dotnet build stubs/PanelStandIn/PanelStandIn.csproj", exe);
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(stubs, "registry"));
             // The URL opener and the control panel stand-ins, under the names Mono runs them by (see their files).
-            string links = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cc-links-" + Guid.NewGuid())).FullName;
+            links = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cc-links-" + Guid.NewGuid())).FullName;
             Directory.CreateDirectory(Path.Combine(links, "http:"));
             foreach (string[] l in new[] { new[] { "url-opener.sh", "http:/127.0.0.1" }, new[] { "url-opener.sh", "http:/127.0.0.1:80" }, new[] { "control-panel.sh", "control.exe" } })
                 Process.Start(new ProcessStartInfo("ln", "-s \"" + Path.Combine(stubs, l[0]) + "\" \"" + Path.Combine(links, l[1]) + "\"") { UseShellExecute = false }).WaitForExit();
@@ -84,6 +86,7 @@ namespace ConfigCentral.Tests
         public void Dispose()
         {
             try { process.Kill(); process.WaitForExit(5000); } catch (InvalidOperationException) { }
+            Directory.Delete(links, true);
         }
     }
 }
