@@ -2,6 +2,7 @@
 // whichever thread it was shown, so that tests never hang and can assert on the messages.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -48,6 +49,10 @@ namespace ConfigCentral.Tests
             lock (shown) handlers[typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic)] = f =>
             {
                 object d = Ui.Get<object>(f, "owner");
+                // first into the file's folder, as a user would: when the remembered folder is gone, Mono's dialog
+                // opens on a Desktop folder that may not exist, and Open then only says so
+                object view = Ui.Get<object>(d, "mwfFileView");
+                view.GetType().GetMethod("ChangeDirectory", new[] { typeof(object), typeof(string) }).Invoke(view, new object[] { null, Path.GetDirectoryName(path) });
                 Ui.Get<ComboBox>(d, "fileNameComboBox").Text = path;
                 typeof(FileDialog).GetMethod("OnClickOpenSaveButton", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(d, new object[] { null, EventArgs.Empty });
             };
