@@ -19,13 +19,20 @@ namespace ConfigCentral.Tests
         static Ui()
         {
             Control c = null;
+            Exception failed = null;
             var ready = new ManualResetEventSlim();
             thread = new Thread(() =>
             {
-                Application.ThreadException += (s, e) => { lock (Errors) Errors.Add(e.Exception); };
-                c = new Control();
-                c.CreateControl();
+                // the test host's legacy policy ends a thread silently on an unhandled exception: hand it over
+                try
+                {
+                    Application.ThreadException += (s, e) => { lock (Errors) Errors.Add(e.Exception); };
+                    c = new Control();
+                    c.CreateControl();
+                }
+                catch (Exception e) { failed = e; }
                 ready.Set();
+                if (failed != null) return;
                 // Mono lets an exception of a handler (e.g. a Timer tick) end Application.Run: record it and pump on.
                 while (true)
                     try { Application.Run(); }
@@ -34,6 +41,7 @@ namespace ConfigCentral.Tests
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             ready.Wait();
+            if (failed != null) throw new InvalidOperationException("the UI thread did not start", failed);
             marshal = c;
             Dialogs.Start();
         }
