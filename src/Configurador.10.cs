@@ -52,6 +52,8 @@ namespace ConfigCentral
                     return;
                 }
 
+            // On the first attempt there is no client yet to close.
+            if (tcpClient != null)
             try
             {
                 // Handlers are detached before disposal so events raised while the old client
@@ -215,9 +217,8 @@ namespace ConfigCentral
         //Botão Automação - ToolTip
         private void tbAutomacao_MouseHover(object sender, EventArgs e)
         {
-            // A new ToolTip is created on every hover event.
-            ToolTip tp = new ToolTip();
-            tp.SetToolTip(tbAutomacao, "Acesso a página Web da central.");
+            // The form's help tooltip serves this button too, so hovering creates no new one.
+            helpTool.SetToolTip(tbAutomacao, "Acesso a página Web da central.");
         }
 
         //Resetando globalizadores de comandos...

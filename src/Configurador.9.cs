@@ -164,11 +164,13 @@ namespace ConfigCentral
             // Major and minor are packed into one number, so Windows 7 (6.1) gives 0x601. Together
             // with sp_ver == 0, this picks out Windows 7 without a service pack.
             int os_ver = os.Version.Major << 8 | os.Version.Minor;
-            // Release is the .NET Framework 4.x release key. The code reads it from the 32-bit
-            // registry view and casts it straight to int, so it expects the key and the value to
-            // exist.
-            RegistryKey key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\v4\\Full\\");
-            int net30_ver = (int)key.GetValue("Release");
+            // Release is the .NET Framework 4.x release key, read from the 32-bit registry view.
+            // Without the key or the value it counts as 0, a framework older than 4.5.2.
+            RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
+            RegistryKey key = baseKey.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\v4\\Full\\");
+            int net30_ver = (int)(key?.GetValue("Release") ?? 0);
+            key?.Close();
+            baseKey.Close();
             // A Release value below 379893 is treated as a framework older than 4.5.2.
             if ((os_ver == 0x601 && sp_ver == 0) || net30_ver < 379893)
             {
@@ -438,11 +440,11 @@ namespace ConfigCentral
                 if (cmdMonitoramento)
                 {
                     MonitRespSet = false;
-                    // A monitoring set is acknowledged by 0x85 or by 0xFF. Either one ends the
-                    // single-request wait and marks the set as answered.
+                    // A monitoring set is answered by 0x85 (accepted) or by 0xFF (refused). Either
+                    // one ends the single-request wait; only 0x85 marks the set as acknowledged.
                     if ((data[0] == 0x85) || (data[0] == 0xFF))
                     {
-                        MonitRespSet = true;
+                        MonitRespSet = data[0] == 0x85;
                         CancelSingleRequestToken();
                     }
                     return true;
@@ -715,6 +717,7 @@ namespace ConfigCentral
                                 ShowOptions |= 0x04;
                                 HKCU = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Lorrevio\\ConfigCentral");
                                 HKCU.SetValue("NotShow", ShowOptions);
+                                HKCU.Close();
                             }
                         }
                     }
@@ -775,6 +778,7 @@ namespace ConfigCentral
                                 ShowOptions |= 0x10;
                                 HKCU = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Lorrevio\\ConfigCentral");
                                 HKCU.SetValue("NotShow", ShowOptions);
+                                HKCU.Close();
                             }
                         }
                     }
@@ -835,6 +839,7 @@ namespace ConfigCentral
                                 ShowOptions |= 0x08;
                                 HKCU = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Lorrevio\\ConfigCentral");
                                 HKCU.SetValue("NotShow", ShowOptions);
+                                HKCU.Close();
                             }
                         }
                     }

@@ -27,6 +27,7 @@ namespace ConfigCentral
         /// </summary>
         public static int Port = 1201;
         UdpClient udpClient;
+        IAsyncResult pendingReceive;
 
         private List<string> MAC_List = new List<string>();
 
@@ -68,6 +69,9 @@ namespace ConfigCentral
 
             IPEndPoint iPEnd = new IPEndPoint(IPAddress.Any, Port);
             udpClient = new UdpClient(iPEnd);
+            // The grid's window handle exists before the first reply can arrive, so Receive always
+            // hands the grid update to the UI thread, which runs it once the timer below exists.
+            _ = dataGridView1.Handle;
             
             dataGridView1.Rows.Clear();
             MAC_List.Clear();
@@ -122,26 +126,28 @@ namespace ConfigCentral
                     {
                         if (ipInfo.Address.AddressFamily == AddressFamily.InterNetwork)
                         {
-                            // Create UDP socket
-                            Socket UdpSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-                            // Without the broadcast option, SendTo to the broadcast address fails.
-                            UdpSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, 1);
+                            // Create UDP socket; it is closed also when Bind or SendTo throws.
+                            using (Socket UdpSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+                            {
+                                // Without the broadcast option, SendTo to the broadcast address fails.
+                                UdpSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, 1);
 
-                            UdpSocket.ReceiveTimeout = 200;
+                                UdpSocket.ReceiveTimeout = 200;
 
-                            // Bind the socket to the IPv4 address of the current network interface
-                            IPEndPoint bindEndPoint = new IPEndPoint(ipInfo.Address, Principal.Port);
-                            // Binding to this interface's address sends the broadcast out through
-                            // that network. Using Port as the source port means replies come back
-                            // to the port udpClient listens on.
-                            UdpSocket.Bind(bindEndPoint);
+                                // Bind the socket to the IPv4 address of the current network interface
+                                IPEndPoint bindEndPoint = new IPEndPoint(ipInfo.Address, Principal.Port);
+                                // Binding to this interface's address sends the broadcast out through
+                                // that network. Using Port as the source port means replies come back
+                                // to the port udpClient listens on.
+                                UdpSocket.Bind(bindEndPoint);
 
-                            // Send data through the bound socket
-                            UdpSocket.SendTo(ssid, iPEnd);
+                                // Send data through the bound socket
+                                UdpSocket.SendTo(ssid, iPEnd);
 
-                            // Closing right after the send frees address:Port for the next pass,
-                            // and udpClient is left as the only receiver for replies.
-                            UdpSocket.Close();
+                                // Closing right after the send frees address:Port for the next pass,
+                                // and udpClient is left as the only receiver for replies.
+                                UdpSocket.Close();
+                            }
                         }
                     }
                 }
@@ -154,7 +160,10 @@ namespace ConfigCentral
 
         public void StartListening()
         {
-            udpClient.BeginReceive(Receive, new object());
+            // One receive is kept pending; Receive re-arms it after each datagram.
+            lock (udpClient)
+                if (pendingReceive == null || pendingReceive.IsCompleted)
+                    pendingReceive = udpClient.BeginReceive(Receive, new object());
         }
 
         /// <summary>
@@ -163,7 +172,18 @@ namespace ConfigCentral
         private void Receive(IAsyncResult ar)
         {
             IPEndPoint ip = new IPEndPoint(IPAddress.Any, 0);
-            byte[] recBuffer = udpClient.EndReceive(ar, ref ip);
+            byte[] recBuffer;
+            try
+            {
+                recBuffer = udpClient.EndReceive(ar, ref ip);
+            }
+            catch (SocketException ex)
+            {
+                // A socket error ends only this receive; listening goes on.
+                Utils.Utils.Log(" Exception: " + ex.Message);
+                StartListening();
+                return;
+            }
             // The receive is re-armed before parsing, so later datagrams are still handled when
             // this one throws.
             StartListening();
@@ -190,15 +210,19 @@ namespace ConfigCentral
                         hw_version = json_response["hw"].ToString();
                     }
 
-                    // se mac já estiver na lista termina o processo
-                    foreach (string str in MAC_List)
-                        if (str == json_response["mac"].ToString()) return;
+                    // Replies arrive on several callback threads: the check and the add are one step.
+                    lock (MAC_List)
+                    {
+                        // se mac já estiver na lista termina o processo
+                        foreach (string str in MAC_List)
+                            if (str == json_response["mac"].ToString()) return;
 
 
-                    // The MAC is recorded before the row is added. If ip, port, model or fw is
-                    // missing, the add throws, and this panel stays out of the grid until the next
-                    // search clears MAC_List.
-                    MAC_List.Add(json_response["mac"].ToString());
+                        // The MAC is recorded before the row is added. If ip, port, model or fw is
+                        // missing, the add throws, and this panel stays out of the grid until the next
+                        // search clears MAC_List.
+                        MAC_List.Add(json_response["mac"].ToString());
+                    }
 
                     // Grid and labels may only be touched on the UI thread, so the update is
                     // marshalled with Invoke.
@@ -241,7 +265,7 @@ namespace ConfigCentral
         {
             // Clearing MAC_List together with the grid lets already-seen panels be listed again.
             dataGridView1.Rows.Clear();
-            MAC_List.Clear();
+            lock (MAC_List) MAC_List.Clear();
             StartListening();
             Send();
 
@@ -364,6 +388,7 @@ namespace ConfigCentral
                                 // The setting is stored per user.
                                 RegistryKey rsk = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Lorrevio\ConfigCentral");
                                 rsk.SetValue("NotShow", NaoMostrarMsg);
+                                rsk.Close();
                             }
                         }
                         config.Show();

@@ -113,11 +113,12 @@ namespace ConfigCentral.Controller
                 if ((OpBackup & BackupParameters.Monitoring) != 0)
                 {
                     // Eight fixed monitoring records. Four more are added when GPRS is supported,
-                    // and one more for the PIN. Example: GPRS without PIN gives 12. These numbers
-                    // mirror the branches in backupGravaResultGetMonitoramento.
+                    // and one more for the PIN, which is written only with GPRS. Example: GPRS
+                    // without PIN gives 12. These numbers mirror the branches in
+                    // backupGravaResultGetMonitoramento.
                     numTotLop += 8;
                     if (conf.CentralParameters.GprsSupported) numTotLop += 4;
-                    if (conf.CentralParameters.GprsPINSupported) numTotLop += 1;
+                    if (conf.CentralParameters.GprsSupported && conf.CentralParameters.GprsPINSupported) numTotLop += 1;
                 }
                 if ((OpBackup & BackupParameters.Network) != 0)         numTotLop += 1;
                 if ((OpBackup & BackupParameters.Time) != 0)            numTotLop += 2;

@@ -31,7 +31,7 @@ namespace ConfigCentral.Controller
             {
                 int pass = Convert.ToInt32(senha);
                 List<byte> data = new List<byte>();
-                byte len = (byte)((senha.Length / 2) + 1);
+                byte len = 3 + 1; // sirene + 3 bytes da senha
 
                 data.Add(0x8B); //código da identificação do protocolo
                 data.Add(0x00); //código do comando (Get)

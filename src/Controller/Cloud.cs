@@ -64,7 +64,7 @@ namespace ConfigCentral.Controller
         
         public static string GetFirebaseRequestContent(string email, string password)
         {
-            return "{\"email\":\"" + email + "\",\"password\":\"" + password + "\",\"returnSecureToken\":true}";
+            return "{\"email\":" + Newtonsoft.Json.JsonConvert.ToString(email) + ",\"password\":" + Newtonsoft.Json.JsonConvert.ToString(password) + ",\"returnSecureToken\":true}";
         }
         public static string GetCloudAPIRequestContent(string token)
         {

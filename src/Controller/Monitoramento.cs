@@ -85,9 +85,8 @@ namespace ConfigCentral.Controller
                 // block and returns an empty frame.
                 int pass = Convert.ToInt32(senha);
                 List<byte> data = new List<byte>();
-                // Byte 2 carries half the password length. Example: a 6-character password gives
-                // 3.
-                byte lSenha = (byte)(senha.Length / 2);
+                // Byte 2 counts the three password bytes (a 4-digit password is padded with F).
+                byte lSenha = 3;
 
                 data.Add(133);
                 data.Add(0);
@@ -495,6 +494,7 @@ namespace ConfigCentral.Controller
                         dataSet.Add(data[7]);
                         break;
                     case (int)comandos_get_set.MONITORAMENTO_JFL2:    //30		LEITOR_JFL2
+                    case (int)comandos_get_set.MONITORAMENTO_SEM_SENHA:  //34
                         dataSet.Add(data[7]);
                         break;
                 }

@@ -82,9 +82,9 @@ namespace ConfigCentral.Controller
 
                 //Monta o pacote
                 List<Byte> _getCom = new List<Byte>();
-                // Size is derived from the password length: a 6-digit password gives 6/2 + 1 = 4,
-                // the three password bytes plus the partition byte.
-                byte size = (byte)((senha.Length / 2) + 1);     //Tamanho do pacote 
+                // The three password bytes (a 4-digit password is padded with F) plus the
+                // partition byte: 4.
+                byte size = 3 + 1;     //Tamanho do pacote 
                 _getCom.Add(0x81); _getCom.Add(0x00); _getCom.Add(size); _getCom.Add(0x00); _getCom.Add(0x00); _getCom.Add(0x00); _getCom.Add(0x00);
                 _getCom.Add((Byte)particao); //Particao
 
@@ -777,9 +777,9 @@ namespace ConfigCentral.Controller
                 conf.particoesID = xIndexSave;
             } catch (Exception e) {
                 Utils.Utils.Log(" Exception: " + e.Message);
+                // A decode that threw part-way is reported to the caller as a failure.
+                return false;
             }
-            // Returns true even when decoding threw part-way, so a failed decode looks like
-            // success to the caller; only a zero first byte returns false.
             return true;
         }
         #endregion

@@ -147,9 +147,9 @@ namespace ConfigCentral.Controller
                 // to the catch. The result is not otherwise used.
                 int transmitlen = Convert.ToInt32(senha);
                 List<byte> msg = new List<byte>();
-                // Here the length comes from the password length, while the other builders count
-                // the bytes after the seven-byte header.
-                byte len = (byte)(senha.Length / 2 + 1);
+                // The PGM byte plus the three password bytes (a 4-digit password is padded with
+                // F): 4, as the other builders count the bytes after the seven-byte header.
+                byte len = 3 + 1;
 
                 msg.Add(131);
                 msg.Add(0);
@@ -200,9 +200,9 @@ namespace ConfigCentral.Controller
                 msg.Add(Utils.Utils.RetornaByteSenha(2, senha));
                 msg.Add(Utils.Utils.RetornaByteSenha(3, senha));
 
-                // The first mask byte marks all seven base fields as present. The next byte,
-                // msg[12], collects bits for the optional fields appended below.
-                msg.Add(0xFF); //Indica que todos os campo estão habilitados
+                // The first mask byte marks all seven base fields as present; its bit 0x80 and the
+                // next byte, msg[12], collect bits for the optional fields appended below.
+                msg.Add(0x7F); //Indica que todos os campo estão habilitados
                 msg.Add(0);
                 msg.Add(0);
                 msg.Add(0);
@@ -232,37 +232,38 @@ namespace ConfigCentral.Controller
                 //Event2
                 if (Param.pgmCodEvento2 >= 0)
                 {
-                    // Each optional field sets its own bit in msg[12], with bits 0x01 to 0x10
-                    // following the append order. The panel reads these fields in that order, so
-                    // these blocks must keep their sequence.
+                    // Each optional field sets its own bit, as in Set_PgmBck: the second event bit
+                    // 0x80 of msg[11], the others bits 0x01 to 0x08 of msg[12] in append order.
+                    // The panel reads these fields in that order, so these blocks must keep their
+                    // sequence.
                     transmitlen = CodEvento[Param.pgmCodEvento2];
                     msg.Add((byte)(transmitlen & 0xFF));
                     msg.Add((byte)((transmitlen >> 8) & 0xFF));
-                    msg[12] |= 0x01;
+                    msg[11] |= 0x80;
                 }
                 //Zon/Part/OA 2
                 if (Param.pgmZonaUsu2 >= 0)
                 {
                     msg.Add((byte)((Param.pgmZonaUsu2 & 0xFF)));
                     msg.Add((byte)((Param.pgmZonaUsu2 >> 8) & 0xFF));
-                    msg[12] |= 0x02;
+                    msg[12] |= 0x01;
 
                 }
                 if (Param.pgmParticao2 >= 0)
                 {
                     msg.Add((byte)Param.pgmParticao2);
-                    msg[12] |= 0x04;
+                    msg[12] |= 0x02;
                 }
                 if (Param.pgmActivMode2 >= 0)
                 {
                     msg.Add((byte)Param.pgmActivMode2);
-                    msg[12] |= 0x08;
+                    msg[12] |= 0x04;
                 }
                 //Bell
                 if (Param.pgmAssignedBell >= 0)
                 {
                     msg.Add((byte)Param.pgmAssignedBell);
-                    msg[12] |= 0x10;
+                    msg[12] |= 0x08;
                 }
 
                 // The length counts everything after the seven header bytes: command, subcommand,

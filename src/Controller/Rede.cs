@@ -34,7 +34,7 @@ namespace ConfigCentral.Controller
             {
                 Int32 transmitlen = Convert.ToInt32(senha);
                 List<byte> msg = new List<byte>();
-                byte len = (byte)(senha.Length / 2);
+                byte len = 3; // os 3 bytes da senha
 
                 msg.Add(132);
                 msg.Add(0);

@@ -51,9 +51,9 @@ namespace ConfigCentral.Controller
                 int usrpass = Convert.ToInt32(senha);
                 List<byte> data = new List<byte>();
 
-                // Length byte is half the password's character count, so a 6-digit password gives
-                // 3, one per password byte added below.
-                byte lenght_senha = (byte)(senha.Length >> 1); // Numero de caracteres  
+                // Length byte counts the three password bytes added below (a 4-digit password is
+                // padded with F).
+                byte lenght_senha = 3; // Numero de bytes da senha
 
                 data.Add(0x87);    // Comando
                 data.Add((byte)0); // Sub comando 

@@ -51,9 +51,9 @@ namespace ConfigCentral.Controller
                 int iSenha = Convert.ToInt32(senha);
                 List<byte> comando = new List<byte>();
 
-                // The length covers the password bytes plus the one user-ID byte. For a 6-digit
-                // password this is 6/2+1 = 4: three password bytes and the user byte.
-                byte lenSenha = (byte)(senha.Length / 2 + 1);
+                // The length covers the three password bytes (a 4-digit password is padded with
+                // F) plus the one user-ID byte: 4.
+                byte lenSenha = 3 + 1;
 
                 comando.Add(0x82);
                 comando.Add(0x00);
@@ -114,8 +114,8 @@ namespace ConfigCentral.Controller
                 int iSenha = Convert.ToInt32(senha);
                 List<byte> comando = new List<byte>();
 
-                // This frame has no user byte, so only the password counts: 6 digits give 3.
-                byte lenSenha = (byte)(senha.Length / 2);
+                // This frame has no user byte, so only the three password bytes count: 3.
+                byte lenSenha = 3;
 
                 comando.Add(0x88);
                 comando.Add(0x00);

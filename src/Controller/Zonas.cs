@@ -63,9 +63,9 @@ namespace ConfigCentral.Controller
                 // catch. The parsed value itself is not used.
                 int Senha = Convert.ToInt32(senha);
                 List<byte> comando = new List<byte>();
-                // Works out to the zone byte plus three password bytes when senha has 6 or 7
-                // digits: 6/2 + 1 = 4, the same value the other builders get from Count - 7.
-                byte DataCount = (byte)((senha.Length / 2) + 1);
+                // The zone byte plus the three password bytes (a 4-digit password is padded with
+                // F): 4, the same value the other builders get from Count - 7.
+                byte DataCount = 3 + 1;
                 comando.Add(0x80);         // Command Header
                 comando.Add(0x00);         // MsgType
                 comando.Add(DataCount);    // Byte count
@@ -641,7 +641,7 @@ namespace ConfigCentral.Controller
                 {
                     if ((data[9] & 8) == 0)
                         conf.zonasPorFio = 0;
-                    else if ((data[33] & 1) != 0)
+                    else if (data.Length > 33 && (data[33] & 1) != 0)
                         conf.zonasPorFio = 2;
                     else
                         conf.zonasPorFio = 1;
@@ -757,6 +757,8 @@ namespace ConfigCentral.Controller
 
                         conf.PIROptionsSetVisible(true);
                     }
+                    else
+                        ParamZonas.zonasIsCompatiblePIROptions = false;
                 }
                 else
                 {

@@ -22,7 +22,8 @@ namespace ConfigCentral.Tests
             Assert.Equal("Vincular Monitoramento", Dialogs.WaitFor("E-mail ou senha inválidos.").Caption);
             Assert.Null(StandIn.WaitForLine("/cloud/central/create", 0));
 
-            Ui.Run(() => Ui.Get<TextBox>(conf, "textSenhaCloud").Text = "nuvem123");
+            // A quote and a backslash in the password must reach the service as typed.
+            Ui.Run(() => Ui.Get<TextBox>(conf, "textSenhaCloud").Text = "nuvem\"12\\3");
             Ui.Click(conf, "VincularButton");
             Assert.NotNull(Dialogs.WaitFor("Central vinculada ao monitoramento Monitoramento Exemplo."));
             Assert.NotNull(StandIn.WaitForLine("GET /token.json?p=123456"));

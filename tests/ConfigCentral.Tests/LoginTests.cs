@@ -49,6 +49,17 @@ namespace ConfigCentral.Tests
         }
 
         [Fact]
+        public void FourDigitPasswordFramesCountItsThreePaddedBytes()
+        {
+            Configurador conf = Login.Open("1234");
+            Assert.NotNull(StandIn.WaitForLine("RX 88 00 03 00 00 00 00 12 34 FF"));
+            Ui.Click(conf, "bt_UsuariosLoad");
+            Assert.NotNull(StandIn.WaitForLine("RX 82 00 04 00 00 00 00 00 12 34 FF"));
+            Ui.Click(conf, "bt_PgmLoad");
+            Assert.NotNull(StandIn.WaitForLine("RX 83 00 04 00 00 00 00 00 12 34 FF"));
+        }
+
+        [Fact]
         public void WrongPasswordIsRefusedWithPrivilegeMessage()
         {
             Assert.Null(Login.Open("654321"));

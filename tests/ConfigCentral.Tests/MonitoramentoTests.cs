@@ -41,6 +41,18 @@ namespace ConfigCentral.Tests
         }
 
         [Fact]
+        public void RefusedSetIsReportedAsFailureWithoutReload()
+        {
+            Configurador conf = OpenLoaded();
+            // The stand-in answers the second station's port set with 0xFF.
+            Ui.Run(() => conf.monitM2Porta = "9200");
+            Ui.Click(conf, "bt_MonitoramentoSave");
+            Assert.NotNull(StandIn.WaitForLine("RX 85 0C"));
+            Assert.True(Ui.WaitUntil(() => Ui.Get<Label>(conf, "lb_Feedback").Text == "Falha ao executar o comando."));
+            Assert.Null(StandIn.WaitForLine("RX 85 00", 2));
+        }
+
+        [Fact]
         public void ResetSendsAndReloads()
         {
             Configurador conf = OpenLoaded();

@@ -42,7 +42,7 @@ namespace ConfigCentral.Tests
             Configurador conf = OpenLoaded(0);
             Ui.Run(() => { conf.pgmDurPulso = 120; conf.pgmGenEvent = false; conf.pgmAssignedBell = 4; });
             Ui.Click(conf, "bt_PgmSave");
-            Assert.NotNull(StandIn.WaitForLine("RX 83 01 19 00 00 00 00 00 12 34 56 FF 1F 00 00 01 78 00 82 00 05 00 01 00 01 2E 01 00 00 02 01 04"));
+            Assert.NotNull(StandIn.WaitForLine("RX 83 01 19 00 00 00 00 00 12 34 56 FF 0F 00 00 01 78 00 82 00 05 00 01 00 01 2E 01 00 00 02 01 04"));
             Assert.NotNull(StandIn.WaitForLine("RX 83 00 04 00 00 00 00 00 12 34 56"));
             Assert.True(Ui.WaitUntil(() => conf.pgmDurPulso == 300));
         }

@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using Microsoft.Win32;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace ConfigCentral.Tests
@@ -30,6 +31,27 @@ namespace ConfigCentral.Tests
                     Ui.Get<MaskedTextBox>(conf, "mt_Zonas_TipoSensor").Text, Ui.Get<MaskedTextBox>(conf, "mt_Zonas_SensorID").Text,
                     conf.zonasBind, Ui.Get<Label>(conf, "lb_Zonas_Bateria").Text, Ui.Get<Label>(conf, "lb_Zonas_RssiRx").Text, conf.zonasPIRSensibilidade }));
             Assert.True(Ui.Run(() => Ui.Get<Button>(conf, "bt_ZonasSave").Enabled && Ui.Get<Panel>(conf, "pn_Zonas_PIROptions").Visible));
+        }
+
+        [Fact]
+        public void WiredZoneOfAReplyWithoutByte33Loads()
+        {
+            // A CHR-128, the model with wired zones, whose reply for zone 1 (wired bit set) ends at byte 32.
+            using (StandIn.Variant("127.0.0.2", d =>
+            {
+                d["panel.json"]["identity"]["model"] = "CHR-128";
+                d["zonas.json"]["replies"]["80 00 00"] = new JArray("80 00 1A 00 00 00 00 00 01 49 00 01 34 12 00 50 6F 72 74 61 20 73 61 6C 61 00 00 00 00 00 00 03 00");
+                d["zonas.json"]["http"]["/zone.json"] = d["zonas.json"]["http"]["/zone.json?page=0"];
+                d["usuarios.json"]["http"]["/user.json"] = d["usuarios.json"]["http"]["/user.json?page=0"];
+            }))
+            {
+                Configurador conf = Login.Open("123456", "127.0.0.2");
+                Ui.Run(() => conf.zonasID = 0);
+                Ui.Click(conf, "bt_ZonasLoad");
+                Assert.True(Ui.WaitUntil(() => conf.zonasNome == "Porta sala"));
+                Assert.Equal(1, Ui.Run(() => conf.zonasPorFio));
+                Assert.Null(Dialogs.WaitFor("Falha na resposta", 1));
+            }
         }
 
         [Fact]

@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -65,6 +66,31 @@ namespace ConfigCentral.Tests
         /// <summary>Whether a stand-in's log file holds the line (waits for it up to the timeout).</summary>
         public static bool WaitForLogLine(string log, string line, int timeoutSeconds = 10) =>
             Ui.WaitUntil(() => File.Exists(log) && File.ReadAllLines(log).Contains(line), timeoutSeconds);
+
+        /// <summary>A second panel on ip:80, from a copy of the stand-in's data that edit changes (by file name);
+        /// it answers until disposed.</summary>
+        public static IDisposable Variant(string ip, Action<Dictionary<string, JObject>> edit)
+        {
+            string data = Path.Combine(Root, "stubs/PanelStandIn/data"), dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cc-panel-" + Guid.NewGuid())).FullName;
+            var files = Directory.GetFiles(data, "*.json").ToDictionary(Path.GetFileName, f => JObject.Parse(File.ReadAllText(f)));
+            edit(files);
+            foreach (var f in files) File.WriteAllText(Path.Combine(dir, f.Key), f.Value.ToString());
+            var listening = new ManualResetEventSlim();
+            var p = new Process { StartInfo = new ProcessStartInfo("mono", "\"" + Path.Combine(Root, "stubs/PanelStandIn/bin/Debug/net48/PanelStandIn.exe") + "\" --ip " + ip + " --port 80 --data \"" + dir + "\"")
+                { UseShellExecute = false, RedirectStandardOutput = true } };
+            p.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("LISTEN")) listening.Set(); };
+            p.Start();
+            p.BeginOutputReadLine();
+            if (!listening.Wait(TimeSpan.FromSeconds(20))) throw new Exception("panel variant did not start");
+            return new Stop(() => { p.Kill(); p.WaitForExit(5000); Directory.Delete(dir, true); });
+        }
+
+        class Stop : IDisposable
+        {
+            readonly Action stop;
+            public Stop(Action stop) { this.stop = stop; }
+            public void Dispose() => stop();
+        }
 
         public static List<string> Lines { get { lock (lines) return lines.ToList(); } }
 
