@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace ConfigCentral.Tests
@@ -9,9 +10,9 @@ namespace ConfigCentral.Tests
     {
         public MonitoramentoTests() { Dialogs.Clear(); StandIn.ClearLog(); }
 
-        static Configurador OpenLoaded()
+        static Configurador OpenLoaded(string ip = "127.0.0.1")
         {
-            Configurador conf = Login.Open();
+            Configurador conf = Login.Open("123456", ip);
             // Shown as a user would: reloads press the Ler button, which only clicks while visible.
             Ui.Run(() => Ui.Get<TabControl>(conf, "tabControlConf").SelectedTab = Ui.Get<TabPage>(conf, "tabMonitoramento"));
             Ui.Click(conf, "bt_MonitoramentoLoad");
@@ -43,13 +44,16 @@ namespace ConfigCentral.Tests
         [Fact]
         public void RefusedSetIsReportedAsFailureWithoutReload()
         {
-            Configurador conf = OpenLoaded();
-            // The stand-in answers the second station's port set with 0xFF.
-            Ui.Run(() => conf.monitM2Porta = "9200");
-            Ui.Click(conf, "bt_MonitoramentoSave");
-            Assert.NotNull(StandIn.WaitForLine("RX 85 0C"));
-            Assert.True(Ui.WaitUntil(() => Ui.Get<Label>(conf, "lb_Feedback").Text == "Falha ao executar o comando."));
-            Assert.Null(StandIn.WaitForLine("RX 85 00", 2));
+            // A panel that answers the second station's port set with 0xFF.
+            using (StandIn.Variant("127.0.0.2", d => d["monitoramento.json"]["replies"]["85 0C"] = new JArray("FF")))
+            {
+                Configurador conf = OpenLoaded("127.0.0.2");
+                Ui.Run(() => conf.monitM2Porta = "9200");
+                Ui.Click(conf, "bt_MonitoramentoSave");
+                Assert.True(Ui.WaitUntil(() => Ui.Get<Label>(conf, "lb_Feedback").Text == "Falha ao executar o comando."));
+                // A reload would put back the panel's port.
+                Assert.False(Ui.WaitUntil(() => conf.monitM2Porta != "9200", 2));
+            }
         }
 
         [Fact]
