@@ -285,12 +285,12 @@ namespace ConfigCentral
             this.cb_Zonas_Anulavel.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cb_Zonas_Anulavel.Items.AddRange(new object[] { "Não", "Sim" });
             this.gb_Zonas_Param.Controls.Add(this.cb_Zonas_Anulavel);
-            this.label5 = new System.Windows.Forms.Label();
-            this.label5.Location = new System.Drawing.Point(15, 140);
-            this.label5.Name = "label5";
-            this.label5.Size = new System.Drawing.Size(140, 17);
-            this.label5.Text = "Intelizona:";
-            this.gb_Zonas_Param.Controls.Add(this.label5);
+            this.label_Zonas_Intelizona = new System.Windows.Forms.Label();
+            this.label_Zonas_Intelizona.Location = new System.Drawing.Point(15, 140);
+            this.label_Zonas_Intelizona.Name = "label_Zonas_Intelizona";
+            this.label_Zonas_Intelizona.Size = new System.Drawing.Size(140, 17);
+            this.label_Zonas_Intelizona.Text = "Intelizona:";
+            this.gb_Zonas_Param.Controls.Add(this.label_Zonas_Intelizona);
             this.cb_Zonas_Intelizona = new System.Windows.Forms.ComboBox();
             this.cb_Zonas_Intelizona.Location = new System.Drawing.Point(160, 137);
             this.cb_Zonas_Intelizona.Name = "cb_Zonas_Intelizona";
@@ -3765,7 +3765,7 @@ namespace ConfigCentral
         private System.Windows.Forms.ComboBox cb_Zonas_Particao;
         private System.Windows.Forms.Label label_Zonas_Anulavel;
         private System.Windows.Forms.ComboBox cb_Zonas_Anulavel;
-        private System.Windows.Forms.Label label5;
+        private System.Windows.Forms.Label label_Zonas_Intelizona;
         private System.Windows.Forms.ComboBox cb_Zonas_Intelizona;
         private System.Windows.Forms.Label label_Zonas_Forcavel;
         private System.Windows.Forms.ComboBox cb_Zonas_Forcavel;

@@ -261,7 +261,7 @@ namespace ConfigCentral
         {
             // The label is hidden together with the combo so no caption is left without its field.
             set { cb_Zonas_Intelizona.Visible = value;
-                  label5.Visible = value;
+                  label_Zonas_Intelizona.Visible = value;
             }
         }
 

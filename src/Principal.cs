@@ -482,7 +482,7 @@ namespace ConfigCentral
 
         }
 
-        private void linkLabel1_Click(object sender, EventArgs e)
+        private void firewallLink_Click(object sender, EventArgs e)
         {
             // This opens the Windows Firewall page for allowing apps.
             Process.Start(Path.Combine(Environment.SystemDirectory, "control.exe"), "/name Microsoft.WindowsFirewall /page pageConfigureApps");
@@ -707,7 +707,7 @@ namespace ConfigCentral
             labelFirewall.Size = new Size(883, 72);
             labelFirewall.TabIndex = 10;
             labelFirewall.Text = resources.GetString("labelFirewall.Text");
-            labelFirewall.Click += new EventHandler(linkLabel1_Click);
+            labelFirewall.Click += new EventHandler(firewallLink_Click);
             // 
             // firewallLink
             // 
@@ -720,7 +720,7 @@ namespace ConfigCentral
             firewallLink.TabIndex = 11;
             firewallLink.TabStop = true;
             firewallLink.Text = "Clique aqui para abrir a configuração do firewall";
-            firewallLink.Click += new EventHandler(linkLabel1_Click);
+            firewallLink.Click += new EventHandler(firewallLink_Click);
             // 
             // MAC
             // 
