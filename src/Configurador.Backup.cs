@@ -115,7 +115,7 @@ namespace ConfigCentral
         private void bt_Bck_Gerar_Click(object sender, EventArgs e)
         {
             if (!ChecaSenhaBck(bckBck_senha)) return;
-            param.bkcSenha = bckBck_senha;
+            param.bckSenha = bckBck_senha;
             string pathFileName = Controller.Backup.SaveFileName(this);
             if (pathFileName == "") return;
             Controller.Backup.inicializa_Backup_Central(this, BackupParameters.Zones | BackupParameters.Partitions | BackupParameters.Users |

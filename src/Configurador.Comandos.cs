@@ -224,7 +224,7 @@ namespace ConfigCentral
         //Resetando globalizadores de comandos...
         private void resetCmd()
         {
-            // All command flags are cleared together. ExecutaComadoGetSet and the per-entity
+            // All command flags are cleared together. ExecutaComandoGetSet and the per-entity
             // methods choose the action from whichever flags are set, so leftover flags would send
             // the wrong packet.
             cmdZona = false;
@@ -252,7 +252,7 @@ namespace ConfigCentral
             cmdBckGet = false;
         }
 
-        private void ExecutaComadoGetSet()
+        private void ExecutaComandoGetSet()
         {
             // Only the first set entity flag is acted on, in this order. Setting several at once
             // runs only the earliest one in the chain.
@@ -302,7 +302,7 @@ namespace ConfigCentral
                 // When a master user reads during a backup, the backup credential is used instead
                 // of the session password.
                 if (param.usuprivilege == "Mestre" && cmdBckGet)
-                    senha = param.bkcSenha;
+                    senha = param.bckSenha;
 
                 // The Get path sends without a null check, unlike the other branches.
                 var comando = Zonas.Get_Zonas(param.zona, senha);
@@ -390,7 +390,7 @@ namespace ConfigCentral
             {
                 var senha = passwd;
                 if (param.usuprivilege == "Mestre" && cmdBckGet)
-                    senha = param.bkcSenha;
+                    senha = param.bckSenha;
 
                 var comando = Particoes.Get_Particoes(param.particao, senha);
                 tcpClient.Send(comando);
@@ -478,11 +478,11 @@ namespace ConfigCentral
                 // session password.
                 if (param.usuprivilege == "Instalador" && cmdBckGet && param.usuario != 1)
                 {
-                    senha = param.bkcSenha;
+                    senha = param.bckSenha;
                 }
                 else if (param.usuprivilege == "Mestre" && cmdBckGet && param.usuario == 1)
                 {
-                    senha = param.bkcSenha;
+                    senha = param.bckSenha;
                 }
 
                 var comando = Usuarios.Get_Usuarios(param.usuario, senha);
@@ -633,7 +633,7 @@ namespace ConfigCentral
             {
                 var senha = passwd;
                 if (param.usuprivilege == "Mestre" && cmdBckGet)
-                    senha = param.bkcSenha;
+                    senha = param.bckSenha;
 
                 var comando = Pgm.Get_Pgm(param.pgm, senha);
                 Utils.Utils.Log("Pacote enviado Get_Pgm: ========> " + BitConverter.ToString(comando).Replace("-", " "));
@@ -709,7 +709,7 @@ namespace ConfigCentral
             {
                 var senha = passwd;
                 if (param.usuprivilege == "Mestre" && cmdBckGet)
-                    senha = param.bkcSenha;
+                    senha = param.bckSenha;
 
                 var comando = Bell.Get_Bell(param.bell, senha);
                 Utils.Utils.Log("Pacote enviado Get_Bell: ========> " + BitConverter.ToString(comando).Replace("-", " "));
@@ -812,7 +812,7 @@ namespace ConfigCentral
         {
             if (cmdGet)
                 EnviaPacoteGetSet("Get_Keypad", Keypad.Get_Keypad(param.keypad,
-                    (param.usuprivilege == "Mestre" && cmdBckGet) ? param.bkcSenha : passwd));
+                    (param.usuprivilege == "Mestre" && cmdBckGet) ? param.bckSenha : passwd));
             else if (cmdSet)
                 EnviaPacoteGetSet("Set_Keypad", Keypad.Set_Keypad(param.keypad, passwd));
             else if (cmdParear)
@@ -837,7 +837,7 @@ namespace ConfigCentral
         {
             if (cmdGet)
                 EnviaPacoteGetSet("Get_Sistema", Sistema.Get_Sistema(
-                    (param.usuprivilege == "Mestre" && cmdBckGet) ? param.bkcSenha : passwd));
+                    (param.usuprivilege == "Mestre" && cmdBckGet) ? param.bckSenha : passwd));
             else if (cmdSet)
             {
                 if (!EnviaSetSistema(1) || !((geralModelo == "CWR-32" && centralFw <= 784) || EnviaSetSistema(3)))
@@ -868,7 +868,7 @@ namespace ConfigCentral
         private void ComandoRedeGetSet()
         {
             if (cmdGet)
-                EnviaPacoteGetSet("Get_Rede", Rede.Get_Rede((param.usuprivilege == "Mestre" && cmdBckGet) ? param.bkcSenha : passwd));
+                EnviaPacoteGetSet("Get_Rede", Rede.Get_Rede((param.usuprivilege == "Mestre" && cmdBckGet) ? param.bckSenha : passwd));
             else if (cmdSet)
                 EnviaPacoteGetSet("Set_Rede", Rede.Set_Rede(passwd));
             else if (cmdResetAll)
@@ -889,7 +889,7 @@ namespace ConfigCentral
         {
             byte[] command = null;
             if (cmdGet)
-                command = Monitoramento.Get_Monitoramento((param.usuprivilege == "Mestre" && cmdBckGet) ? param.bkcSenha : passwd);
+                command = Monitoramento.Get_Monitoramento((param.usuprivilege == "Mestre" && cmdBckGet) ? param.bckSenha : passwd);
             else if (cmdResetAll)
                 command = Monitoramento.Monitoramento_Reset(passwd);
             else if (cmdBckSet)
@@ -947,7 +947,7 @@ namespace ConfigCentral
         {
             byte[] command = null;
             if (cmdGet)
-                command = SysTime.Get_SysTime((param.usuprivilege == "Mestre" && cmdBckGet) ? param.bkcSenha : passwd);
+                command = SysTime.Get_SysTime((param.usuprivilege == "Mestre" && cmdBckGet) ? param.bckSenha : passwd);
             else if (cmdResetAll)
                 command = SysTime.Systime_Reset(passwd);
             else if (cmdBckSet)

@@ -415,7 +415,7 @@ namespace ConfigCentral
             Utils.Utils.Log("Conectado...");
             ReconnectTimer?.Dispose();
             ReconnectTimer = null;
-            ExecutaComadoGetSet();
+            ExecutaComandoGetSet();
             return true;
         }
 

@@ -29,7 +29,7 @@ namespace ConfigCentral
             public static int usuarioID { get; set; }
             /// <summary>
             /// Shared static state with no per-instance copy. The privilege here is an int, while
-            /// the one in UsersBckLogado is a string.
+            /// the one in UsuarioBckLogado is a string.
             /// </summary>
             public static string senhaVerif { get; set; }
         }
@@ -51,7 +51,7 @@ namespace ConfigCentral
             /// </summary>
             public byte[] bckData { get; set; }
             public string usuprivilege { get; set; }
-            public string bkcSenha { get; set; }
+            public string bckSenha { get; set; }
             public string restSenha { get; set; }
         }
 
