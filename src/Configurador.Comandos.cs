@@ -578,7 +578,7 @@ namespace ConfigCentral
             {
                 string senha = passwd;
                 string prv = param.usuprivilege;
-                bool teste = false;
+                bool elemesmo = false;
                 int logado;
 
                 // The "logged" user comes from UsuarioBckLogado for a master and from
@@ -603,12 +603,12 @@ namespace ConfigCentral
                 }
                 else if (param.usuprivilege == "Mestre" && param.usuario == logado)
                 {
-                    teste = true;
+                    elemesmo = true;
                 }
 
 
 
-                var command = Usuarios.Set_UsuariosBck(this, param.usuario, senha, param.bckData, prv, teste);
+                var command = Usuarios.Set_UsuariosBck(this, param.usuario, senha, param.bckData, prv, elemesmo);
                 if (command == null)
                 {
                     MessageBox.Show("Erro falha ao restaurar usuário da central! Tente novamente.", "Falha ao restaurar usuário",

@@ -168,11 +168,11 @@ namespace ConfigCentral
             // Without the key or the value it counts as 0, a framework older than 4.5.2.
             RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
             RegistryKey key = baseKey.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\v4\\Full\\");
-            int net30_ver = (int)(key?.GetValue("Release") ?? 0);
+            int net4_release = (int)(key?.GetValue("Release") ?? 0);
             key?.Close();
             baseKey.Close();
             // A Release value below 379893 is treated as a framework older than 4.5.2.
-            if ((os_ver == 0x601 && sp_ver == 0) || net30_ver < 379893)
+            if ((os_ver == 0x601 && sp_ver == 0) || net4_release < 379893)
             {
                 // hide 'Vincular Monitoramento' option if .NET 4.5.2 is not installed or OS is Windows 7 without SP
                 panelVinculoMonitoramento.Visible = false;
@@ -291,13 +291,12 @@ namespace ConfigCentral
         /// </summary>
         public static byte[] ExtractResource(string filename)
         {
-            Assembly a = Assembly.GetExecutingAssembly();
-            using (Stream resFilestream = a.GetManifestResourceStream(filename))
+            using (Stream resFilestream = Assembly.GetExecutingAssembly().GetManifestResourceStream(filename))
             {
                 if (resFilestream == null) return null;
-                byte[] ba = new byte[resFilestream.Length];
-                resFilestream.Read(ba, 0, ba.Length);
-                return ba;
+                byte[] dados = new byte[resFilestream.Length];
+                resFilestream.Read(dados, 0, dados.Length);
+                return dados;
             }
         }
 
@@ -699,12 +698,12 @@ namespace ConfigCentral
                                 cb_Zonas_Tamper.SelectedIndex = 1;  //"Habilitado";
                             }));
                         }
-                        RegistryKey HKCU = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Lorrevio\\ConfigCentral");
+                        RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Lorrevio\\ConfigCentral");
                         // NotShow is a bitmask of dismissed hints: 0x04 for zone, 0x08 for bell
                         // and 0x10 for remote control. The cast expects the value to exist
                         // whenever the key exists.
-                        int ShowOptions = (HKCU != null ? (int)HKCU.GetValue("NotShow") : 0);
-                        HKCU?.Close();
+                        int ShowOptions = (key != null ? (int)key.GetValue("NotShow") : 0);
+                        key?.Close();
                         if ((ShowOptions & 0x04) == 0)
                         {
                             UserInfo userInfo = new UserInfo();
@@ -715,9 +714,9 @@ namespace ConfigCentral
                                 // Bits are ORed into the stored mask so that hints dismissed
                                 // earlier stay dismissed.
                                 ShowOptions |= 0x04;
-                                HKCU = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Lorrevio\\ConfigCentral");
-                                HKCU.SetValue("NotShow", ShowOptions);
-                                HKCU.Close();
+                                key = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Lorrevio\\ConfigCentral");
+                                key.SetValue("NotShow", ShowOptions);
+                                key.Close();
                             }
                         }
                     }
@@ -765,9 +764,9 @@ namespace ConfigCentral
                     }
                     if (data[8] == 0)
                     {
-                        RegistryKey HKCU = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Lorrevio\\ConfigCentral");
-                        int ShowOptions = (HKCU != null ? (int)HKCU.GetValue("NotShow") : 0);
-                        HKCU?.Close();
+                        RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Lorrevio\\ConfigCentral");
+                        int ShowOptions = (key != null ? (int)key.GetValue("NotShow") : 0);
+                        key?.Close();
                         if ((ShowOptions & 0x10) == 0)
                         {
                             UserInfo userInfo = new UserInfo();
@@ -776,9 +775,9 @@ namespace ConfigCentral
                             if (userInfo.DontShowMessageAgain)
                             {
                                 ShowOptions |= 0x10;
-                                HKCU = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Lorrevio\\ConfigCentral");
-                                HKCU.SetValue("NotShow", ShowOptions);
-                                HKCU.Close();
+                                key = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Lorrevio\\ConfigCentral");
+                                key.SetValue("NotShow", ShowOptions);
+                                key.Close();
                             }
                         }
                     }
@@ -826,9 +825,9 @@ namespace ConfigCentral
                     }
                     if (data[8] == 0)
                     {
-                        RegistryKey HKCU = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Lorrevio\\ConfigCentral");
-                        int ShowOptions = (HKCU != null ? (int)HKCU.GetValue("NotShow") : 0);
-                        HKCU?.Close();
+                        RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Lorrevio\\ConfigCentral");
+                        int ShowOptions = (key != null ? (int)key.GetValue("NotShow") : 0);
+                        key?.Close();
                         if ((ShowOptions & 0x08) == 0)
                         {
                             UserInfo userInfo = new UserInfo();
@@ -837,9 +836,9 @@ namespace ConfigCentral
                             if (userInfo.DontShowMessageAgain)
                             {
                                 ShowOptions |= 0x08;
-                                HKCU = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Lorrevio\\ConfigCentral");
-                                HKCU.SetValue("NotShow", ShowOptions);
-                                HKCU.Close();
+                                key = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Lorrevio\\ConfigCentral");
+                                key.SetValue("NotShow", ShowOptions);
+                                key.Close();
                             }
                         }
                     }

@@ -100,8 +100,7 @@ namespace ConfigCentral
         /// </summary>
         public void Send()
         {
-            var ssid = new byte[9];
-            ssid = Encoding.ASCII.GetBytes("whosthere");
+            byte[] whosthere = Encoding.ASCII.GetBytes("whosthere");
             
             IPEndPoint iPEnd = new IPEndPoint(IPAddress.Broadcast, Port);
 
@@ -142,7 +141,7 @@ namespace ConfigCentral
                                 UdpSocket.Bind(bindEndPoint);
 
                                 // Send data through the bound socket
-                                UdpSocket.SendTo(ssid, iPEnd);
+                                UdpSocket.SendTo(whosthere, iPEnd);
 
                                 // Closing right after the send frees address:Port for the next pass,
                                 // and udpClient is left as the only receiver for replies.
@@ -361,9 +360,9 @@ namespace ConfigCentral
                     // without a message.
                     if (privilegio > 0 && privilegio < 3)
                     {                                                                        
-                        RegistryKey rsnk = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Lorrevio\ConfigCentral");
-                        int NaoMostrarMsg = rsnk != null ? (int)rsnk.GetValue("NotShow") : 0;
-                        rsnk?.Close();
+                        RegistryKey key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Lorrevio\ConfigCentral");
+                        int NaoMostrarMsg = key != null ? (int)key.GetValue("NotShow") : 0;
+                        key?.Close();
                         // NotShow is a bit mask with bit 1 for Mestre and bit 2 for Instalador. If
                         // both messages were turned off, NotShow is 3, and (3 & 2) != 0 skips the
                         // Instalador message.
@@ -386,9 +385,9 @@ namespace ConfigCentral
                             {
                                 NaoMostrarMsg |= privilegio;
                                 // The setting is stored per user.
-                                RegistryKey rsk = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Lorrevio\ConfigCentral");
-                                rsk.SetValue("NotShow", NaoMostrarMsg);
-                                rsk.Close();
+                                key = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Lorrevio\ConfigCentral");
+                                key.SetValue("NotShow", NaoMostrarMsg);
+                                key.Close();
                             }
                         }
                         config.Show();
