@@ -213,7 +213,7 @@ namespace ConfigCentral
                 redeTCPGrupo = false;
                 // The TCP group option is enabled only from packed firmware 790. The false
                 // assignment above is overwritten on every path.
-                redeTCPGrupo = (centralFw >= 790) ? true : false;
+                redeTCPGrupo = centralFw >= 790;
 
                 // At 792 or below, both the lorrevio 433 mode value and its enabled flag are
                 // forced off.

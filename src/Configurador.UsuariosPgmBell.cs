@@ -511,7 +511,7 @@ namespace ConfigCentral
                 {
                     // DoDragDrop blocks until the drop ends or is cancelled, and it carries the
                     // pressed row as the data.
-                    DragDropEffects dropEffect = datagrid_BellPrio.DoDragDrop(datagrid_BellPrio.Rows[rowIndexFromMouseDown], DragDropEffects.Move);
+                    datagrid_BellPrio.DoDragDrop(datagrid_BellPrio.Rows[rowIndexFromMouseDown], DragDropEffects.Move);
                 }
             }
         }

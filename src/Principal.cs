@@ -196,9 +196,7 @@ namespace ConfigCentral
                 // are not panel replies.
                 if (mens != "whosthere")
                 {
-                    JObject json_response;
-
-                    json_response = JObject.Parse(mens);
+                    JObject json_response = JObject.Parse(mens);
                     // A reply without "mac" throws here, and the catch below drops it.
                     Utils.Utils.Log("Json mac: " + json_response["mac"].ToString());
 
@@ -328,7 +326,7 @@ namespace ConfigCentral
                         }
                     }
 
-                    if (!int.TryParse(tbSenha.Text.ToString(), out senha))
+                    if (!int.TryParse(tbSenha.Text, out senha))
                     {
                         // Clearing the box makes the next click prompt for the password again.
                         tbSenha.Text = string.Empty;
@@ -344,7 +342,7 @@ namespace ConfigCentral
                         MessageBox.Show("Senha inválida!", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Stop);
                         return;
                     }
-                    config = new Configurador(mac, ip, port, modelo, fw, hw, tbSenha.Text.ToString());
+                    config = new Configurador(mac, ip, port, modelo, fw, hw, tbSenha.Text);
 
                     if(!config.CentralGetInfo())
                     {
@@ -425,7 +423,7 @@ namespace ConfigCentral
                 }
             }
 
-            if (!int.TryParse(tbSenha.Text.ToString(), out senha))
+            if (!int.TryParse(tbSenha.Text, out senha))
             {
                 tbSenha.Text = string.Empty;
                 MessageBox.Show("Senha inválida!", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Stop);
@@ -445,7 +443,7 @@ namespace ConfigCentral
                 return;
             }
 
-            Configurador config = new Configurador(ip, port, tbSenha.Text.ToString());
+            Configurador config = new Configurador(ip, port, tbSenha.Text);
 
             if (!config.CentralGetInfo())
             {

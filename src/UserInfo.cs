@@ -9,7 +9,7 @@ namespace ConfigCentral
         {
             InitializeComponent();
             // Must follow InitializeComponent, which creates pb_Icon.
-            this.pb_Icon.Image = (Image)SystemIcons.Information.ToBitmap();
+            this.pb_Icon.Image = SystemIcons.Information.ToBitmap();
         }
 
         public bool DontShowMessageAgain => this.cb_not_show.Checked;
