@@ -8,6 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Timer = System.Threading.Timer;
+using static ConfigCentral.Alarme;
 
 namespace ConfigCentral
 {
@@ -900,10 +901,10 @@ namespace ConfigCentral
                 foreach (int sub in Monitoramento.comandosSetArray)
                 {
                     // Settings the model lacks were not read, so there is nothing to compare with.
-                    if ((sub >= 20 && sub <= 26 && !CentralParameters.GprsSupported) ||
-                        (sub == 32 && !CentralParameters.GprsPINSupported) ||
-                        ((sub == 28 || sub == 30) && !CentralParameters.JFLProtocolSupport) ||
-                        (sub == 34 && !CentralParameters.MoniSemSenhaSupport))
+                    if ((sub >= (int)comandos_get_set.MONITORAMENTO_HAB_GPRS && sub <= (int)comandos_get_set.MONITORAMENTO_GPRS_PWD && !CentralParameters.GprsSupported) ||
+                        (sub == (int)comandos_get_set.MONITORAMENTO_GPRS_PIN && !CentralParameters.GprsPINSupported) ||
+                        ((sub == (int)comandos_get_set.MONITORAMENTO_JFL1 || sub == (int)comandos_get_set.MONITORAMENTO_JFL2) && !CentralParameters.JFLProtocolSupport) ||
+                        (sub == (int)comandos_get_set.MONITORAMENTO_SEM_SENHA && !CentralParameters.MoniSemSenhaSupport))
                         continue;
                     command = Monitoramento.Set_Monitoramento(passwd, sub);
                     if (command == null || command.Length == 0)
