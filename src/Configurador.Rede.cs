@@ -142,7 +142,7 @@ namespace ConfigCentral
             Controller.Rede.Param.redeDns = redeDns;
             Controller.Rede.Param.tcp_KA = redeTCP_KA;
             // Stores whether the TCP group is visible, read from the group's Visible flag.
-            Controller.Rede.Param.hiddenGroup = redeTCPGrupo;
+            Controller.Rede.Param.redeTCPGrupo = redeTCPGrupo;
             Controller.Rede.Param.redeHabilitada = redeHabilitada;
             return true;
         }

@@ -21,7 +21,7 @@ namespace ConfigCentral.Controller
             public static byte[] redeGateway { get; set; }
             public static byte[] redeDns { get; set; }
             public static int tcp_KA { get; set; }
-            public static bool hiddenGroup { get; set; }
+            public static bool redeTCPGrupo { get; set; }
             public static bool redeHabilitada { get; set; }
         }
         /// <summary>
@@ -123,8 +123,8 @@ namespace ConfigCentral.Controller
                     msg[10] |= 0x10;
                 }
 
-                // The keep-alive is sent only when hiddenGroup is set, truncated to one byte.
-                if (Param.hiddenGroup)
+                // The keep-alive is sent only when redeTCPGrupo is set, truncated to one byte.
+                if (Param.redeTCPGrupo)
                 {
                     msg.Add((byte)Param.tcp_KA);
                     msg[10] |= 0x20;
