@@ -32,7 +32,7 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                Int32 transmitlen = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> msg = new List<byte>();
                 byte len = 3; // os 3 bytes da senha
 
@@ -53,8 +53,7 @@ namespace ConfigCentral.Controller
             {
                 Utils.Utils.Log(" Exception: " + ex.Message);
                 MessageBox.Show("Falha ao montar comando.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                byte[] bd = new byte[0];
-                return bd;
+                return new byte[0];
             }
         }
 
@@ -66,7 +65,7 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                Int32 transmitlen = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> msg = new List<byte>();
 
                 msg.Add(132);
@@ -134,16 +133,14 @@ namespace ConfigCentral.Controller
                 msg.Add((byte)(Param.redeHabilitada ? 0 : 1));
                 msg[10] |= 0x40;
 
-                byte len = (byte)(msg.Count() - 7);
-                msg[2] = len; //Tamanho pacote
+                msg[2] = (byte)(msg.Count() - 7); //Tamanho pacote
                 return Comandos.MontaPacoteGetSet(msg);
             }
             catch (Exception ex)
             {
                 Utils.Utils.Log(" Exception: " + ex.Message);
                 MessageBox.Show("Falha ao montar comando.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                byte[] bd = new byte[0];
-                return bd;
+                return new byte[0];
             }
         }
         /// <summary>
@@ -153,7 +150,7 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                Int32 transmitlen = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> msg = new List<byte>();
 
                 msg.Add(132);
@@ -167,8 +164,7 @@ namespace ConfigCentral.Controller
                 msg.Add(Utils.Utils.RetornaByteSenha(2, senha));
                 msg.Add(Utils.Utils.RetornaByteSenha(3, senha));
 
-                byte len = (byte)(msg.Count() - 7);
-                msg[2] = len; //Tamanho pacote
+                msg[2] = (byte)(msg.Count() - 7); //Tamanho pacote
                 return Comandos.MontaPacoteGetSet(msg);
             }
             catch (Exception ex)
