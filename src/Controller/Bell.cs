@@ -29,7 +29,7 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                int pass = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> data = new List<byte>();
                 byte len = 3 + 1; // sirene + 3 bytes da senha
 
@@ -59,7 +59,7 @@ namespace ConfigCentral.Controller
             try
             {
                 int value = 0;
-                int pass = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> data = new List<byte>();
                 data.Add(0x8B); //código da identificação do protocolo
                 data.Add(0x01); //código do comando (Set)
@@ -130,8 +130,7 @@ namespace ConfigCentral.Controller
                     Param.bellDescadastrar = false;
                 }
 
-                byte len = (byte)(data.Count() - 7);
-                data[2] = len;
+                data[2] = (byte)(data.Count() - 7);
                 return Utils.Comandos.MontaPacoteGetSet(data);
             }
             catch (Exception ex)
@@ -146,7 +145,7 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                int pass = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> data = new List<byte>();
                 data.Add(0x8B); //código da identificação do protocolo
                 data.Add(0x02); //código do comando (Parear)
@@ -159,8 +158,7 @@ namespace ConfigCentral.Controller
                 data.Add(Utils.Utils.RetornaByteSenha(1, senha)); //Senha
                 data.Add(Utils.Utils.RetornaByteSenha(2, senha)); //Senha
                 data.Add(Utils.Utils.RetornaByteSenha(3, senha)); //Senha               
-                byte len = (byte)(data.Count() - 7);
-                data[2] = len;
+                data[2] = (byte)(data.Count() - 7);
                 return Utils.Comandos.MontaPacoteGetSet(data);
             }
             catch (Exception ex)
@@ -174,7 +172,7 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                int pass = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> data = new List<byte>();
                 data.Add(0x8B); //código da identificação do protocolo
                 data.Add(0x04); //código do comando (Reset)
@@ -187,8 +185,7 @@ namespace ConfigCentral.Controller
                 data.Add(Utils.Utils.RetornaByteSenha(1, senha)); //Senha
                 data.Add(Utils.Utils.RetornaByteSenha(2, senha)); //Senha
                 data.Add(Utils.Utils.RetornaByteSenha(3, senha)); //Senha               
-                byte len = (byte)(data.Count() - 7);
-                data[2] = len;
+                data[2] = (byte)(data.Count() - 7);
                 return Utils.Comandos.MontaPacoteGetSet(data);
             }
             catch (Exception ex)
@@ -202,7 +199,7 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                int pass = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> data = new List<byte>();
                 data.Add(0x8B); //código da identificação do protocolo
                 data.Add(0x05); //código do comando (Reset)
@@ -215,8 +212,7 @@ namespace ConfigCentral.Controller
                 data.Add(Utils.Utils.RetornaByteSenha(1, senha)); //Senha
                 data.Add(Utils.Utils.RetornaByteSenha(2, senha)); //Senha
                 data.Add(Utils.Utils.RetornaByteSenha(3, senha)); //Senha             
-                byte len = (byte)(data.Count() - 7);
-                data[2] = len;
+                data[2] = (byte)(data.Count() - 7);
                 return Utils.Comandos.MontaPacoteGetSet(data);
             }
             catch (Exception ex)
@@ -280,8 +276,7 @@ namespace ConfigCentral.Controller
                 Utils.Utils.Log(" Exception: " + ex.Message);
             }
 
-            byte len = (byte)(buffer.Count() - 7);
-            buffer[2] = len;
+            buffer[2] = (byte)(buffer.Count() - 7);
             return Utils.Comandos.MontaPacoteGetSet(buffer);
         }
 
