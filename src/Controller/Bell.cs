@@ -378,7 +378,7 @@ namespace ConfigCentral.Controller
                 conf.BellPriorityGroupSetModel();
                 for (int i = 0; i < conf.CentralParameters.BellsNumber - 1; i++)
                     conf.BellPriorityGroupAdd("Sirene " + (i + 1).ToString(), i,
-                    (data[13 + (int)(i / 2)] >> (4 * (i & 1))) & 0x0F);
+                    (data[13 + (i / 2)] >> (4 * (i & 1))) & 0x0F);
                 conf.BellPriorityGroupSort();
 
                 return true;
