@@ -44,7 +44,7 @@ namespace ConfigCentral.Controller
             {
                 // Throws for a non-numeric password, so bad input reaches the catch block before
                 // any bytes are built.
-                int pwd = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> data = new List<byte>();
 
                 data.Add(0x86);
@@ -77,9 +77,8 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                byte[] output;
                 UInt32 timestamp = 0;
-                int pwd = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> data = new List<byte>();
 
                 data.Add(0x86);
@@ -114,8 +113,7 @@ namespace ConfigCentral.Controller
                         break;
                     case 0x03:
                         // The URL is sent as ASCII followed by a zero terminator.
-                        output = Encoding.ASCII.GetBytes(Param.systime_NtpUrl);
-                        data.AddRange(output);
+                        data.AddRange(Encoding.ASCII.GetBytes(Param.systime_NtpUrl));
                         data.Add(0x00);
                         break;
                     case 0x05:
@@ -143,7 +141,7 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                int pwd = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> data = new List<byte>();
 
                 data.Add(0x86);
@@ -157,8 +155,7 @@ namespace ConfigCentral.Controller
                 data.Add(Utils.Utils.RetornaByteSenha(2, senha));   // Password
                 data.Add(Utils.Utils.RetornaByteSenha(3, senha));   // Password
 
-                byte size = (byte)(data.Count() - 7);
-                data[2] = size;
+                data[2] = (byte)(data.Count() - 7);
 
                 return Comandos.MontaPacoteGetSet(data);
 
