@@ -185,7 +185,7 @@ namespace ConfigCentral.Controller
             Color COLOR_WHITE = Color.White;
 
             Color color;
-            bool flag = false;
+            bool anyEnabled = false;
 
             dgv_Status.AllowUserToAddRows = true;
 
@@ -196,7 +196,7 @@ namespace ConfigCentral.Controller
 
                 // These masks are read as numbers, not hex strings as in the zone grid.
                 int ac = Convert.ToInt32(BellJson["ac"]);
-                int dissociated = Convert.ToInt32(BellJson["enabled"]);
+                int enabled = Convert.ToInt32(BellJson["enabled"]);
                 int lowbat = Convert.ToInt32(BellJson["lowbat"]);
                 int open = Convert.ToInt32(BellJson["open"]);
                 int _short = Convert.ToInt32(BellJson["short"]);
@@ -204,10 +204,10 @@ namespace ConfigCentral.Controller
 
                 for (int i = 0; i < 8; i++)
                 {
-                    // Units with the bit clear are skipped, and flag records whether any row was
-                    // added.
-                    if ((dissociated & (1 << i)) == 0) continue;
-                    flag = true;
+                    // Units with the bit clear are skipped, and anyEnabled records whether any row
+                    // was added.
+                    if ((enabled & (1 << i)) == 0) continue;
+                    anyEnabled = true;
                     DataGridViewRow dataRow = (DataGridViewRow)dgv_Status.Rows[dgv_Status.NewRowIndex].Clone();
                     dataRow.Cells[0].Value = i + 1;
 
@@ -319,7 +319,7 @@ namespace ConfigCentral.Controller
                 }
                 dgv_Status.ClearSelection();
                 dgv_Status.AllowUserToAddRows = false;
-                return flag;
+                return anyEnabled;
             }
             catch (Exception ex)
             {
@@ -344,7 +344,7 @@ namespace ConfigCentral.Controller
             Color COLOR_WHITE = Color.White;
 
             Color color;
-            bool flag = false;
+            bool anyEnabled = false;
 
             dgv_Status.AllowUserToAddRows = true;
 
@@ -354,14 +354,14 @@ namespace ConfigCentral.Controller
                 dgv_Status.Rows.Clear();
 
                 int ac = Convert.ToInt32(KeypadJson["ac"]);
-                int dissociated = Convert.ToInt32(KeypadJson["enabled"]);
+                int enabled = Convert.ToInt32(KeypadJson["enabled"]);
                 int lowbat = Convert.ToInt32(KeypadJson["lowbat"]);
                 int supervision = Convert.ToInt32(KeypadJson["supervision"]);
 
                 for (int i = 0; i < 8; i++)
                 {
-                    if ((dissociated & (1 << i)) == 0) continue;
-                    flag = true;
+                    if ((enabled & (1 << i)) == 0) continue;
+                    anyEnabled = true;
 
                     DataGridViewRow dataRow = (DataGridViewRow)dgv_Status.Rows[dgv_Status.NewRowIndex].Clone();
                     dataRow.Cells[0].Value = i + 1;
@@ -456,7 +456,7 @@ namespace ConfigCentral.Controller
                 dgv_Status.ClearSelection();
                 dgv_Status.AllowUserToAddRows = false;
 
-                return flag;
+                return anyEnabled;
             }
             catch (Exception ex)
             {
