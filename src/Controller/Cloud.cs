@@ -94,7 +94,7 @@ namespace ConfigCentral.Controller
 
         public static Newtonsoft.Json.Linq.JObject GetJson(string uri)
         {
-            Newtonsoft.Json.Linq.JObject monitoringJSON = null;
+            Newtonsoft.Json.Linq.JObject json = null;
             WebRequest httpRequest = WebRequest.Create(uri);
             WebResponse httpResponse = null;
             try
@@ -105,16 +105,16 @@ namespace ConfigCentral.Controller
                 {
                     var webResponseReader = new System.IO.StreamReader(stream);
                     string responseText = webResponseReader.ReadToEnd();
-                    monitoringJSON = Newtonsoft.Json.Linq.JObject.Parse(responseText);
+                    json = Newtonsoft.Json.Linq.JObject.Parse(responseText);
                 }
             }
             catch (Exception ex)
             {
                 Utils.Utils.Log(ex.Message);
-                monitoringJSON = null;
+                json = null;
             }
             if (httpResponse != null) httpResponse.Close();
-            return monitoringJSON;
+            return json;
         }
 
         public static string GetRequest(string uri)
