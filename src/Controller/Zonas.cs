@@ -61,7 +61,7 @@ namespace ConfigCentral.Controller
             {
                 // Only checks that senha is numeric; a non-numeric password throws and ends in the
                 // catch. The parsed value itself is not used.
-                int Senha = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> comando = new List<byte>();
                 // The zone byte plus the three password bytes (a 4-digit password is padded with
                 // F): 4, the same value the other builders get from Count - 7.
@@ -84,8 +84,7 @@ namespace ConfigCentral.Controller
             {
                 Utils.Utils.Log(" Exception: " + ex.Message);
                 MessageBox.Show("Falha ao montar comando.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                byte[] dado = new byte[] { };
-                return dado;
+                return new byte[] { };
             }
         }
 
@@ -97,7 +96,7 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                int Senha = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> comando = new List<byte>();
 
                 comando.Add(0x80);                                                  // Command Header
@@ -235,8 +234,7 @@ namespace ConfigCentral.Controller
 
                 // Byte count covers everything after the seven header bytes: the zone number, the
                 // password bytes and the record. For a read this is 1 + 3 = 4.
-                byte dataCount = (byte)(comando.Count() - 7);
-                comando[2] = dataCount;
+                comando[2] = (byte)(comando.Count() - 7);
                 // The unpair request only lasts for one packet and is cleared on success and on
                 // failure, so the next write is a normal one.
                 ParamZonas.zonasDesparear = false;
@@ -248,8 +246,7 @@ namespace ConfigCentral.Controller
                 Utils.Utils.Log(" Exception: " + ex.Message);
                 MessageBox.Show("Falha ao montar comando.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 ParamZonas.zonasDesparear = false;
-                byte[] dado = new byte[] { };
-                return dado;
+                return new byte[] { };
             }
         }
 
@@ -260,7 +257,7 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                int Senha = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> comando = new List<byte>();
 
                 comando.Add(0x80);                                                  // Command Header
@@ -277,8 +274,7 @@ namespace ConfigCentral.Controller
                 comando.Add(Utils.Utils.RetornaByteSenha(2, senha));
                 comando.Add(Utils.Utils.RetornaByteSenha(3, senha));
 
-                byte dataCount = (byte)(comando.Count() - 7);
-                comando[2] = dataCount;
+                comando[2] = (byte)(comando.Count() - 7);
 
                 return Comandos.MontaPacoteGetSet(comando);
             }
@@ -286,8 +282,7 @@ namespace ConfigCentral.Controller
             {
                 Utils.Utils.Log(" Exception: " + ex.Message);
                 MessageBox.Show("Falha ao montar comando.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                byte[] dado = new byte[] { };
-                return dado;
+                return new byte[] { };
             }
         }
 
@@ -299,7 +294,7 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                int Senha = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> comando = new List<byte>();
 
                 comando.Add(0x80);                                                  // Command Header
@@ -316,8 +311,7 @@ namespace ConfigCentral.Controller
                 comando.Add(Utils.Utils.RetornaByteSenha(2, senha));
                 comando.Add(Utils.Utils.RetornaByteSenha(3, senha));
 
-                byte dataCount = (byte)(comando.Count() - 7);
-                comando[2] = dataCount;
+                comando[2] = (byte)(comando.Count() - 7);
 
                 return Comandos.MontaPacoteGetSet(comando);
             }
@@ -337,7 +331,7 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                int Senha = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> comando = new List<byte>();
 
                 comando.Add(0x80);                                                  // Command Header
@@ -354,8 +348,7 @@ namespace ConfigCentral.Controller
                 comando.Add(Utils.Utils.RetornaByteSenha(2, senha));
                 comando.Add(Utils.Utils.RetornaByteSenha(3, senha));
 
-                byte dataCount = (byte)(comando.Count() - 7);
-                comando[2] = dataCount;
+                comando[2] = (byte)(comando.Count() - 7);
 
                 return Comandos.MontaPacoteGetSet(comando);
             }
@@ -378,7 +371,7 @@ namespace ConfigCentral.Controller
             List<byte> comando = new List<byte>();
             try
             {
-                int Senha = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
 
                 comando.Add(0x80);                                                  // Command Header
                 comando.Add(0x01);                                                  // MsgType
@@ -458,8 +451,7 @@ namespace ConfigCentral.Controller
             {
             }
 
-            byte dataCount = (byte)(comando.Count() - 7);
-            comando[2] = dataCount;
+            comando[2] = (byte)(comando.Count() - 7);
 
             return Comandos.MontaPacoteGetSet(comando);
         }
