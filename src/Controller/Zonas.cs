@@ -494,7 +494,7 @@ namespace ConfigCentral.Controller
             // JSON failure without throwing.
             Utils.Utils.Log("Buscando json das zonas");
 
-            int aux = conf.zonasID;
+            int zonaSelecionada = conf.zonasID;
 
             try
             {
@@ -517,18 +517,18 @@ namespace ConfigCentral.Controller
                         using (System.IO.Stream stream = response.GetResponseStream())
                         {
                             var sr = new System.IO.StreamReader(stream);
-                            var html = sr.ReadToEnd();
+                            var json = sr.ReadToEnd();
 
                             // Pages beyond the fourth would all overwrite ZoneJson3, so at most
                             // 128 zones are kept.
                             if (i == 0)
-                                ZoneJson0 = JObject.Parse(html);
+                                ZoneJson0 = JObject.Parse(json);
                             else if (i == 1)
-                                ZoneJson1 = JObject.Parse(html);
+                                ZoneJson1 = JObject.Parse(json);
                             else if (i == 2)
-                                ZoneJson2 = JObject.Parse(html);
+                                ZoneJson2 = JObject.Parse(json);
                             else
-                                ZoneJson3 = JObject.Parse(html);
+                                ZoneJson3 = JObject.Parse(json);
                                 
                         }
                     }
@@ -555,7 +555,7 @@ namespace ConfigCentral.Controller
                 if (resetIndex)
                     conf.zonasID = 0;
                 else
-                    conf.zonasID = aux;
+                    conf.zonasID = zonaSelecionada;
 
                 return true;
             }
@@ -616,7 +616,7 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                int aux = conf.zonasID;
+                int zonaSelecionada = conf.zonasID;
                 // A pending unpair is dropped when a new zone is loaded.
                 ParamZonas.zonasDesparear = false;
 
@@ -641,7 +641,7 @@ namespace ConfigCentral.Controller
                 else
                     conf.zonasPorFio = 0;
                 // Only zones numbered below the wired-zone count can use the wired setting.
-                conf.zonasPorFioEnable = (aux < conf.CentralParameters.WireZonesNumber);
+                conf.zonasPorFioEnable = (zonaSelecionada < conf.CentralParameters.WireZonesNumber);
                 conf.zonasAutoBypass = ((data[9] & (1 << 7)) != 0 ? true : false);
                 conf.zonasModoAlarme = (int)((data[9] >> 4) & 0x03);
                 // For these sensor types tamper is always on and its checkbox is hidden, so the
@@ -761,8 +761,8 @@ namespace ConfigCentral.Controller
 
                 // The selection is put back before the battery and signal lookup, which uses the
                 // same index.
-                conf.zonasID = aux;
-                if (!AlimentaInfoBatRssi(aux, conf))
+                conf.zonasID = zonaSelecionada;
+                if (!AlimentaInfoBatRssi(zonaSelecionada, conf))
                     return false;
                 return true;
             }
