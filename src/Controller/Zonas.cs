@@ -643,7 +643,7 @@ namespace ConfigCentral.Controller
                 // Only zones numbered below the wired-zone count can use the wired setting.
                 conf.zonasPorFioEnable = (zonaSelecionada < conf.CentralParameters.WireZonesNumber);
                 conf.zonasAutoBypass = ((data[9] & (1 << 7)) != 0 ? true : false);
-                conf.zonasModoAlarme = (int)((data[9] >> 4) & 0x03);
+                conf.zonasModoAlarme = (data[9] >> 4) & 0x03;
                 // For these sensor types tamper is always on and its checkbox is hidden, so the
                 // stored tamper bit is ignored.
                 if (data[11] == 0x01 || data[11] == 0x08) // SENSOR MAG && saída autonoma
