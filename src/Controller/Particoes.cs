@@ -78,7 +78,7 @@ namespace ConfigCentral.Controller
         {
             try {
                 //valida senha
-                int xSenha = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
 
                 //Monta o pacote
                 List<Byte> _getCom = new List<Byte>();
@@ -98,8 +98,7 @@ namespace ConfigCentral.Controller
             } catch (Exception e) {
                 Utils.Utils.Log(" Exception: " + e.Message);
                 MessageBox.Show("Falha ao montar comando.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                byte[] nullData = new byte[0];
-                return nullData;
+                return new byte[0];
             }
         }
         #endregion
@@ -129,8 +128,7 @@ namespace ConfigCentral.Controller
             catch (Exception e) {
                 Utils.Utils.Log(" Exception: " + e.Message);
                 MessageBox.Show("Falha ao montar comando.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                byte[] nullData = new byte[0];
-                return nullData;
+                return new byte[0];
             }
         }
         #endregion
@@ -139,7 +137,7 @@ namespace ConfigCentral.Controller
         {
             try {
                 //valida senha
-                int xSenha = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
 
                 //Monta o pacote
                 List<Byte> _setCom = new List<Byte>();
@@ -166,8 +164,7 @@ namespace ConfigCentral.Controller
                 _setCom.Add((Byte)_x);
 
                 //Conta CID com 4 dígitos
-                byte[] _bb1 = Encoding.ASCII.GetBytes(ParamParticoes.partConta.ToUpper());
-                _setCom.AddRange(_bb1);
+                _setCom.AddRange(Encoding.ASCII.GetBytes(ParamParticoes.partConta.ToUpper()));
 
                 //Tempos Entrada-Saida
                 _setCom.Add((Byte)((Convert.ToInt32(ParamParticoes.partTempoEntrada1) >> 0) & 0xFF));
@@ -204,7 +201,6 @@ namespace ConfigCentral.Controller
 
                 // An index outside 0..6 throws IndexOutOfRange here, which the catch turns into
                 // the "Falha ao montar comando" message.
-                Byte _x1 = (Byte)((_vAutoArme[ParamParticoes.partModoAutoArmeHor]));
                 _setCom.Add((Byte)((_vAutoArme[ParamParticoes.partModoAutoArmeHor]) & 0xFF));
                 _setCom.Add((Byte)((_vAutoArme[ParamParticoes.partModoAutoArmeInat]) & 0xFF));
                 _setCom.Add((Byte)(ParamParticoes.partModoVinc));
@@ -264,16 +260,14 @@ namespace ConfigCentral.Controller
                 _setCom.Add((Byte)_x);
 
                 //Calcula o size do pacote (total - 7)
-                byte size = (byte)((_setCom.Count()) - 7);
-                _setCom[2] = size;
+                _setCom[2] = (byte)((_setCom.Count()) - 7);
 
                 //Retorna os dados a serem enviados
                 return Comandos.MontaPacoteGetSet(_setCom);
             } catch (Exception e) {
                 Utils.Utils.Log(" Exception: " + e.Message);
                 MessageBox.Show("Falha ao montar comando.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                byte[] nullData = new byte[0];
-                return nullData;
+                return new byte[0];
             }
         }
         #endregion
@@ -283,7 +277,7 @@ namespace ConfigCentral.Controller
         {
             try {
                 //valida senha
-                int xSenha = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
 
                 //Monta o pacote
                 List<Byte> _getCom = new List<Byte>();
@@ -296,8 +290,7 @@ namespace ConfigCentral.Controller
                 _getCom.Add(Utils.Utils.RetornaByteSenha(3, senha));
 
                 //Calcula o size do pacote (total - 7)
-                byte size = (byte)((_getCom.Count()) - 7);
-                _getCom[2] = size;
+                _getCom[2] = (byte)((_getCom.Count()) - 7);
 
                 //Retorna os dados a serem enviados
                 return Comandos.MontaPacoteGetSet(_getCom);
@@ -316,7 +309,7 @@ namespace ConfigCentral.Controller
         {
             try {
                 //valida senha
-                int xSenha = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
 
                 //Monta o pacote
                 List<Byte> _getCom = new List<Byte>();
@@ -329,8 +322,7 @@ namespace ConfigCentral.Controller
                 _getCom.Add(Utils.Utils.RetornaByteSenha(3, senha));
 
                 //Calcula o size do pacote (total - 7)
-                byte size = (byte)((_getCom.Count()) - 7);
-                _getCom[2] = size;
+                _getCom[2] = (byte)((_getCom.Count()) - 7);
 
                 //Retorna os dados a serem enviados
                 return Comandos.MontaPacoteGetSet(_getCom);
@@ -444,9 +436,8 @@ namespace ConfigCentral.Controller
                 // A short backup buffer throws part-way; if at least the header is built, the
                 // fields copied so far are still sent with the mask bits set up to that point.
                 Utils.Utils.Log(" Exception: " + e.Message);
-                byte[] nullData = new byte[0];
                 if (_setCom.Count() < 12)
-                    return nullData;
+                    return new byte[0];
             }
 
             //Calcula o size do pacote (total - 7)
@@ -479,7 +470,6 @@ namespace ConfigCentral.Controller
                         // parsed as a JObject.
                         string _part = "{" + String.Format("\"particoes\":{0}", _sr.ReadToEnd()) + "}";
                         jsondt = JObject.Parse(_part);
-                        int TotalItens = jsondt["particoes"].Count();
                     }
                 }
 
@@ -679,8 +669,7 @@ namespace ConfigCentral.Controller
 
                 conf.partHabilitada = (data[8] == 0) ? false : true;
 
-                string df10 = System.Text.Encoding.ASCII.GetString(data, 9, 4);
-                conf.partConta = df10;
+                conf.partConta = System.Text.Encoding.ASCII.GetString(data, 9, 4);
 
                 conf.partTempoEntrada1 = ((data[13] << 0) + (data[14] << 8)).ToString();
                 conf.partTempoEntrada2 = ((data[15] << 0) + (data[16] << 8)).ToString();
