@@ -218,10 +218,10 @@ namespace ConfigCentral.Controller
 
                 // The name field is fixed at 16 bytes and is zero-padded when shorter. A longer
                 // name is not truncated and shifts every later field.
-                byte[] _bb = Encoding.ASCII.GetBytes(ParamParticoes.partNome);
-                _setCom.AddRange(_bb);
-                if (_bb.Length < 16) {
-                    _setCom.AddRange(new byte[16 - _bb.Length]);
+                byte[] nome = Encoding.ASCII.GetBytes(ParamParticoes.partNome);
+                _setCom.AddRange(nome);
+                if (nome.Length < 16) {
+                    _setCom.AddRange(new byte[16 - nome.Length]);
                 }
                 // número de disparos para auto anular zonas
                 _setCom.Add((Byte)(ParamParticoes.partAutoBypassAlarms));
