@@ -48,7 +48,7 @@ namespace ConfigCentral.Controller
             // zero-length frame.
             try
             {
-                int iSenha = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> comando = new List<byte>();
 
                 // The length covers the three password bytes (a 4-digit password is padded with
@@ -111,7 +111,7 @@ namespace ConfigCentral.Controller
             // Same password rules as Get_Usuarios. A non-numeric password returns an empty array.
             try
             {
-                int iSenha = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> comando = new List<byte>();
 
                 // This frame has no user byte, so only the three password bytes count: 3.
@@ -186,7 +186,7 @@ namespace ConfigCentral.Controller
 
                 ASCIIEncoding encodASCII = new ASCIIEncoding();
 
-                int iSenha = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> comando = new List<byte>();
 
                 // Layout: 0 command, 1 subcommand 0x01 (write), 2 length (filled in at the end),
@@ -558,8 +558,7 @@ namespace ConfigCentral.Controller
 
                 // The seven header bytes are not counted. For example, a frame of 20 entries gives
                 // length 13.
-                byte len = (byte)(comando.Count() - 7);
-                comando[2] = len;//nDatabytes
+                comando[2] = (byte)(comando.Count() - 7);//nDatabytes
 
                 return Utils.Comandos.MontaPacoteGetSet(comando);
             }
@@ -598,9 +597,7 @@ namespace ConfigCentral.Controller
             // as 4.
             try
             {
-                ASCIIEncoding encodASCII = new ASCIIEncoding();
-
-                int iSenha = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> comando = new List<byte>();
 
                 comando.Add(0x82);
@@ -616,8 +613,7 @@ namespace ConfigCentral.Controller
                 comando.Add((byte)Utils.Utils.RetornaByteSenha(3, senha));
 
                 // 11 bytes minus the 7-byte header gives a length of 4.
-                byte len = (byte)(comando.Count() - 7);
-                comando[2] = len;//nDatabytes
+                comando[2] = (byte)(comando.Count() - 7);//nDatabytes
 
                 return Utils.Comandos.MontaPacoteGetSet(comando);
             }
@@ -654,7 +650,7 @@ namespace ConfigCentral.Controller
             // array.
             try
             {
-                int iSenha = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> comando = new List<byte>();
 
                 comando.Add(0x82);
@@ -669,8 +665,7 @@ namespace ConfigCentral.Controller
                 comando.Add((byte)Utils.Utils.RetornaByteSenha(2, senha));
                 comando.Add((byte)Utils.Utils.RetornaByteSenha(3, senha));
 
-                byte len = (byte)(comando.Count() - 7);
-                comando[2] = len;//nDatabytes
+                comando[2] = (byte)(comando.Count() - 7);//nDatabytes
 
                 return Utils.Comandos.MontaPacoteGetSet(comando);
             }
@@ -707,7 +702,7 @@ namespace ConfigCentral.Controller
             // failure it returns null.
             try
             {
-                int iSenha = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> comando = new List<byte>();
 
                 comando.Add(0x82);
@@ -722,8 +717,7 @@ namespace ConfigCentral.Controller
                 comando.Add((byte)Utils.Utils.RetornaByteSenha(2, senha));
                 comando.Add((byte)Utils.Utils.RetornaByteSenha(3, senha));
 
-                byte len = (byte)(comando.Count() - 7);
-                comando[2] = len;//nDatabytes
+                comando[2] = (byte)(comando.Count() - 7);//nDatabytes
 
                 return Utils.Comandos.MontaPacoteGetSet(comando);
             }
@@ -861,10 +855,9 @@ namespace ConfigCentral.Controller
             {
                 Utils.Utils.Log(" Exception: " + ex.Message);
                 MessageBox.Show("Falha ao montar comando.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                byte[] r = new byte[0];
                 // After an exception, a frame of 12 or more bytes is still finished and returned
                 // with the data added so far. Shorter frames give an empty array.
-                if (comando.Count() < 12) return r;
+                if (comando.Count() < 12) return new byte[0];
             }
 
             // The length is fixed only at the end, because the number of appended blocks depends
@@ -1459,7 +1452,6 @@ namespace ConfigCentral.Controller
                 int tmpususelect = conf.usuariosID;
                 // The reply is kept as the baseline that Set_Usuarios compares against.
                 Param.usuRespGet = data;
-                string tmpprivilege = conf.usuChkPrivilege;
 
                 //necessário para verificar se usuário instalador se alterou logo após o desselecionar!
                 int tmpusuChkIDtestusupriv = conf.usuChkUserID;
