@@ -66,9 +66,9 @@ namespace ConfigCentral.Controller
                 comando.Add((byte)usuario);
                 // The password travels as three bytes produced by RetornaByteSenha, which is
                 // called with positions 1, 2 and 3.
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(1, senha));
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(2, senha));
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(3, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(1, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(2, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(3, senha));
 
                 return Utils.Comandos.MontaPacoteGetSet(comando);
             }
@@ -126,9 +126,9 @@ namespace ConfigCentral.Controller
                 comando.Add(0x00);
                 // The password bytes directly follow the seven header bytes, with no user byte
                 // before them.
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(1, senha));
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(2, senha));
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(3, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(1, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(2, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(3, senha));
 
                 return Utils.Comandos.MontaPacoteGetSet(comando);
             }
@@ -199,9 +199,9 @@ namespace ConfigCentral.Controller
                 comando.Add(0x00);
                 comando.Add(0x00);
                 comando.Add((byte)usuario);
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(1, senha));
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(2, senha));
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(3, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(1, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(2, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(3, senha));
                 // These four bytes start at zero. Each changed field sets a bit in them, and the
                 // field's data is appended in the same order as its flag bit. The panel reads the
                 // appended data by walking the flags in order, so the order of the blocks below
@@ -312,9 +312,9 @@ namespace ConfigCentral.Controller
                 if (Param.usuSenha.Length >= 4 && Param.usuSenha.Length <= 6)
                 {
                     string strPass = Param.usuSenha;
-                    comando.Add((byte)Utils.Utils.RetornaByteSenha(1, strPass));
-                    comando.Add((byte)Utils.Utils.RetornaByteSenha(2, strPass));
-                    comando.Add((byte)Utils.Utils.RetornaByteSenha(3, strPass));
+                    comando.Add(Utils.Utils.RetornaByteSenha(1, strPass));
+                    comando.Add(Utils.Utils.RetornaByteSenha(2, strPass));
+                    comando.Add(Utils.Utils.RetornaByteSenha(3, strPass));
                     comando[11] |= 0x20;
                 }
 
@@ -608,9 +608,9 @@ namespace ConfigCentral.Controller
                 comando.Add(0x00);
                 comando.Add(0x00);
                 comando.Add((byte)usuario);
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(1, senha));
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(2, senha));
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(3, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(1, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(2, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(3, senha));
 
                 // 11 bytes minus the 7-byte header gives a length of 4.
                 comando[2] = (byte)(comando.Count() - 7);//nDatabytes
@@ -661,9 +661,9 @@ namespace ConfigCentral.Controller
                 comando.Add(0x00);
                 comando.Add(0x00);
                 comando.Add((byte)usuario);
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(1, senha));
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(2, senha));
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(3, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(1, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(2, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(3, senha));
 
                 comando[2] = (byte)(comando.Count() - 7);//nDatabytes
 
@@ -713,9 +713,9 @@ namespace ConfigCentral.Controller
                 comando.Add(0x00);
                 comando.Add(0x00);
                 comando.Add(0x00);
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(1, senha));
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(2, senha));
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(3, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(1, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(2, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(3, senha));
 
                 comando[2] = (byte)(comando.Count() - 7);//nDatabytes
 
@@ -749,9 +749,9 @@ namespace ConfigCentral.Controller
                 comando.Add(0x00);
                 comando.Add(0x00);
                 comando.Add((byte)usuario);
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(1, senha));
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(2, senha));
-                comando.Add((byte)Utils.Utils.RetornaByteSenha(3, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(1, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(2, senha));
+                comando.Add(Utils.Utils.RetornaByteSenha(3, senha));
                 comando.Add(0x00);
                 comando.Add(0x00);
                 comando.Add(0x00);
@@ -778,18 +778,18 @@ namespace ConfigCentral.Controller
 
                     // Bytes 11-13 of the reply are the 24-bit remote ID. They are copied unchanged
                     // under flag 0x10.
-                    comando.Add((byte)(data[11]));
-                    comando.Add((byte)(data[12]));
-                    comando.Add((byte)(data[13]));//remote id
+                    comando.Add(data[11]);
+                    comando.Add(data[12]);
+                    comando.Add(data[13]);//remote id
                     comando[11] |= 0x10;//rem id
                 }
                 #endregion
 
 
                 // Bytes 14-16 of the reply are written back as the password bytes.
-                comando.Add((byte)data[14]);
-                comando.Add((byte)data[15]);
-                comando.Add((byte)data[16]);
+                comando.Add(data[14]);
+                comando.Add(data[15]);
+                comando.Add(data[16]);
                 comando[11] |= 0x20;//senha bclear to 0
 
                 #region Funcbutton manipulacao
@@ -797,30 +797,30 @@ namespace ConfigCentral.Controller
                 {
                     // Both nibble flags are set, so the full button-function byte is always
                     // written.
-                    comando.Add((byte)data[17]);//funcbt
+                    comando.Add(data[17]);//funcbt
                     comando[11] |= 0x40;
                     comando[11] |= 0x80;
 
-                    comando.Add((byte)data[18]);//funcbt
+                    comando.Add(data[18]);//funcbt
                     comando[12] |= 0x01;
                     comando[12] |= 0x02;
                     
                     // A 0xFF mask makes the panel overwrite all eight partition bits of each
                     // button group.
                     comando.Add(0xFF);//btx
-                    comando.Add((byte)data[19]);
+                    comando.Add(data[19]);
                     comando[12] |= 0x04;
 
                     comando.Add(0xFF);//btx
-                    comando.Add((byte)data[20]);
+                    comando.Add(data[20]);
                     comando[12] |= 0x08;
 
                     comando.Add(0xFF);//btx
-                    comando.Add((byte)data[21]);
+                    comando.Add(data[21]);
                     comando[12] |= 0x10;
 
                     comando.Add(0xFF);//btx
-                    comando.Add((byte)data[22]);
+                    comando.Add(data[22]);
                     comando[12] |= 0x20;
 
                 }
@@ -829,7 +829,7 @@ namespace ConfigCentral.Controller
                 // The 16-byte name is copied raw, including its zero padding.
                 for (int i = 0; i < 16; i++)
                 {
-                    comando.Add((byte)data[23 + i]);
+                    comando.Add(data[23 + i]);
                 }
                 comando[12] |= 0x40;
 
@@ -838,14 +838,14 @@ namespace ConfigCentral.Controller
 
                     // The schedule is copied directly from data[39..43]. A reply shorter than 44
                     // bytes throws here and ends up in the catch.
-                    comando.Add((byte)data[39]);
-                    comando.Add((byte)data[40]);
+                    comando.Add(data[39]);
+                    comando.Add(data[40]);
                     comando[12] |= 0x80;
-                    comando.Add((byte)data[41]);
-                    comando.Add((byte)data[42]);
+                    comando.Add(data[41]);
+                    comando.Add(data[42]);
                     comando[13] |= 0x01;
 
-                    comando.Add((byte)data[43]);
+                    comando.Add(data[43]);
                     comando[13] |= 0x02;
 
                 }
