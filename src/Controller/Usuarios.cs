@@ -883,7 +883,7 @@ namespace ConfigCentral.Controller
             Utils.Utils.Log("Buscando json dos usuários");
 
             //Salva o ultimo ID do usuário para restabelecer após a atualização!
-            int tmpususelect = conf.usuariosID;
+            int usuarioSelecionado = conf.usuariosID;
 
             // Integer division: with UsersNumber below 32 no page is requested, and with 40 users
             // only the first 32 are listed.
@@ -953,7 +953,7 @@ namespace ConfigCentral.Controller
                 if (resetIndex)
                     conf.usuariosID = 0;
                 else
-                    conf.usuariosID = tmpususelect;
+                    conf.usuariosID = usuarioSelecionado;
 
                 //Habilita portanto mudará o conteúdo do usuário!
                 conf.usuariosIDEnable = true;
@@ -1449,12 +1449,12 @@ namespace ConfigCentral.Controller
             // when the panel reports a failure.
             try
             {
-                int tmpususelect = conf.usuariosID;
+                int usuarioSelecionado = conf.usuariosID;
                 // The reply is kept as the baseline that Set_Usuarios compares against.
                 Param.usuRespGet = data;
 
                 //necessário para verificar se usuário instalador se alterou logo após o desselecionar!
-                int tmpusuChkIDtestusupriv = conf.usuChkUserID;
+                int idUsuarioLogado = conf.usuChkUserID;
 
                 if (data[0] == 0x00) return false;
                 if (data[0] == 0xFF)
@@ -1606,11 +1606,11 @@ namespace ConfigCentral.Controller
                 //o usuário instalador poderia alterar os privilégios ( Mestre e Instalador).
                 //Foram bloqueados o combobox e os radiobuttons.
                 // Estava correto deixou o mestre alterar !!25/02/19 
-                if ((conf.usuChkPrivilege == Configurador.chkPrivilegeArr[1]) && (tmpusuChkIDtestusupriv == conf.usuariosID))
+                if ((conf.usuChkPrivilege == Configurador.chkPrivilegeArr[1]) && (idUsuarioLogado == conf.usuariosID))
                 {
                     conf.usuPrivilegioEnable = false;
                 }
-                else if ((conf.usuChkPrivilege == Configurador.chkPrivilegeArr[2]) && (tmpusuChkIDtestusupriv == conf.usuariosID))
+                else if ((conf.usuChkPrivilege == Configurador.chkPrivilegeArr[2]) && (idUsuarioLogado == conf.usuariosID))
                 {
                     conf.usuPrivilegioEnable = false;
                     conf.usuBt0Enable = false;
@@ -1636,7 +1636,7 @@ namespace ConfigCentral.Controller
                 }
 
                 // The selection is restored, so decoding does not change the chosen user.
-                conf.usuariosID = tmpususelect;
+                conf.usuariosID = usuarioSelecionado;
                 return true;
             }
             catch (Exception ex)
