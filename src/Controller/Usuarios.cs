@@ -1232,7 +1232,6 @@ namespace ConfigCentral.Controller
         /// </summary>
         public static bool usuFuncBtState(string but, int part)
         {
-            bool ret = false;
             switch (part)
             {
                 case 0:
@@ -1318,7 +1317,7 @@ namespace ConfigCentral.Controller
                 default:
                     break;
             }
-            return ret;
+            return false;
         }
 
         /// <summary>
