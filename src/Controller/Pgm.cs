@@ -145,7 +145,7 @@ namespace ConfigCentral.Controller
             {
                 // Convert.ToInt32 throws on a non-numeric or out-of-range password, which routes
                 // to the catch. The result is not otherwise used.
-                int transmitlen = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> msg = new List<byte>();
                 // The PGM byte plus the three password bytes (a 4-digit password is padded with
                 // F): 4, as the other builders count the bytes after the seven-byte header.
@@ -170,8 +170,7 @@ namespace ConfigCentral.Controller
             {
                 Utils.Utils.Log(" Exception: " + ex.Message);
                 MessageBox.Show("Falha ao montar comando.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                byte[] bd = new byte[0];
-                return bd;
+                return new byte[0];
             }
         }
 
@@ -185,7 +184,7 @@ namespace ConfigCentral.Controller
             try
             {
                 int transmitlen = 0;
-                int transmitlen2 = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> msg = new List<byte>();
 
                 msg.Add(131);
@@ -269,8 +268,7 @@ namespace ConfigCentral.Controller
                 // The length counts everything after the seven header bytes: command, subcommand,
                 // length, flags, ID, mask and OA. For example, a full packet of 27 list items
                 // gives 20.
-                byte len = (byte)(msg.Count() - 7);
-                msg[2] = len; //Tamanho pacote
+                msg[2] = (byte)(msg.Count() - 7); //Tamanho pacote
                 return Comandos.MontaPacoteGetSet(msg);
             }
             catch (Exception ex)
@@ -288,7 +286,7 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                int transmitlen = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> msg = new List<byte>();
 
                 msg.Add(131);
@@ -304,8 +302,7 @@ namespace ConfigCentral.Controller
                 msg.Add(Utils.Utils.RetornaByteSenha(3, senha));
 
                 // With no payload the length is always 4: the PGM byte plus three password bytes.
-                byte len = (byte)(msg.Count() - 7);
-                msg[2] = len; //Tamanho pacote
+                msg[2] = (byte)(msg.Count() - 7); //Tamanho pacote
                 return Comandos.MontaPacoteGetSet(msg);
             }
             catch (Exception ex)
@@ -322,7 +319,7 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                int transmitlen = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> msg = new List<byte>();
 
                 msg.Add(131);
@@ -337,8 +334,7 @@ namespace ConfigCentral.Controller
                 msg.Add(Utils.Utils.RetornaByteSenha(2, senha));
                 msg.Add(Utils.Utils.RetornaByteSenha(3, senha));
 
-                byte len = (byte)(msg.Count() - 7);
-                msg[2] = len; //Tamanho pacote
+                msg[2] = (byte)(msg.Count() - 7); //Tamanho pacote
                 return Comandos.MontaPacoteGetSet(msg);
             }
             catch (Exception ex)
@@ -417,8 +413,7 @@ namespace ConfigCentral.Controller
                 Utils.Utils.Log(" Exception: " + ex.Message);
             }
 
-            byte len = (byte)(msg.Count() - 7);
-            msg[2] = len; //Tamanho pacote
+            msg[2] = (byte)(msg.Count() - 7); //Tamanho pacote
             return Comandos.MontaPacoteGetSet(msg);
 
         }
