@@ -183,7 +183,7 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                int transmitlen = 0;
+                int valor = 0;
                 Convert.ToInt32(senha);
                 List<byte> msg = new List<byte>();
 
@@ -213,20 +213,20 @@ namespace ConfigCentral.Controller
                 msg.Add((byte)((Param.pgmDurPulso >> 8) & 0xFF));
                 // A negative pgmCodEvento, or one past the table, throws IndexOutOfRange. That
                 // lands in the catch, which returns an empty array.
-                transmitlen = CodEvento[Param.pgmCodEvento];
-                msg.Add((byte)(transmitlen & 0xFF));
-                msg.Add((byte)((transmitlen >> 8) & 0xFF));
+                valor = CodEvento[Param.pgmCodEvento];
+                msg.Add((byte)(valor & 0xFF));
+                msg.Add((byte)((valor >> 8) & 0xFF));
                 msg.Add((byte)((Param.pgmZonaUsu & 0xFF)));
                 msg.Add((byte)((Param.pgmZonaUsu >> 8) & 0xFF));
                 msg.Add((byte)Param.pgmParticao);
                 msg.Add((byte)Param.pgmActivMode);
                 //Mode
-                transmitlen = Param.pgmMode;
+                valor = Param.pgmMode;
                 // Bit 2 of the mode byte carries the generate-event flag. The mode itself uses the
                 // low bits, matching the 0x03 mask used when decoding.
                 if (Param.pgmGenEvent)
-                    transmitlen |= 0x04;
-                msg.Add((byte)transmitlen);
+                    valor |= 0x04;
+                msg.Add((byte)valor);
 
                 //Event2
                 if (Param.pgmCodEvento2 >= 0)
@@ -235,9 +235,9 @@ namespace ConfigCentral.Controller
                     // 0x80 of msg[11], the others bits 0x01 to 0x08 of msg[12] in append order.
                     // The panel reads these fields in that order, so these blocks must keep their
                     // sequence.
-                    transmitlen = CodEvento[Param.pgmCodEvento2];
-                    msg.Add((byte)(transmitlen & 0xFF));
-                    msg.Add((byte)((transmitlen >> 8) & 0xFF));
+                    valor = CodEvento[Param.pgmCodEvento2];
+                    msg.Add((byte)(valor & 0xFF));
+                    msg.Add((byte)((valor >> 8) & 0xFF));
                     msg[11] |= 0x80;
                 }
                 //Zon/Part/OA 2
@@ -525,15 +525,15 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                int t = 0;
+                int codigo = 0;
                 if (data[0] == 0)
                     return false;
 
                 conf.pgmTipoContato = data[8];
                 conf.pgmDurPulso = data[9] | (data[10] << 8);
-                t = data[11] | (data[12] << 8);
+                codigo = data[11] | (data[12] << 8);
                 // IndexOf gives -1 when the panel reports a code that is not in CodEvento.
-                conf.pgmCodEvento = Array.IndexOf(Pgm.CodEvento, t);
+                conf.pgmCodEvento = Array.IndexOf(Pgm.CodEvento, codigo);
 
                 conf.pgmZonaUsu = data[13] | (data[14] << 8);
                 conf.pgmParticao = data[15];
@@ -550,8 +550,8 @@ namespace ConfigCentral.Controller
 
                 conf.pgmGenEvent = ((data[17] >> 2) & 0x01) != 0;
 
-                t = data[18] | (data[19] << 8);
-                conf.pgmCodEvento2 = Array.IndexOf(Pgm.CodEvento, t);
+                codigo = data[18] | (data[19] << 8);
+                conf.pgmCodEvento2 = Array.IndexOf(Pgm.CodEvento, codigo);
 
                 conf.pgmZonaUsu2 = data[20] | (data[21] << 8);
                 conf.pgmParticao2 = data[22];
