@@ -48,7 +48,7 @@ namespace ConfigCentral.Controller
             try
             {
 
-                int usrpass = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> data = new List<byte>();
 
                 // Length byte counts the three password bytes added below (a 4-digit password is
@@ -90,7 +90,7 @@ namespace ConfigCentral.Controller
             try
             {
 
-                int usrpass = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> data = new List<byte>();
 
               
@@ -217,7 +217,7 @@ namespace ConfigCentral.Controller
 
             try
             {
-                int usrpass = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
 
 
                 List<byte> data = new List<byte>();
@@ -232,8 +232,7 @@ namespace ConfigCentral.Controller
                 data.Add(Utils.Utils.RetornaByteSenha(1, senha));
                 data.Add(Utils.Utils.RetornaByteSenha(2, senha));
                 data.Add(Utils.Utils.RetornaByteSenha(3, senha));
-                byte lenght_pacote = (byte)(data.Count() - 7);
-                data[2] = lenght_pacote;
+                data[2] = (byte)(data.Count() - 7);
                 return Comandos.MontaPacoteGetSet(data);
             }
             catch (Exception ex)
@@ -257,7 +256,7 @@ namespace ConfigCentral.Controller
 
             try
             {
-                int usrpass = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
 
                 List<byte> data = new List<byte>();
 
@@ -292,7 +291,7 @@ namespace ConfigCentral.Controller
 
             try
             {
-                int usrpass = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
 
                 List<byte> data = new List<byte>();
 
@@ -610,7 +609,7 @@ namespace ConfigCentral.Controller
                 // accepted.
                 if(Param.sisResetLock)
                 {
-                    DialogResult dialogResult = MessageBox.Show("O bloqueio de reset está habilitado." +
+                    MessageBox.Show("O bloqueio de reset está habilitado." +
                                                                 "\nCertifique-se de que a senha de instalador esteja armazenada em local seguro.",
                                                                 "Atenção",
                                                                 MessageBoxButtons.OK,
@@ -638,8 +637,7 @@ namespace ConfigCentral.Controller
         /// </summary>
         public static bool AddRespGetCmd(byte[] data)
         {
-            int sub_cmd = data[1];
-            switch(sub_cmd)
+            switch(data[1])
             {
                 case 0: dataGetSystem = data;
                     break;
