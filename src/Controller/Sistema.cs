@@ -56,7 +56,7 @@ namespace ConfigCentral.Controller
                 byte lenght_senha = 3; // Numero de bytes da senha
 
                 data.Add(0x87);    // Comando
-                data.Add((byte)0); // Sub comando 
+                data.Add(0);       // Sub comando 
                 data.Add(lenght_senha); // Comprimento
                 data.Add(0x0);     // Zero
                 data.Add(0x0);     // Zero
@@ -223,7 +223,7 @@ namespace ConfigCentral.Controller
                 List<byte> data = new List<byte>();
 
                 data.Add(0x87);    // Comando
-                data.Add((byte)4); // Sub comando 
+                data.Add(4);       // Sub comando 
                 data.Add(0);       // Comprimento
                 data.Add(0);       // Zero
                 data.Add(0);       // Zero
@@ -261,7 +261,7 @@ namespace ConfigCentral.Controller
                 List<byte> data = new List<byte>();
 
                 data.Add(0x87);    // Comando
-                data.Add((byte)5); // Sub comando 
+                data.Add(5);       // Sub comando 
                 data.Add(3);       // Comprimento
                 data.Add(0);       // Zero
                 data.Add(0);       // Zero
@@ -296,7 +296,7 @@ namespace ConfigCentral.Controller
                 List<byte> data = new List<byte>();
 
                 data.Add(0x87);    // Comando
-                data.Add((byte)6); // Sub comando 
+                data.Add(6);       // Sub comando 
                 data.Add(3);       // Comprimento
                 data.Add(0);       // Zero
                 data.Add(0);       // Zero
