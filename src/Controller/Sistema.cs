@@ -53,11 +53,11 @@ namespace ConfigCentral.Controller
 
                 // Length byte counts the three password bytes added below (a 4-digit password is
                 // padded with F).
-                byte lenght_senha = 3; // Numero de bytes da senha
+                byte length_senha = 3; // Numero de bytes da senha
 
                 data.Add(0x87);    // Comando
                 data.Add(0);       // Sub comando 
-                data.Add(lenght_senha); // Comprimento
+                data.Add(length_senha); // Comprimento
                 data.Add(0x0);     // Zero
                 data.Add(0x0);     // Zero
                 data.Add(0x0);     // Zero
@@ -129,11 +129,11 @@ namespace ConfigCentral.Controller
                     // gives 96.
                     data.Add((byte)((int)Math.Ceiling(Convert.ToDouble(Param.sisPeriodicTest) / 15) & 0xFF));
                     data.Add((byte)(Convert.ToUInt32(Param.sisAcFailureDelay) & 0xFF));
-                    byte temp = 0x00;
-                    if (Param.sisTeclado) temp |= 0x01;
-                    if (Param.sisControle) temp |= 0x02;
-                    if (Param.sisApp) temp |= 0x04;
-                    data.Add(temp);
+                    byte flags = 0x00;
+                    if (Param.sisTeclado) flags |= 0x01;
+                    if (Param.sisControle) flags |= 0x02;
+                    if (Param.sisApp) flags |= 0x04;
+                    data.Add(flags);
 
                     // CWR-32 accepts the trailing fields only from certain firmware versions on,
                     // and their mask bits differ from the other model. The extra bytes and the
@@ -153,10 +153,10 @@ namespace ConfigCentral.Controller
                         }
                         if (Param.fw_version > 792)
                         {
-                            temp = 0x00;
-                            if (Param.sisResetLock) temp = 0x01;
-                            if (Param.sis433RadioengeMode) temp |= 0x02;
-                            data.Add(temp);
+                            flags = 0x00;
+                            if (Param.sisResetLock) flags = 0x01;
+                            if (Param.sis433RadioengeMode) flags |= 0x02;
+                            data.Add(flags);
                             data[11] |= 0xC0;
                         }
                     }
@@ -166,10 +166,10 @@ namespace ConfigCentral.Controller
                         data[11] |= 0x08;
                         data.Add((byte)Param.sisBindedZonesInterval);
                         data[11] |= 0x10;
-                        temp = 0x00;
-                        if (Param.sisResetLock) temp = 0x01;
-                        if (Param.sis433RadioengeMode) temp |= 0x02;
-                        data.Add(temp);
+                        flags = 0x00;
+                        if (Param.sisResetLock) flags = 0x01;
+                        if (Param.sis433RadioengeMode) flags |= 0x02;
+                        data.Add(flags);
                         data[11] |= 0x60;
                     }
 
@@ -326,7 +326,7 @@ namespace ConfigCentral.Controller
             try
             {
                 int index = 7;
-                int zone = 0;
+                int campo = 0;
                 
                 wdata.Add(0x87);    // Comando
                 wdata.Add((byte)(data[1] + 1)); // Sub comando 
@@ -339,33 +339,33 @@ namespace ConfigCentral.Controller
                 
 
                 // The four zero bytes form the field-present mask at wdata[10..13]. Each copied
-                // field sets the next bit: zone >> 3 picks the byte and zone & 7 picks the bit.
-                // Zone 8, for example, sets bit 0 of wdata[11].
+                // field sets the next bit: campo >> 3 picks the byte and campo & 7 picks the bit.
+                // Field 8, for example, sets bit 0 of wdata[11].
                 if (wdata[1] == 1)
                 {
                     wdata.AddRange(new byte[] { 0x0, 0x0, 0x0, 0x0 });  // Zeros
                     wdata.Add(data[index++]);
-                    wdata[10 + (zone >> 3)] |= (byte)(1 << (zone++ & 0x07));
+                    wdata[10 + (campo >> 3)] |= (byte)(1 << (campo++ & 0x07));
                     wdata.Add(data[index++]);
-                    wdata[10 + (zone >> 3)] |= (byte)(1 << (zone++ & 0x07));
+                    wdata[10 + (campo >> 3)] |= (byte)(1 << (campo++ & 0x07));
                     wdata.Add(data[index++]);
-                    wdata[10 + (zone >> 3)] |= (byte)(1 << (zone++ & 0x07));
+                    wdata[10 + (campo >> 3)] |= (byte)(1 << (campo++ & 0x07));
                     wdata.Add(data[index++]);
-                    wdata[10 + (zone >> 3)] |= (byte)(1 << (zone++ & 0x07));
+                    wdata[10 + (campo >> 3)] |= (byte)(1 << (campo++ & 0x07));
                     wdata.Add(data[index++]);
-                    wdata[10 + (zone >> 3)] |= (byte)(1 << (zone++ & 0x07));
+                    wdata[10 + (campo >> 3)] |= (byte)(1 << (campo++ & 0x07));
                     wdata.Add(data[index++]);
-                    wdata[10 + (zone >> 3)] |= (byte)(1 << (zone++ & 0x07));
+                    wdata[10 + (campo >> 3)] |= (byte)(1 << (campo++ & 0x07));
                     wdata.Add(data[index++]);
-                    wdata[10 + (zone >> 3)] |= (byte)(1 << (zone++ & 0x07));
+                    wdata[10 + (campo >> 3)] |= (byte)(1 << (campo++ & 0x07));
                     wdata.Add(data[index++]);
-                    wdata[10 + (zone >> 3)] |= (byte)(1 << (zone++ & 0x07));
+                    wdata[10 + (campo >> 3)] |= (byte)(1 << (campo++ & 0x07));
                     wdata.Add(data[index++]);
-                    wdata[10 + (zone >> 3)] |= (byte)(1 << (zone++ & 0x07));
+                    wdata[10 + (campo >> 3)] |= (byte)(1 << (campo++ & 0x07));
                     wdata.Add(data[index++]);
-                    wdata[10 + (zone >> 3)] |= (byte)(1 << (zone++ & 0x07));
+                    wdata[10 + (campo >> 3)] |= (byte)(1 << (campo++ & 0x07));
                     wdata.Add(data[index++]);
-                    wdata[10 + (zone >> 3)] |= (byte)(1 << (zone++ & 0x07));
+                    wdata[10 + (campo >> 3)] |= (byte)(1 << (campo++ & 0x07));
                     if (model == "CWR-32")
                     {
                         // On CWR-32 this field spans two bytes but sets a single mask bit, so
@@ -373,14 +373,14 @@ namespace ConfigCentral.Controller
                         // model.
                         wdata.Add(data[index++]);
                         wdata.Add(data[index++]);
-                        wdata[10 + (zone >> 3)] |= (byte)(1 << (zone++ & 0x07));
+                        wdata[10 + (campo >> 3)] |= (byte)(1 << (campo++ & 0x07));
                     }                    
                     wdata.Add(data[index++]);
-                    wdata[10 + (zone >> 3)] |= (byte)(1 << (zone++ & 0x07));
+                    wdata[10 + (campo >> 3)] |= (byte)(1 << (campo++ & 0x07));
                     wdata.Add(data[index++]);
-                    wdata[10 + (zone >> 3)] |= (byte)(1 << (zone++ & 0x07));
+                    wdata[10 + (campo >> 3)] |= (byte)(1 << (campo++ & 0x07));
                     wdata.Add(data[index++]);
-                    wdata[10 + (zone >> 3)] |= (byte)(1 << (zone++ & 0x07));
+                    wdata[10 + (campo >> 3)] |= (byte)(1 << (campo++ & 0x07));
                 }
                 else if (wdata[1] == 3)
                 {
