@@ -83,7 +83,7 @@ namespace ConfigCentral.Controller
             {
                 // Fails with an exception on a non-numeric password, which drops into the catch
                 // block and returns an empty frame.
-                int pass = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> data = new List<byte>();
                 // Byte 2 counts the three password bytes (a 4-digit password is padded with F).
                 byte lSenha = 3;
@@ -105,8 +105,7 @@ namespace ConfigCentral.Controller
             {
                 Utils.Utils.Log(" Exception: " + ex.Message);
                 MessageBox.Show("Falha ao montar comando.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                byte[] resp = new byte[0];
-                return resp;
+                return new byte[0];
             }
         }
 
@@ -121,10 +120,8 @@ namespace ConfigCentral.Controller
             {
                 int len;
                 byte value = 0;
-                ASCIIEncoding asciiEncoding = new ASCIIEncoding();
-                byte[] buffer;
 
-                int pass = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> data = new List<byte>();
                 data.Add(133);
                 data.Add((byte)subcomando);
@@ -157,8 +154,7 @@ namespace ConfigCentral.Controller
                         // sent, as its ASCII bytes.
                         if (Encoding.ASCII.GetString(dataGetMon2, 7, len) != Param.monitM1Url)
                         {
-                            buffer = Encoding.ASCII.GetBytes(Param.monitM1Url);
-                            data.AddRange(buffer);
+                            data.AddRange(Encoding.ASCII.GetBytes(Param.monitM1Url));
                         }
                         else data[0] = 0;
                         break;
@@ -188,8 +184,7 @@ namespace ConfigCentral.Controller
                         // is on for this station.
                         if (Param.monitM1Senha.Length > 0 && !Param.moni1_SemSenha)
                         {
-                            buffer = Encoding.ASCII.GetBytes(Param.monitM1Senha);
-                            data.AddRange(buffer);
+                            data.AddRange(Encoding.ASCII.GetBytes(Param.monitM1Senha));
                         }
                         else data[0] = 0;
                         break;
@@ -205,8 +200,7 @@ namespace ConfigCentral.Controller
                         len = dataGetMon9[2];
                         if (Encoding.ASCII.GetString(dataGetMon9, 7, len) != Param.monitM2Url)
                         {
-                            buffer = Encoding.ASCII.GetBytes(Param.monitM2Url);
-                            data.AddRange(buffer);
+                            data.AddRange(Encoding.ASCII.GetBytes(Param.monitM2Url));
                         }
                         else data[0] = 0;
                         break;
@@ -229,8 +223,7 @@ namespace ConfigCentral.Controller
                     case (int)comandos_get_set.MONITORAMENTO_MON2_SENHA: //13
                         if (Param.monitM2Senha.Length > 0 && !Param.moni2_SemSenha)
                         {
-                            buffer = Encoding.ASCII.GetBytes(Param.monitM2Senha);
-                            data.AddRange(buffer);
+                            data.AddRange(Encoding.ASCII.GetBytes(Param.monitM2Senha));
                         }
                         else data[0] = 0;
                         break;
@@ -264,8 +257,7 @@ namespace ConfigCentral.Controller
                         len = dataGetMon21[2];
                         if (Encoding.ASCII.GetString(dataGetMon21, 7, len) != Param.monitGPRS_APN)
                         {
-                            buffer = Encoding.ASCII.GetBytes(Param.monitGPRS_APN);
-                            data.AddRange(buffer);
+                            data.AddRange(Encoding.ASCII.GetBytes(Param.monitGPRS_APN));
                         }
                         else data[0] = 0;
                         break;
@@ -273,8 +265,7 @@ namespace ConfigCentral.Controller
                         len = dataGetMon23[2];
                         if (Encoding.ASCII.GetString(dataGetMon23, 7, len) != Param.monitGPRS_Login)
                         {
-                            buffer = Encoding.ASCII.GetBytes(Param.monitGPRS_Login);
-                            data.AddRange(buffer);
+                            data.AddRange(Encoding.ASCII.GetBytes(Param.monitGPRS_Login));
                         }
                         else data[0] = 0;
                         break;
@@ -282,8 +273,7 @@ namespace ConfigCentral.Controller
                         len = dataGetMon25[2];
                         if (Encoding.ASCII.GetString(dataGetMon25, 7, len) != Param.monitGPRS_Pwd)
                         {
-                            buffer = Encoding.ASCII.GetBytes(Param.monitGPRS_Pwd);
-                            data.AddRange(buffer);
+                            data.AddRange(Encoding.ASCII.GetBytes(Param.monitGPRS_Pwd));
                         }
                         else data[0] = 0;
                         break;
@@ -338,8 +328,7 @@ namespace ConfigCentral.Controller
                 // The length byte counts everything after the first seven header bytes, so it
                 // covers the three password bytes plus the payload. Example: a 2-byte port gives
                 // 10 - 7 = 3.
-                byte lenght = (byte)(data.Count() - 7);
-                data[2] = lenght;
+                data[2] = (byte)(data.Count() - 7);
 
                 return Utils.Comandos.MontaPacoteGetSet(data);
             }
@@ -347,8 +336,7 @@ namespace ConfigCentral.Controller
             {
                 Utils.Utils.Log(" Exception: " + ex.Message);
                 MessageBox.Show("Falha ao montar comando.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                byte[] resp = new byte[0];
-                return resp;
+                return new byte[0];
             }
         }
 
@@ -360,7 +348,7 @@ namespace ConfigCentral.Controller
         {
             try
             {
-                int pass = Convert.ToInt32(senha);
+                Convert.ToInt32(senha);
                 List<byte> data = new List<byte>();
 
                 data.Add(133);
@@ -373,8 +361,7 @@ namespace ConfigCentral.Controller
                 data.Add(Utils.Utils.RetornaByteSenha(1, senha));
                 data.Add(Utils.Utils.RetornaByteSenha(2, senha));
                 data.Add(Utils.Utils.RetornaByteSenha(3, senha));
-                byte lenght = (byte)(data.Count() - 7);
-                data[2] = lenght;
+                data[2] = (byte)(data.Count() - 7);
 
                 return Utils.Comandos.MontaPacoteGetSet(data);
             }
@@ -499,8 +486,7 @@ namespace ConfigCentral.Controller
                         break;
                 }
 
-                byte lenght = (byte)(dataSet.Count() - 7);
-                dataSet[2] = lenght;
+                dataSet[2] = (byte)(dataSet.Count() - 7);
 
                 return Utils.Comandos.MontaPacoteGetSet(dataSet);
             }
@@ -508,8 +494,7 @@ namespace ConfigCentral.Controller
             {
                 Utils.Utils.Log(" Exception: " + ex.Message);
                 MessageBox.Show("Falha ao montar comando SET_Monitoramento.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                byte[] resp = new byte[0];
-                return resp;
+                return new byte[0];
             }
         }
 
