@@ -14,24 +14,24 @@ namespace ConfigCentral.Controller
         public static int[] comandosGetArray = { 0, 2, 4, 7, 9, 11, 14, 16, 19, 21, 23, 25, 27, 29, 31, 33 };
         public static int[] comandosSetArray =
           {
-                1,      // MONITORAMENTO_MON1_HABILITA
-                3,      // MONITORAMENTO_MON1_URL
-                5,      // MONITORAMENTO_MON1_PORTA
-                6,      // MONITORAMENTO_MON1_SENHA
-                8,      // MONITORAMENTO_MON2_HABILITA
-                10,     // MONITORAMENTO_MON2_URL
-                12,     // MONITORAMENTO_MON2_PORTA
-                13,     // MONITORAMENTO_MON2_SENHA
-                15,     // MONITORAMENTO_MODOOP
-                17,     // MONITORAMENTO_HAB_RADIO   LEITOR_RADIO
-                20,     // MONITORAMENTO_HAB_GPRS    ENVIO_GPRS
-                22,     // MONITORAMENTO_GPRS_APN
-                24,     // MONITORAMENTO_GPRS_USER
-                26,     // MONITORAMENTO_GPRS_PWD
-                28,     // MONITORAMENTO_JFL1			LEITOR_JFL1
-                30,     // MONITORAMENTO_JFL2			LEITOR_JFL2
-                32,     // MONITORAMENTO_GPRS_PIN LEITOR_PIN
-                34      // MONITORAMENTO_SEM_SENHA
+                (int)comandos_get_set.MONITORAMENTO_MON1_HABILITA, //1
+                (int)comandos_get_set.MONITORAMENTO_MON1_URL,      //3
+                (int)comandos_get_set.MONITORAMENTO_MON1_PORTA,    //5
+                (int)comandos_get_set.MONITORAMENTO_MON1_SENHA,    //6
+                (int)comandos_get_set.MONITORAMENTO_MON2_HABILITA, //8
+                (int)comandos_get_set.MONITORAMENTO_MON2_URL,      //10
+                (int)comandos_get_set.MONITORAMENTO_MON2_PORTA,    //12
+                (int)comandos_get_set.MONITORAMENTO_MON2_SENHA,    //13
+                (int)comandos_get_set.MONITORAMENTO_MODOOP,        //15
+                (int)comandos_get_set.MONITORAMENTO_HAB_RADIO,     //17  LEITOR_RADIO
+                (int)comandos_get_set.MONITORAMENTO_HAB_GPRS,      //20  ENVIO_GPRS
+                (int)comandos_get_set.MONITORAMENTO_GPRS_APN,      //22
+                (int)comandos_get_set.MONITORAMENTO_GPRS_USER,     //24
+                (int)comandos_get_set.MONITORAMENTO_GPRS_PWD,      //26
+                (int)comandos_get_set.MONITORAMENTO_JFL1,          //28  LEITOR_JFL1
+                (int)comandos_get_set.MONITORAMENTO_JFL2,          //30  LEITOR_JFL2
+                (int)comandos_get_set.MONITORAMENTO_GPRS_PIN,      //32  LEITOR_PIN
+                (int)comandos_get_set.MONITORAMENTO_SEM_SENHA      //34
           };
         public static byte[] dataGetMon0;
         public static byte[] dataGetMon2;
