@@ -609,9 +609,9 @@ namespace ConfigCentral.Controller
                 // User 1 and the user conf.RestoreUsuMasterID are held back and written after
                 // everything else, user 1 first and RestoreUsuMasterID last. If both are 1, only
                 // the RestoreUsuMasterID path is used.
-                int MasterUserID = 1;
+                int InstallUserID = 1;
                 JObject jsonDataInstall = null;
-                int InstallUserID = conf.RestoreUsuMasterID;
+                int MasterUserID = conf.RestoreUsuMasterID;
                 JObject jsonDataMaster = null;
                 Cursor.Current = Cursors.WaitCursor;
                 byte[] dataResult;
@@ -723,9 +723,9 @@ namespace ConfigCentral.Controller
                         int usuario = jsonData["usuario"].Value<int>();
                         // Keeping these two users' records back means the users at these IDs are
                         // rewritten only after all other users.
-                        if ((InstallUserID == usuario) || (MasterUserID == usuario))
+                        if ((MasterUserID == usuario) || (InstallUserID == usuario))
                         {
-                            if (InstallUserID == usuario) jsonDataMaster = jsonData;
+                            if (MasterUserID == usuario) jsonDataMaster = jsonData;
                             else jsonDataInstall = jsonData;
                         }
                         else
