@@ -752,7 +752,7 @@ namespace ConfigCentral
             set { cb_Part_ModoAutoArmeInat.SelectedIndex = value; }
         }
 
-        public String partModoAutoArmeinatInit     // somente escrita
+        public String partModoAutoArmeInatInit     // somente escrita
         {
             set { cb_Part_ModoAutoArmeInat.Items.Add(value); }
         }

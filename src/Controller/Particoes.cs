@@ -525,13 +525,13 @@ namespace ConfigCentral.Controller
         //Inicializa o combo modo de AutoArme Inatividade
         private static void InicializaModoAutoArmInat(Configurador conf)
         {
-            conf.partModoAutoArmeinatInit = "Desativado";
-            conf.partModoAutoArmeinatInit = "Arme stay";
-            conf.partModoAutoArmeinatInit = "Arme sleep";
-            conf.partModoAutoArmeinatInit = "Arme total";
-            conf.partModoAutoArmeinatInit = "Arme stay forçado";
-            conf.partModoAutoArmeinatInit = "Arme sleep forçado";
-            conf.partModoAutoArmeinatInit = "Arme total forçado";
+            conf.partModoAutoArmeInatInit = "Desativado";
+            conf.partModoAutoArmeInatInit = "Arme stay";
+            conf.partModoAutoArmeInatInit = "Arme sleep";
+            conf.partModoAutoArmeInatInit = "Arme total";
+            conf.partModoAutoArmeInatInit = "Arme stay forçado";
+            conf.partModoAutoArmeInatInit = "Arme sleep forçado";
+            conf.partModoAutoArmeInatInit = "Arme total forçado";
         }
 
         //chamada para escrever no objeto 
